@@ -1,0 +1,10 @@
+namespace GALLANIX.Logging
+{
+    public enum LogLevel
+    {
+        None,
+        All,
+        Warnings,
+        Errors,
+    }
+}

@@ -1,0 +1,4 @@
+namespace GALLANIX
+{
+    public delegate void CancelationCompletedEventHnadler();
+}

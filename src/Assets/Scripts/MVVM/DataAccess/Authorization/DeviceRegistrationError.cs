@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace TELTALIA.DataAccess
+{
+    public enum DeviceRegistrationError
+    {
+        NoSuchUser = 404,
+        DeviceRegisteredWithDifferentUser = 409,
+        UnknownError = 410
+    }
+}

@@ -1,0 +1,8 @@
+namespace TELTALIA.DataAccess
+{
+    public enum ForgotPasswordError
+    {
+        UserDoesNotExists = 404,
+        UnknownError = 405
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace TELTALIA.DataAccess
+{
+    public enum UserRegistrationError
+    {
+        InvalidEmail = 400,
+        UserAlreadyExists = 409,
+        UnknownError = 410
+    }
+}

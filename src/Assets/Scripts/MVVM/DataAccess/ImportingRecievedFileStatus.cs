@@ -1,0 +1,9 @@
+namespace TELTALIA.DataAccess
+{
+    public enum ImportingRecievedFileStatus
+    {
+        InProgress,
+        Succesfull,
+        Error
+    }
+}

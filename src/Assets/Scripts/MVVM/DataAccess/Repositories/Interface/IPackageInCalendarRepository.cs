@@ -1,0 +1,15 @@
+using TELTALIA.Models;
+using System;
+using System.Collections.Generic;
+
+namespace TELTALIA.DataAccess
+{
+    public interface IPackageInCalendarRepository
+    {
+        PackageInCalendar AddFromExistingPackage(Package package, DateTime date, Team team);
+        void Update(PackageInCalendar packageInCalendar);
+        void Remove(PackageInCalendar packageInCalendar);
+        PackageInCalendar GetById(Guid id);
+        List<PackageInCalendar> GetBetwen(DateTime fromDate, DateTime toDate, Team team);
+    }
+}

@@ -1,0 +1,8 @@
+namespace TELTALIA.Models.Mappers
+{
+    public interface IEntityMapper<TEntity, TQueryable>
+    {
+        TEntity ToEntity(TQueryable queryable);
+        TQueryable ToQueryable(TEntity queryable);
+    }
+}

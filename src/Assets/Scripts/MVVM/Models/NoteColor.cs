@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace TELTALIA.Models
+{
+    public enum NoteColor
+    { 
+        Yellow,
+        Orange,
+        Red,
+        DarkRed,
+        Green,
+        Blue
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace TELTALIA.Models
+{
+    public enum Platform
+    {
+        Mac,
+        Windows,
+        iOs,
+        Android
+    }
+}

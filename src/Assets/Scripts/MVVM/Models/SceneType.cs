@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace TELTALIA.Models
+{
+    public enum SceneType
+    {
+        Animation,
+        Picture,
+        Video
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace TELTALIA.Models
+{
+    public enum StickSide
+    {
+        Left,
+        Right
+    }
+}

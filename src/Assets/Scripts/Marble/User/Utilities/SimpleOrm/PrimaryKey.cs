@@ -1,0 +1,8 @@
+using System;
+
+namespace SqliteExtensions.SimpleOrm
+{
+	public class PrimaryKey : Attribute
+	{
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class RemoveRenderInStart : MonoBehaviour {
+
+    void Start () {
+		GetComponent<Renderer>().enabled = false;
+		Destroy(this);
+	}
+}

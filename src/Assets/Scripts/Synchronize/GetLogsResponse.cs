@@ -1,0 +1,9 @@
+using System;
+
+namespace SqliteExtensions.Synchronization
+{
+	public class GetLogsResponse
+	{
+		public DateTime ServerTime { get; set; }
+	}
+}

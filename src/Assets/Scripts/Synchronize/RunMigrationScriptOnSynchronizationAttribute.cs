@@ -1,0 +1,8 @@
+using System;
+
+namespace SqliteExtensions.Synchronization
+{
+	public class RunMigrationScriptOnSynchronizationAttribute: Attribute
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum SpeedSetting
+{
+    SLOW,
+    MEDIUM,
+    FAST
+}

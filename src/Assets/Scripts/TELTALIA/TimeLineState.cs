@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public enum TimeLineState
+{
+    NOT_TOUCHED,
+    TOUCHED
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum WindowModeState
+{
+    DEFAULT,
+    RESIZING,
+    OFF
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum iPhoneGesture
+{
+    NONE,
+    DRAG,
+    ZOOM
+}

@@ -1,0 +1,7 @@
+namespace GALLANIX.MVVM
+{
+    public enum MediaType
+    {
+        Library, Camera
+    }
+}

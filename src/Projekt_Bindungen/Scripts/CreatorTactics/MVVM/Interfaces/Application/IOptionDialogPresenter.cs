@@ -1,0 +1,9 @@
+using System;
+
+namespace GALLANIX.MVVM
+{
+    public interface IOptionDialogPresenter
+    {
+        void Show(string title, string message, string leftButtonText, string rightButtonText, Action leftButtonClick, Action rightButtonClick, Action discard);
+    }
+}

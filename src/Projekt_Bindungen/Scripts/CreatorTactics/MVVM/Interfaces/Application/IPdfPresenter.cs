@@ -1,0 +1,7 @@
+namespace GALLANIX.MVVM
+{
+    public interface IPdfPresenter
+    {
+        void Show(string pdfFilePath, string fileName);
+    }
+}

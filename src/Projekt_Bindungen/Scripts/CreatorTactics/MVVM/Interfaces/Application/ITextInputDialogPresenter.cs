@@ -1,0 +1,9 @@
+using System;
+
+namespace GALLANIX.MVVM
+{
+    public interface ITextInputDialogPresenter
+    {
+        void Show(string message, Action<string> onComplete, Action onCancel);
+    }
+}

@@ -1,0 +1,7 @@
+namespace GALLANIX.MVVM
+{
+    public interface IVideoPresenter
+    {
+        void Show(string videoPath);
+    }
+}

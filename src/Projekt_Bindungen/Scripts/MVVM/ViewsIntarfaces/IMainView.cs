@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace TELTALIA.Views
+{
+    public interface IMainView
+    {
+        void Start();
+    }
+}

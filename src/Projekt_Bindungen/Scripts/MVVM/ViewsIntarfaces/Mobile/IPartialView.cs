@@ -1,0 +1,9 @@
+using Noesis;
+
+namespace TELTALIA.Views.Mobile
+{
+    public interface IPartialView
+    {
+        FrameworkElement Header { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace GALLANIX.Localization
+{
+    public interface ILocalizator
+    {
+        string GetTranslationByKey(string key);
+    }
+}

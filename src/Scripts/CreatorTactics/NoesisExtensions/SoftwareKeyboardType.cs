@@ -1,0 +1,7 @@
+namespace GALLANIX.NoesisExtensions
+{
+    public enum SoftwareKeyboardType
+    {
+        Default, Url, Email
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum Sportmode
+{
+    EISHOCKEY,
+    INLINE,
+    RINGETTE
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public enum TimingCheckState{
+    INACTIVE, SELECTED, ACTIVE, STAY_FIX
+}
