@@ -48,7 +48,7 @@ public class Spieler : MonoBehaviour
         SetBlock(spielerDM.Block);
         SetPlayerIconNummer(spielerDM.Nummer);
 
-       if (Singleton<TaktikKamera>.Instance.GetView().Equals(TaktikKamera.KamView.OffensiveView))
+       if (Singleton<TaktikKamera>.Instance.GetView().Equals(TaktikView.LEFT))
        {
             SetOrientierungNachOben(true, false);
        }
@@ -522,7 +522,7 @@ public class Spieler : MonoBehaviour
                     transform.Find("Container/Body/hockey010/metarig/root/hips_Main/hips_bone/hips/spine/chest/upper_arm_R/forearm_R/hand_R/hockeystick/Ringette_Stick").GetComponent<MeshRenderer>().enabled = false;
                     return;
                 }
-                if (parSport.Equals(Sportmode.HOCKEY))
+                if (parSport.Equals(Sportmode.EISHOCKEY))
                 {
                     transform.Find("Container/Body/hockey010/metarig/root/hips_Main/hips_bone/hips/thigh_L/shin_L/foot_L/RollersL/Rolle").GetComponent<MeshRenderer>().enabled = false;
                     transform.Find("Container/Body/hockey010/metarig/root/hips_Main/hips_bone/hips/thigh_L/shin_L/foot_L/RollersL/Rolle (1)").GetComponent<MeshRenderer>().enabled = false;
@@ -568,7 +568,7 @@ public class Spieler : MonoBehaviour
                     transform.Find("Container/Body/Trainer_Melribex/metarig/root/hips_Main/hips_bone/hips/spine/chest/upper_arm_R/forearm_R/hand_R/hockeystick/Ringette_Stick").GetComponent<MeshRenderer>().enabled = false;
                     return;
                 }
-                if (parSport.Equals(Sportmode.HOCKEY))
+                if (parSport.Equals(Sportmode.EISHOCKEY))
                 {
                     transform.Find("Container/Body/Trainer_Melribex/metarig/root/hips_Main/hips_bone/hips/thigh_L/shin_L/foot_L/RollersL/Rolle").GetComponent<MeshRenderer>().enabled = false;
                     transform.Find("Container/Body/Trainer_Melribex/metarig/root/hips_Main/hips_bone/hips/thigh_L/shin_L/foot_L/RollersL/Rolle (1)").GetComponent<MeshRenderer>().enabled = false;
@@ -610,7 +610,7 @@ public class Spieler : MonoBehaviour
                     transform.Find("Container/Body/Goalie_Melribex/null/main/Charakter/Biped_rig/Root_null_jnt/Spine_FK_null/R_Leg_null/R_Hip_jnt/R_Knee_jnt/R_Foot_jnt/R_Toe_jnt/RollersR/Rolle (3)").GetComponent<MeshRenderer>().enabled = true;
                     return;
                 }
-                if (parSport.Equals(Sportmode.HOCKEY)|| parSport.Equals(Sportmode.RINGETTE))
+                if (parSport.Equals(Sportmode.EISHOCKEY)|| parSport.Equals(Sportmode.RINGETTE))
                 {
                     transform.Find("Container/Body/Goalie_Melribex/null/main/Charakter/Biped_rig/Root_null_jnt/Spine_FK_null/L_Leg_null/L_Hip_jnt/L_Knee_jnt/L_Foot_jnt/L_Toe_jnt/RollersL/Rolle").GetComponent<MeshRenderer>().enabled = false;
                     transform.Find("Container/Body/Goalie_Melribex/null/main/Charakter/Biped_rig/Root_null_jnt/Spine_FK_null/L_Leg_null/L_Hip_jnt/L_Knee_jnt/L_Foot_jnt/L_Toe_jnt/RollersL/Rolle (1)").GetComponent<MeshRenderer>().enabled = false;

@@ -608,7 +608,7 @@ public class SpielfeldLogik : Singleton<SpielfeldLogik> {
 
     public void AlleSpielerBlickeVerhaltenAufPlay(bool par) {
         foreach (Spieler spieler in spielerReferenzenListe) {
-            spieler.transform.Find("Container/Blick").GetComponent<BlickVerhalten>().SetPlayDampingOn(true);
+            spieler.transform.Find("Container/Blick").GetComponent<BlickVerhalten>().SetPlayDampingOn(par);
         }
     }
     public void BewegeAlleFreienPucks(float zeit) {
@@ -1095,7 +1095,7 @@ public class SpielfeldLogik : Singleton<SpielfeldLogik> {
         }
 
         foreach (Puck puck in puckReferenzenListe) {
-            if (puck.GetPuckDM().GetLetztePuckAnimation().PuckAnimationType == PuckAnimationTyp.LINE) {  // es ist eine Line-animation
+            if (puck.GetPuckDM().GetLetztePuckAnimation().PuckAnimationType == PuckAnimationType.STILL) {  // es ist eine Line-animation
                 if (puck.GetPuckDM().PuckAnimationen.Count >1) { //und sie interessiert uns auch, da sie weiter geht als der einfache start
                     if (puck.GetEndTime() > maxzeit)
                         maxzeit = puck.GetEndTime();
@@ -1135,7 +1135,7 @@ public class SpielfeldLogik : Singleton<SpielfeldLogik> {
 
         //Ein puck, welcher still rumliegt (da kein spielerid zum puck läuft) soll immer am ende des Ablaufes erscheinen, dies kann vom Benutzer evt. übergesehen werden
         foreach (Puck puck in puckReferenzenListe) {
-            if (puck.GetPuckDM().GetLetztePuckAnimation().PuckAnimationType == PuckAnimationTyp.LINE) {
+            if (puck.GetPuckDM().GetLetztePuckAnimation().PuckAnimationType == PuckAnimationType.STILL) {
                 if (puck.GetPuckDM().GetLetztePuckAnimation().GetLetzenPuckWegpunkt().BeteiligterSpielerID == -1) {// es ist ein freier puck, der am schluss still rum liegt darf am schluss erscheinen, da sonst dieser vergessen bleibt
                     puck.GetLetztenPuckWegpunkt().Timing = maxZeit;
                 }

@@ -1,7 +1,5 @@
 using System;
-using TELTALIA.Utilities.Pdf;
 using TELTALIA.Models;
-using TELTALIA.Services.Archive;
 using System.IO;
 using GALLANIX.Localization;
 using UnityEngine;

@@ -10,7 +10,6 @@ using GALLANIX;
 using GALLANIX.MVVM;
 using GALLANIX.UI;
 using GALLANIX.UI.UserControls;
-using GALLANIX.UI.Converters;
 using TELTALIA.ViewModels;
 using TELTALIA.ViewModels.Shared;
 using TELTALIA.Models;

@@ -34,7 +34,7 @@ public class RecordAblauf {
      */
     public void Undo() {
         CreatorState cS = Singleton<CreatorGUI>.Instance.GetCreatorState();
-        if (cS == CreatorState.NO_CREATOR) {
+        if (cS == CreatorState.OBJECT_CREATOR) {
             Singleton<ObjectCreatorLogic>.Instance.UnselectSelectedObj();
         } else if (cS == CreatorState.RECORD_ACTION) {
             Singleton<RecordActionLogic>.Instance.UnselectSelectedPlayer();

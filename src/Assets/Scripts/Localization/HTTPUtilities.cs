@@ -28,7 +28,7 @@ namespace TELTALIA
 				{
 					fs.Dispose();
 				}
-				bool flag = HTTPRequestStates.Processing == req.State;
+				bool flag = HTTPRequestStates.Finished == req.State;
 				if (flag && resp.IsSuccess)
 				{
 					Action<string> action = onSuccess;
@@ -123,7 +123,7 @@ namespace TELTALIA
 				{
 					fs.Dispose();
 				}
-				bool flag = HTTPRequestStates.Processing == req.State && resp.IsSuccess;
+				bool flag = HTTPRequestStates.Finished == req.State && resp.IsSuccess;
 				if (flag)
 				{
 					Action action = onSuccess;

@@ -1,5 +1,4 @@
 using System;
-using Zenject;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -2251,8 +2250,8 @@ public class ObjectCreatorLogic : Singleton<ObjectCreatorLogic>
         {
             case SpielerPosition.STURM: return SpeedSetting.FAST;
             case SpielerPosition.VERTEIDIGUNG: return SpeedSetting.FAST;
-            case SpielerPosition.KRITISCHTEAM: return SpeedSetting.MEDIUM;
-            case SpielerPosition.KRIRTISCHABWEHR: return SpeedSetting.MEDIUM;
+            case SpielerPosition.TORHUETER: return SpeedSetting.MEDIUM;
+            case SpielerPosition.COACH: return SpeedSetting.MEDIUM;
 
             default: print("ObjectCraetorLogic, Achtung dies darf nicht vorkommen!"); return SpeedSetting.SLOW;
         }

@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine;
 using GALLANIX.Logging;
 using TELTALIA.DataAccess;
-using Assets.Scripts.Source.UI;
 using TELTALIA;
 using Newtonsoft.Json.Linq;
 using System.IO;
@@ -133,15 +132,15 @@ namespace TELTALIA
                             uploadFile();
                         }),
 
-                        onFailure: new Action<int, string>((code, message) =>
+                        onFail: new Action<int, string>((code, message) =>
                         {
                             uploadFile();
                         }),
 
-                        filepath: file,
+                        fullFilePath: file,
 
-                        containerName: containerName,
-                        blobName: Path.GetFileName(file),
+                        resourcePath: containerName,
+                        fileName: Path.GetFileName(file),
                         contentType: "application/octet-stream");
                 }
             });
@@ -168,15 +167,15 @@ namespace TELTALIA
                         uploadFile();
                     }),
 
-                    onFailure: new Action<int, string>((code, msse) =>
+                    onFail: new Action<int, string>((code, msse) =>
                     {
                         uploadFile();
                     }),
 
-                    filepath: file,
+                    fullFilePath: file,
 
-                    containerName: containerName,
-                    blobName: Path.GetFileName(file),
+                    resourcePath: containerName,
+                    fileName: Path.GetFileName(file),
                     contentType: "application/octet-stream");
             }
         }

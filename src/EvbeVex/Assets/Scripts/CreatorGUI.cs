@@ -518,7 +518,7 @@ public class CreatorGUI : Singleton<CreatorGUI> {
 
 		} else {
 
-			Singleton<PlayAnimationGUI>.Instance.SwitchToCam (drillCamType.SINGLE_VIDEO_1_PRIMARY);
+			Singleton<PlayAnimationGUI>.Instance.SwitchToCam (1);
 			Singleton<PopUpLayer>.Instance.SetOn (true, PopupState.EXIT_CREATOR, Singleton<LanguageSetter>.Instance.GetLocalizator().GetTranslationByKey("Creator_Other_ChoosePrevTime"));
 			this.transform.Find ("NORMAL/DRILL/CRE_CLOSE/POPUP_PictureTimeRange").gameObject.SetActive (true);
 			this.transform.Find ("NORMAL/DRILL/CRE_CLOSE/POPUP_PictureTimeRange/ShowShapes").gameObject.SetActive (Singleton<SpielfeldLogik>.Instance.HasShapes ());

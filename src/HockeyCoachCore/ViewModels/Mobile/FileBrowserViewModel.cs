@@ -1,7 +1,6 @@
 using GALLANIX;
 using GALLANIX.Localization;
 using GALLANIX.MVVM;
-using CV.Utility;
 using TELTALIA.DataAccess;
 using TELTALIA.Models;
 using TELTALIA.ViewModels.Shared;
@@ -17,7 +16,7 @@ namespace TELTALIA.ViewModels.Mobile
             IUSerSettings userSettings, IHCVApplication application, ICreatorPresenter creatorPresenter,
             IImagePresenter imagePrsenter, IVideoPresenter videoPresenter, IOptionDialogPresenter dialogPreseter,
             IWarningDialogPresenter warningDialog, IProgressPresenter progressPresenter, FileUtilities fileUtilities,
-            Localizator localizator, ISceneUtilities sceneUtilities, PdfService pdfService, IPdfPresenter pdfPresenter) 
+            Localizator localizator, ISceneUtilities sceneUtilities, IPdfService pdfService, IPdfPresenter pdfPresenter) 
             
             : base(sceneRepository, levelRepository, tagRepository, packageRepository, articleRepository, shopService, userSettings, application, creatorPresenter,
                   imagePrsenter, videoPresenter, dialogPreseter, warningDialog, progressPresenter, fileUtilities, localizator, sceneUtilities, pdfService, pdfPresenter)

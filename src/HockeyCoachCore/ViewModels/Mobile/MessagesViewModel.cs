@@ -1,8 +1,6 @@
 using GALLANIX;
-using CV.Audio;
 using GALLANIX.Localization;
 using GALLANIX.MVVM;
-using CV.Repositories;
 using TELTALIA.DataAccess;
 using TELTALIA.ViewModels.Shared;
 using TELTALIA.Models;

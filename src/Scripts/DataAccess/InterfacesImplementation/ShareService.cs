@@ -208,7 +208,7 @@ namespace TELTALIA.DataAccess
         public void DownloadFile(long fileId, string filePath, Action<string> onSuccess, Action<int, string> onFail, Action<int, int> onProgress)
         {
             string destinationFile = applicationSettings.TemporaryFolderPath + "/downloadedMessageFile" + fileId.ToString() + Path.GetRandomFileName();
-            var request = HTTPUtilities.CreateDownloadFileRequestFromUrl(applicationSettings.ServerURL + "/exchange/2/download/" + fileId.ToString(),
+            var request = HTTPUtilities.CreateDownloadFileRequestFromUrl(applicationSettings.ServerURL + "/app/exchange/2/download/" + fileId.ToString(),
                 destinationFile, onSuccess, onFail, onProgress);
 
             authorizationService.AuthorizeAndSendRequest(request, (result) =>

@@ -37,7 +37,7 @@ namespace GALLANIX
             return foundElement;
         }
 
-        public static T GetParentOfType<T>(DependencyObject start, DependencyObject end) where T : Visual
+        public static T GetParentOfType<T>(this DependencyObject start, DependencyObject end) where T : Visual
         {
             T typedParent = default(T);
 
@@ -59,7 +59,7 @@ namespace GALLANIX
             return typedParent;
         }
         
-        public static T GetParentByName<T>(DependencyObject start, DependencyObject end, string name) where T : FrameworkElement
+        public static T GetParentByName<T>(this DependencyObject start, DependencyObject end, string name) where T : FrameworkElement
         {
             T typedParent = default(T);
 

@@ -1,14 +1,11 @@
 using GALLANIX;
 using GALLANIX.MVVM;
-using TELTALIA.Controllers.Command;
 using TELTALIA.Models;
-using TELTALIA.Services;
 using TELTALIA.ViewModels.Shared;
 using Noesis;
 using System;
 using System.Linq;
 using Zenject;
-using TELTALIA.API.Shared.Command.Models;
 
 namespace TELTALIA.Views.Coach
 {
@@ -174,8 +171,8 @@ namespace TELTALIA.Views.Coach
                             var button = (VisualTreeHelper.GetChild(objectUnderMouse, 0) as FrameworkElement).FindName("Grid") as Noesis.Button;
                             if (button == null)
                             {
-                                _lastPackageItemDragedOver = null;
                                 setPopupOpen(_lastPackageItemDragedOver, false);
+                                _lastPackageItemDragedOver = null;
                             }
                             else
                             {

@@ -10,6 +10,7 @@ namespace NoesisExtensions.Controls
     using Noesis;
     using Image = Noesis.Image;
     using UnityVideoPlayer = UnityEngine.Video.VideoPlayer;
+    using UnityHelper = NoesisExtensions.Utilities.UnityHelper;
 
     public class VideoPlayer : Control
     {

@@ -4,14 +4,12 @@ using GALLANIX.MVVM;
 using TELTALIA.DataAccess;
 using TELTALIA.Helpers;
 using TELTALIA.Models;
-using TELTALIA.Ninject;
 using SqliteExtensions;
 using SqliteExtensions.Synchronization;
 using System;
 using System.Linq;
 using UnityEngine;
 using Zenject;
-using ILogger = CV.ILogger;
 
 namespace TELTALIA.ViewModels.Coach
 {
@@ -84,7 +82,7 @@ namespace TELTALIA.ViewModels.Coach
                         {
                             HasNewMessage = true;
                         }
-                    });
+                    }, null);
         }
 
         private void onDataChanges(ChangesSource changesSource)

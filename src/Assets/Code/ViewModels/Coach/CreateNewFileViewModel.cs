@@ -1,10 +1,8 @@
 using GALLANIX;
 using GALLANIX.Localization;
 using GALLANIX.MVVM;
-using TELTALIA.Bootstrap;
 using TELTALIA.DataAccess;
 using TELTALIA.Models;
-using TELTALIA.Ninject;
 using System;
 using System.Windows.Input;
 using UnityEngine;

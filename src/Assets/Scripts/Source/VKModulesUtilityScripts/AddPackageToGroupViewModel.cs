@@ -1,6 +1,5 @@
 using GALLANIX.Localization;
 using GALLANIX.MVVM;
-using CV.Navigation;
 using Zenject;
 using TELTALIA.DataAccess;
 using TELTALIA.Models;

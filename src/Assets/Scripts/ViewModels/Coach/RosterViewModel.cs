@@ -466,7 +466,7 @@ namespace TELTALIA.ViewModels.Coach
                             p.UserStatus = UserStatus.CanBeInvited;
                             needUpdate = true;
                         }
-                        if (p.UserStatus == UserStatus.None)
+                        if (p.UserStatus == UserStatus.SearchingForUser)
                         {
                             p.UserStatus = UserStatus.CanBeInvited;
                             p.ApplicationType = ApplicationType.None;

@@ -3,7 +3,6 @@ namespace TELTALIA.ViewModels.Shared
 	using GALLANIX;
 	using GALLANIX.Localization;
 	using GALLANIX.MVVM;
-    using CV.Utilities;
     using TELTALIA.DataAccess;
 	using TELTALIA.Models;
     using TELTALIA.Utilities;
@@ -954,12 +953,12 @@ namespace TELTALIA.ViewModels.Shared
                 Localizator.GetTranslationByKey("Normal_SingleDrill_PDF_Text"), Localizator.GetTranslationByKey("LargeText_SingleDrill_PDF_Text"),
                 () =>
                 {
-					_pdfService.SingleDrillToPdf(outPath, SelectedScene);
+					_pdfService.SingleDrillToPdf(outPath, SelectedScene, null);
 					_pdfPresenter.Show(outPath, "drill");
                 },
                 () =>
                 {
-                    _pdfService.SingleDrillToPdfLargeText(outPath, SelectedScene);
+                    _pdfService.SingleDrillToPdfLargeText(outPath, SelectedScene, null);
                     _pdfPresenter.Show(outPath, "drill");
                 },
                 null);

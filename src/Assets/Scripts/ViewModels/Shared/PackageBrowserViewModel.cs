@@ -142,7 +142,7 @@ namespace TELTALIA.ViewModels.Shared
 			Packages.Clear();
 			foreach (var package in _packageRepository.GetTopPackages().Reverse())
 			{
-				if (package.Type == PackageType.Single || package.Type == PackageType.Default)
+				if (package.Type == PackageType.Single || package.Type == PackageType.Group)
 				{
 					Packages.Add(new PackageItemViewModel(_packageRepository, _textInputPresenter, package, requestNavigationByItem));
 				}

@@ -441,7 +441,7 @@ namespace TELTALIA.ViewModels.Shared
                     CanSetArticleToProductionReady = true;
                 }
 
-                if (MemberInSelectedOrganisation!=null && (MemberInSelectedOrganisation.MemberType == OrganisationMemberType.ClubAdmin || MemberInSelectedOrganisation.MemberType == OrganisationMemberType.ContentManager))
+                if (MemberInSelectedOrganisation!=null && (MemberInSelectedOrganisation.MemberType == OrganisationMemberType.Admin || MemberInSelectedOrganisation.MemberType == OrganisationMemberType.ContentManager))
                 {
                     CanEditPackage = true;
                 }
@@ -653,11 +653,6 @@ namespace TELTALIA.ViewModels.Shared
             }
 
             if (SelectedPackage.Type == PackageType.DownlodableGroup)
-            {
-                return false;
-            }
-
-            if(SelectedPackage.Type == PackageType.GameSummary)
             {
                 return false;
             }
@@ -1244,7 +1239,7 @@ namespace TELTALIA.ViewModels.Shared
                                     syncTagNames.ExceptWith(_tagRepository.GetAll().Select(t => t.Name));
                                     _tagRepository.Save(syncTagNames.Select(t => new Tag2(t) { CanBeRemoved = true, CanBeRenamed = true, Visible = false }));
 
-                                    _sceneRepository.Save(scenesForCreation, scenesForUpdate);
+                                    _sceneRepository.Save(scenesForCreation, scenesForUpdate, null);
 
                                     foreach (var scene in scenesForCreation.Union(scenesForUpdate))
                                     {

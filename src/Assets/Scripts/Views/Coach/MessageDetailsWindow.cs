@@ -1,6 +1,5 @@
 using GALLANIX.MVVM;
 using GALLANIX.UI.UserControls;
-using CV.Utility;
 using TELTALIA.Models;
 using TELTALIA.ViewModels.Shared;
 using ICSharpCode.SharpZipLib.Zip;

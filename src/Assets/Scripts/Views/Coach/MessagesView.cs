@@ -1,7 +1,6 @@
 using GALLANIX;
 using GALLANIX.MVVM;
 using GALLANIX.UI.UserControls;
-using CV.VisualTreeUtilityExtensions;
 using TELTALIA.Models;
 using TELTALIA.ViewModels.Shared;
 using Noesis;

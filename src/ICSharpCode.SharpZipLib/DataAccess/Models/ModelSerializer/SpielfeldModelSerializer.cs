@@ -584,14 +584,14 @@ namespace TELTALIA.DataAccess
                                 if(reader.Name.Equals("NaechsteTireID")) spielfeld.NaechsteTireID = readShort(reader);
                                 if(reader.Name.Equals("NaechsteTireCartID")) spielfeld.NaechsteTireCartID = readShort(reader);
                                 if(reader.Name.Equals("NaechsteGoalID")) spielfeld.NaechsteGoalID = readShort(reader);
-                                if(reader.Name.Equals("NaechsteGoalTinyID")) spielfeld.NaechsteGoalID = readShort(reader);
+                                if(reader.Name.Equals("NaechsteGoalTinyID")) spielfeld.NaechsteGoalTinyID = readShort(reader);
                                 if(reader.Name.Equals("NaechsteStickID")) spielfeld.NaechsteStickID = readShort(reader);
                                 if(reader.Name.Equals("NaechsteRinkDivID")) spielfeld.NaechsteRinkDivID = readShort(reader);
                                 if(reader.Name.Equals("NaechstePuckID")) spielfeld.NaechstePuckID = readShort(reader);
                                 if(reader.Name.Equals("NaechsteLineID")) spielfeld.NaechsteLineID = readShort(reader);
-                                if(reader.Name.Equals("NaechsteSquareID")) spielfeld.NaechsteLineID = readShort(reader);
-                                if (reader.Name.Equals("NaechsteCircleID")) spielfeld.NaechsteLineID = readShort(reader);
-                                if(reader.Name.Equals("NaechsteTextID")) spielfeld.NaechsteLineID = readShort(reader);
+                                if(reader.Name.Equals("NaechsteSquareID")) spielfeld.NaechsteSquareID = readShort(reader);
+                                if (reader.Name.Equals("NaechsteCircleID")) spielfeld.NaechsteCircleID = readShort(reader);
+                                if(reader.Name.Equals("NaechsteTextID")) spielfeld.NaechsteTextID = readShort(reader);
                             }
                         }
                     }

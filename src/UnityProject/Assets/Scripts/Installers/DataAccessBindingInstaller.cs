@@ -11,8 +11,6 @@ using GALLANIX.Logging;
 using TELTALIA.Utilities;
 using GALLANIX.Localization;
 using TELTALIA.Helpers;
-using TELTALIA.Models.DataModels;
-using TELTALIA.DataAccess.CustomImportResultReporting;
 
 namespace TELTALIA
 {

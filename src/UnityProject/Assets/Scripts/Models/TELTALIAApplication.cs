@@ -17,13 +17,13 @@ namespace TELTALIA
         public string ImportedPackagesFolder { get { return _persistentFolder + ImportedPackagesFolderRelativePath; } }
         public string ImportedPackagesFolderRelativePath { get { return "/ImportedPackages"; } }
 
-        public string AzureAccount { get { return "YOUR_AZURE_STORAGE_ACCOUNT"; } }
+        public string AzureAccount { get { return Environment.GetEnvironmentVariable("TELTALIA_AZURE_ACCOUNT") ?? "YOUR_AZURE_STORAGE_ACCOUNT"; } }
 
-        public string AzureAccessKey { get { return "YOUR_AZURE_STORAGE_ACCESS_KEY";} }
+        public string AzureAccessKey { get { return Environment.GetEnvironmentVariable("TELTALIA_AZURE_KEY") ?? "YOUR_AZURE_STORAGE_ACCESS_KEY";} }
 
         public string ServerURL { get
             {
-                return "https://api.drillboard.example";
+                return Environment.GetEnvironmentVariable("TELTALIA_SERVER_URL") ?? "https://api.drillboard.example";
             } }
         public string EmptyCourtHockeyImagePath { get { return ApplicationSettingsDataFolder + "/forPdfHockeyRink2022.jpg"; } } 
         public string EmptyCourtInlineImagePath { get { return ApplicationSettingsDataFolder + "/forPdfInlineRink2022.jpg"; } }

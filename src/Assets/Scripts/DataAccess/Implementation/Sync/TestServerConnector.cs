@@ -277,7 +277,7 @@ namespace TELTALIA.DataAccess
             List<FileContenActionParameter> result = new List<FileContenActionParameter>();
             foreach (Log log in filesLogs)
             {
-                if ((int)log.Type == (int)LogType.Create || (int)log.Type == (int)LogType.Update)
+                if ((int)log.Type == (int)LogType.Insert || (int)log.Type == (int)LogType.Update)
                 {
                     result.Add(new FileContenActionParameter()
                     {
@@ -311,7 +311,7 @@ namespace TELTALIA.DataAccess
             List<FileContenActionParameter> result = new List<FileContenActionParameter>();
             foreach (Log log in filesLogs)
             {
-                if ((int)log.Type == (int)LogType.Create || (int)log.Type == (int)LogType.Update)
+                if ((int)log.Type == (int)LogType.Insert || (int)log.Type == (int)LogType.Update)
                 {
                     result.Add(new FileContenActionParameter()
                     {

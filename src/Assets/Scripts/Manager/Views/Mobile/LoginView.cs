@@ -123,7 +123,7 @@ namespace TELTALIA.Views.Mobile
 
         private void password_PropertyChanged(object sender, PropertyChangedEventArgs args)
         {
-            if(!args.PropertyName.Equals("LoginPassword"))
+            if(!args.PropertyName.Equals("Password"))
             {
                 return;
             }

@@ -6,6 +6,7 @@ namespace TELTALIA.Views.Mobile
     using GALLANIX.UI.UserControls;
     using TELTALIA.ViewModels.Coach;
     using TELTALIA.ViewModels.Mobile;
+    using MainViewModel = TELTALIA.ViewModels.Mobile.MainViewModel;
     using Noesis;
     using Zenject;
 

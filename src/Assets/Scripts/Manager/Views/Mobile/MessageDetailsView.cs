@@ -3,6 +3,7 @@ namespace TELTALIA.Views.Mobile
     using System;
     using GALLANIX.UI.UserControls;
     using TELTALIA.ViewModels.Shared;
+    using TELTALIA.Models;
     using Noesis;
     
     public class MessageDetailsView: NoesisUserControl

@@ -5,6 +5,7 @@ namespace TELTALIA.Views.Mobile
     using GALLANIX.MVVM;
     using TELTALIA.ViewModels.Mobile;
     using Noesis;
+    using EventArgs = System.EventArgs;
     using Zenject;
     
     public class PackageDetailsView: UserControl, INavigationAware

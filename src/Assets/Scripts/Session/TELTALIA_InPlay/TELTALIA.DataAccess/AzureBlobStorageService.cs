@@ -77,7 +77,7 @@ namespace TELTALIA.DataAccess
 
         public string GetUrl()
         {
-            return "https://" + azureAccount + ".blob.core.windows.net/";
+            return (Environment.GetEnvironmentVariable("TELTALIA_BLOB_URL") ?? "https://" + azureAccount + ".blob.core.windows.net") + "/";
         }
     }
 }

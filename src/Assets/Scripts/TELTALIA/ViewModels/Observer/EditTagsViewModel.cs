@@ -1,10 +1,8 @@
 using GALLANIX;
-using GALLANIX.Infrastructure;
 using GALLANIX.Localization;
 using GALLANIX.MVVM;
 using TELTALIA.DataAccess;
 using TELTALIA.Models;
-using Lean.Touch;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,13 +1,8 @@
 using GALLANIX;
 using GALLANIX.MVVM;
 using GALLANIX.UI;
-using GALLANIX.UI.Animation;
-using GALLANIX.UI.Dialogs;
 using GALLANIX.UI.UserControls;
-using GALLANIX.UI.UserControls.Messages;
 using TELTALIA.Models;
-using TELTALIA.NetworkTasks;
-using TELTALIA.ViewModels.ApplicationStates;
 using TELTALIA.ViewModels.Coach;
 using Noesis;
 using NoesisExtensions.Utilities;

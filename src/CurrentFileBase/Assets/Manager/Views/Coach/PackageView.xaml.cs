@@ -1,6 +1,5 @@
 using GALLANIX;
 using GALLANIX.UI;
-using GALLANIX.UI.Animation;
 using TELTALIA.Models;
 using TELTALIA.ViewModels.Coach;
 using Noesis;

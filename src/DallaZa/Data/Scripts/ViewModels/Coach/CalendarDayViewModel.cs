@@ -3,15 +3,8 @@ using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using GALLANIX;
 using GALLANIX.MVVM;
-using CV.Utils;
-using EnumExtensions;
 using TELTALIA.DataAccess;
-using TELTALIA.EventLogger;
-using TELTALIA.Interfaces.Services.Coach;
-using TELTALIA.Messengers.Session;
 using TELTALIA.Models;
-using TELTALIA.Service.LocalStorage.Statistics;
-using TELTALIA.Services.Web;
 using Zenject;
 
 namespace TELTALIA.ViewModels.Coach

@@ -331,7 +331,7 @@ namespace TELTALIA.ViewModels.Coach
 							if(Attachment is Scene) {
 								Scene scene = Attachment as Scene;
 								attachmentName = scene.Name;
-								if(scene.Type == SceneType.Scene)
+								if(scene.Type == SceneType.Animation)
 									type = RecievedFileType.Animation;
 								if(scene.Type == SceneType.Picture)
 									type = RecievedFileType.Picture;
@@ -362,7 +362,7 @@ namespace TELTALIA.ViewModels.Coach
 								ErrorMessage = Localizator.GetTranslationByKey("No_Internet_Connection_Message");
 							else
 							ErrorMessage = Localizator.GetTranslationByKey("Server_Error_Message");
-						});
+						}, null);
 
 				}, 100);
 			}, (code, message) => {

@@ -193,7 +193,7 @@ namespace TELTALIA.ViewModels.Coach
 					_inAppStore.BuyArticle(
 						SelectedArticle.Article,
 						null,
-						SetSelectedArticleAsBought);
+						SetSelectedArticleAsBought, null);
 				},
 				(errorCode, message) =>
 				{

@@ -5,7 +5,6 @@ using TELTALIA.ViewModels.Coach;
 using Noesis;
 using System;
 using GALLANIX.Localization;
-using TELTALIA.Localization;
 using UnityEngine;
 using Type = System.Type;
 

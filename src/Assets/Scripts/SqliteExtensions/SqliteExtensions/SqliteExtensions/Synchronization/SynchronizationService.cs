@@ -264,12 +264,12 @@ namespace SqliteExtensions.Synchronization
 
             using (var command = _databseConnection.CreateCommand())
             {
-                command.CommandText = @"SELECT COUNT(*) FROM Log WHERE OrderNumber > (
+                command.CommandText = @"SELECT COUNT(*) FROM Log WHERE OrderNumber > IFNULL((
                     SELECT l.OrderNumber
                     FROM SynchronizationLog sl
                     INNER JOIN Log l ON l.Id = sl.LocalLogId
                     ORDER BY sl.Id DESC LIMIT 1
-                )";
+                ), 0)";
 
                 unsynchronizedLogs = (long)command.ExecuteScalar();
 

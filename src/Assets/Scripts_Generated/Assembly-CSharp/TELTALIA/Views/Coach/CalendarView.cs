@@ -4,7 +4,6 @@ using Noesis;
 using GALLANIX.UI.UserControls;
 using GALLANIX.Localization;
 using GALLANIX.MVVM;
-using TELTALIA.Services;
 using TELTALIA.ViewModels.Coach;
 using TELTALIA.Models;
 using System.ComponentModel;

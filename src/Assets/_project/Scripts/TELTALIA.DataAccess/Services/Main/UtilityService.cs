@@ -7,7 +7,6 @@ using ICSharpCode.SharpZipLib.Zip;
 using UnityEngine;
 using System.IO;
 using TELTALIA.Models;
-using TELTALIA.Common;
 using TELTALIA.DataAccess;
 using System.Text;
 using GALLANIX;
@@ -191,9 +190,9 @@ namespace TELTALIA.DataAccess
             zipOStream.Close();
             ostream.Close();
             report("Start uploading file to server. Please wait!");
-            blobService.PutFile(() => { report("Error when uploading data."); }, (code, message) =>
+            blobService.PutFile(() => { report("Data uploaded succesfully."); }, (code, message) =>
             {
-                report("Data uploaded succesfully.");
+                report("Error when uploading data.");
             }, zipFilePath, "misc", Path.GetFileName(zipFilePath), "application/octet-stream");
         }
 

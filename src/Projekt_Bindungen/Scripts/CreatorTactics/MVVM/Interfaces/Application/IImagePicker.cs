@@ -3,7 +3,7 @@ namespace GALLANIX.MVVM
 {
     public interface IImagePicker
     {
-        void Show(MediaType type, Action<string> _onChooseImage, Action onCancel);
+        void Show(MediaType type, Action<string> _onChooseImage, Action onCancel = null);
         byte[] GetPreviewAsJpeg(string path, int _maxWidth, int _maxHeight);
     }
 }

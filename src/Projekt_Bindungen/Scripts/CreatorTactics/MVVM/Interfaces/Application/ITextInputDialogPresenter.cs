@@ -4,6 +4,6 @@ namespace GALLANIX.MVVM
 {
     public interface ITextInputDialogPresenter
     {
-        void Show(string message, Action<string> onComplete, Action onCancel);
+        void Show(string message, Action<string> onComplete, Action onCancel = null);
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using NoesisExtensions.Utilities;
+using GALLANIX.UI.UserControls;
 
 namespace NoesisExtensions.Navigation
 {

@@ -1,0 +1,12 @@
+public enum CameraSetting
+{
+    DEFAULT,
+    HALF_ICE_DEF,
+    HALF_ICE_OFF,
+    PERIOD_DEF,
+    PERIOD_NEUT,
+    PERIOD_OFF,
+    MOBILE_LANDSCAPE,
+    VIDEO_CREATOR,
+    VIDEO_PLAYER
+}

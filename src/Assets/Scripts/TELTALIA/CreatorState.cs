@@ -1,0 +1,14 @@
+public enum CreatorState
+{
+    OFF,
+    OBJECT_CREATOR,
+    RECORD_ACTION,
+    PLAY_ANIMATION,
+    PLAYER,
+    MOBILE_PLAYER,
+    VIDEO_OBJECTS,
+    VIDEO_TIMINGS,
+    PLAY_VIDEO,
+    VIDEO_PLAYER,
+    MOBILE_VIDEO_PLAYER
+}

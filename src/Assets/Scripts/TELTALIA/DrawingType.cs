@@ -1,0 +1,7 @@
+public enum DrawingType
+{
+    Line,
+    Square,
+    Circle,
+    Text
+}

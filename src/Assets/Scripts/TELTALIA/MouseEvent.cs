@@ -1,0 +1,8 @@
+public enum MouseEvent
+{
+    NOTHING,
+    CLICK_STARTED,
+    DRAG,
+    CLICK_FINISHED,
+    ZOOM
+}

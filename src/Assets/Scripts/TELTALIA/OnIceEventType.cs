@@ -1,0 +1,18 @@
+public enum OnIceEventType
+{
+    START,
+    SKATE,
+    ENDE,
+    DREHEN,
+    DREHEN_LINKS,
+    DREHEN_RECHTS,
+    TIMING_PUNKT,
+    PUCK_AUFNAHME,
+    PASS,
+    SCHUSS_GEZOGEN,
+    SCHUSS_SLAP,
+    SCHUSS_SNAP,
+    SCHUSS_BACKHAND,
+    PUCK_DUMP_IN,
+    PUCK_DROP
+}

@@ -1,0 +1,8 @@
+public enum PlayButtonMode
+{
+    PLAY,
+    PAUSE,
+    REWIND,
+    RECORD_READY,
+    RECORDING
+}

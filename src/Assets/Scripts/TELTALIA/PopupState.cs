@@ -1,0 +1,11 @@
+public enum PopupState
+{
+    OFF,
+    EDIT_TAC_VIEW,
+    EXIT_CREATOR,
+    DRAW_MODE,
+    LOADING_VIDEO,
+    RESIZING_WINDOW,
+    RESIZE_HELP_NARROW,
+    RESIZE_HELP_WIDE
+}

@@ -1,0 +1,7 @@
+public enum PuckAnimationType
+{
+    STILL,
+    PASS,
+    SHOT,
+    DUMP
+}

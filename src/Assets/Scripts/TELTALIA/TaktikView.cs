@@ -1,0 +1,5 @@
+public enum TaktikView
+{
+    LEFT,
+    UP
+}

@@ -1,0 +1,5 @@
+public enum UnitySpriteColor
+{
+    VERDE = 1,
+    BLANCO = 2
+}

@@ -1,0 +1,5 @@
+public enum colorState
+{
+    UP = 1,
+    DOWN = 3
+}

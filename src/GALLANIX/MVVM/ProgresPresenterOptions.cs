@@ -1,0 +1,8 @@
+namespace GALLANIX.MVVM
+{
+    public class ProgresPresenterOptions
+    {
+        public string Title { get; set; }
+        public bool CanBeCanceled { get; set; }
+    }
+}

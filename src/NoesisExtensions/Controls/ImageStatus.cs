@@ -1,0 +1,9 @@
+namespace NoesisExtensions.Controls
+{
+    public enum ImageStatus
+    {
+        UrlNotSet,
+        Loading,
+        Loaded
+    }
+}

@@ -1,0 +1,9 @@
+namespace NoesisExtensions.Controls
+{
+    public enum VideoStatus
+    {
+        UrlNotSet,
+        Preparing,
+        Prepared
+    }
+}

@@ -1,0 +1,9 @@
+namespace SqliteExtensions.Synchronization
+{
+    public enum UploadLogsError
+    {
+        UnknownError,
+        LogIdNotFound,
+        LogIdNotMatchingTheLastLogId
+    }
+}

@@ -1,0 +1,9 @@
+namespace TELTALIA.Models
+{
+    public class Author
+    {
+        public int Id { get; set; }
+        public string Name { get; set; }
+        public string Biography { get; set; }
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace TELTALIA.Models.Queryable
+{
+    // Row of the view DayAttributesStatistics.
+    public class DayAttributesStatistics
+    {
+        public DateTime date { get; set; }
+        public string team_id { get; set; }
+        public double avarage_technics { get; set; }
+        public double avarage_tactics { get; set; }
+        public double avarage_fun { get; set; }
+        public double avarage_fitness { get; set; }
+    }
+}

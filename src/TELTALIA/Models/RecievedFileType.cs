@@ -1,0 +1,10 @@
+namespace TELTALIA.Models
+{
+    public enum RecievedFileType
+    {
+        Animation,
+        Picture,
+        Video,
+        Package
+    }
+}

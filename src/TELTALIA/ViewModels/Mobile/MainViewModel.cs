@@ -1,0 +1,18 @@
+using GALLANIX.Localization;
+using SqliteExtensions.Synchronization;
+using TELTALIA.DataAccess;
+
+namespace TELTALIA.ViewModels.Mobile
+{
+    public class MainViewModel : Coach.MainViewModel
+    {
+        protected override string InitialViewName => "InitialView";
+
+        public MainViewModel(IUSerSettings userSettings, IDataAccessSetup dataAccessSetup, ConfigurationService configurationService,
+            SynchronizationService synchronizationService, IShareService shareService, IRecievedFileRepository recievedFileRepository,
+            UtilityService utilityService, Localizator localizator)
+            : base(userSettings, dataAccessSetup, configurationService, synchronizationService, shareService, recievedFileRepository, utilityService, localizator)
+        {
+        }
+    }
+}

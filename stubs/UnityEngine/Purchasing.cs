@@ -1,0 +1,141 @@
+// Stand-in for UnityEngine.Purchasing (Unity IAP; no app store is available here): a store that knows the products
+// it is given and answers every purchase unpaid (PurchaseFailureReason.PaymentDeclined). Only a test's own call
+// may set paid (StandardPurchasingModule.Instance().PurchasesPaid); then a purchase gets a receipt and is processed.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine.Purchasing
+{
+    public enum ProductType { Consumable, NonConsumable, Subscription }
+
+    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+
+    public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
+
+    public enum PurchaseProcessingResult { Complete, Pending }
+
+    public interface IPurchasingModule { }
+
+    public interface IExtensionProvider { }
+
+    public interface IStoreController
+    {
+        void InitiatePurchase(string productId);
+        void ConfirmPendingPurchase(Product product);
+        void FetchAdditionalProducts(HashSet<ProductDefinition> additionalProducts, Action successCallback, Action<InitializationFailureReason> failCallback);
+    }
+
+    public interface IStoreListener
+    {
+        void OnInitialized(IStoreController controller, IExtensionProvider extensions);
+        void OnInitializeFailed(InitializationFailureReason error);
+        PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
+        void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason);
+    }
+
+    public class StandardPurchasingModule : IPurchasingModule
+    {
+        private static readonly StandardPurchasingModule _instance = new StandardPurchasingModule();
+
+        public static StandardPurchasingModule Instance() => _instance;
+
+        /// <summary>False: purchases answer unpaid. Set only by a test's own call.</summary>
+        public bool PurchasesPaid { get; set; }
+    }
+
+    public class ProductDefinition
+    {
+        public ProductDefinition(string id, ProductType type)
+        {
+            this.id = id;
+            this.type = type;
+        }
+
+        public string id { get; }
+        public ProductType type { get; }
+    }
+
+    public class Product
+    {
+        internal Product(ProductDefinition definition) => this.definition = definition;
+
+        public ProductDefinition definition { get; }
+        public string transactionID { get; internal set; }
+        /// <summary>JSON {Store, TransactionID, Payload}, null until paid.</summary>
+        public string receipt { get; internal set; }
+    }
+
+    public class PurchaseEventArgs
+    {
+        internal PurchaseEventArgs(Product purchasedProduct) => this.purchasedProduct = purchasedProduct;
+
+        public Product purchasedProduct { get; }
+    }
+
+    public class ConfigurationBuilder
+    {
+        internal readonly List<ProductDefinition> Products = new List<ProductDefinition>();
+
+        public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest) => new ConfigurationBuilder();
+
+        public ConfigurationBuilder AddProduct(string id, ProductType type)
+        {
+            Products.Add(new ProductDefinition(id, type));
+            return this;
+        }
+    }
+
+    public static class UnityPurchasing
+    {
+        /// <summary>The stand-in store is available at once.</summary>
+        public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
+        {
+            listener.OnInitialized(new StoreController(listener, builder.Products), new ExtensionProvider());
+        }
+
+        private class ExtensionProvider : IExtensionProvider { }
+
+        private class StoreController : IStoreController
+        {
+            private readonly IStoreListener _listener;
+            private readonly List<Product> _products;
+
+            public StoreController(IStoreListener listener, IEnumerable<ProductDefinition> definitions)
+            {
+                _listener = listener;
+                _products = definitions.Select(d => new Product(d)).ToList();
+            }
+
+            public void FetchAdditionalProducts(HashSet<ProductDefinition> additionalProducts, Action successCallback, Action<InitializationFailureReason> failCallback)
+            {
+                _products.AddRange(additionalProducts.Where(d => _products.All(p => p.definition.id != d.id)).Select(d => new Product(d)));
+                successCallback();
+            }
+
+            public void InitiatePurchase(string productId)
+            {
+                var product = _products.FirstOrDefault(p => p.definition.id == productId);
+                if (product == null)
+                {
+                    _listener.OnPurchaseFailed(new Product(new ProductDefinition(productId, ProductType.Consumable)), PurchaseFailureReason.ProductUnavailable);
+                }
+                else if (!StandardPurchasingModule.Instance().PurchasesPaid)
+                {
+                    _listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
+                }
+                else
+                {
+                    product.transactionID = Guid.NewGuid().ToString("N");
+                    product.receipt = "{\"Store\":\"fake\",\"TransactionID\":\"" + product.transactionID + "\",\"Payload\":\"" + product.transactionID + "\"}";
+                    _listener.ProcessPurchase(new PurchaseEventArgs(product));
+                }
+            }
+
+            // The stand-in keeps no pending purchases.
+            public void ConfirmPendingPurchase(Product product)
+            {
+            }
+        }
+    }
+}

@@ -1,0 +1,435 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using GALLANIX;
+using GALLANIX.Localization;
+using GALLANIX.MVVM;
+using TELTALIA.DataAccess;
+using TELTALIA.Helpers;
+using TELTALIA.Models;
+using TELTALIA.Server;
+using TELTALIA.ViewModels.Coach;
+using TELTALIA.ViewModels.Shared;
+using UnityEngine;
+using UnityEngine.PlayerLoop;
+using Xunit;
+using Zenject;
+
+namespace TELTALIA.Tests
+{
+    [Collection("Application.persistentDataPath")]
+    public class ViewModelTests : IDisposable
+    {
+        private const string Email = "coach@club.example";
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "teltalia-vm-" + Guid.NewGuid().ToString("N"));
+        private readonly AppServer _server = new AppServer();
+        private readonly Ui _ui = new Ui();
+        private readonly List<string> _views = new List<string>();
+        private readonly DiContainer _container = new DiContainer();
+
+        public ViewModelTests()
+        {
+            Application.persistentDataPath = _folder;
+            Application.streamingAssetsPath = StreamingAssets();
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            _server.Start(port);
+            Environment.SetEnvironmentVariable("TELTALIA_SERVER_URL", "http://127.0.0.1:" + port);
+            Environment.SetEnvironmentVariable("TELTALIA_BLOB_URL", "http://127.0.0.1:" + port + "/blob");
+            Environment.SetEnvironmentVariable("TELTALIA_AZURE_KEY", "a2V5");
+
+            var installer = new GameObject("Installers").AddComponent<DataAccessBindingInstaller>();
+            installer.Container = _container;
+            installer.InstallBindings();
+            _container.Bind<IHCVApplication>().FromInstance(new TELTALIAApplication("1.0", 1, false));
+            _container.Bind<IUSerSettings>().To<XMLUserSettings>().AsSingle();
+            _container.Bind<GALLANIX.Logging.ILogger>().To<UnityLogger>().AsSingle();
+            _container.Instantiate<ApplicationFilesSetup>().Setup();
+            _container.Bind<IOptionDialogPresenter>().FromInstance(_ui);
+            _container.Bind<ITextInputDialogPresenter>().FromInstance(_ui);
+            _container.Bind<IWarningDialogPresenter>().FromInstance(_ui);
+            _container.Bind<IProgressPresenter>().FromInstance(_ui);
+            _container.Bind<IImagePicker>().FromInstance(_ui);
+            _container.Bind<IVideoPicker>().FromInstance(_ui);
+            _container.Bind<IImagePresenter>().FromInstance(_ui);
+            _container.Bind<IVideoPresenter>().FromInstance(_ui);
+            _container.Bind<IPdfPresenter>().FromInstance(_ui);
+            _container.Bind<ICreatorPresenter>().FromInstance(_ui);
+            ServiceLocator.Instance.Container = _container;
+        }
+
+        public void Dispose()
+        {
+            Resolve<IDataAccessSetup>().CloseDatabase();
+            Runner.Clear();
+            foreach (var setting in new[] { "TELTALIA_SERVER_URL", "TELTALIA_BLOB_URL", "TELTALIA_AZURE_KEY" })
+            {
+                Environment.SetEnvironmentVariable(setting, null);
+            }
+            _server.Stop();
+            Directory.Delete(_folder, true);
+        }
+
+        private static string StreamingAssets([CallerFilePath] string testFile = null) =>
+            Path.Combine(Path.GetDirectoryName(testFile), "..", "..", "src", "Assets", "StreamingAssets");
+
+        private T Resolve<T>() => _container.Resolve<T>();
+
+        private IUSerSettings Settings => Resolve<IUSerSettings>();
+
+        private T Open<T>(params object[] parameters)
+        {
+            var viewModel = ServiceLocator.Instance.Container.Instantiate<T>();
+            typeof(T).GetMethod("NavigateTo").Invoke(viewModel, new object[] { new Action<string, object[]>((view, args) => _views.Add(view)), parameters });
+            return viewModel;
+        }
+
+        /// <summary>A coach account on the server, its user logged in here with the database set up.</summary>
+        private void LogIn(bool expiredLicence)
+        {
+            var password = SecurityHelper.EncryptPasswordAsString("secret");
+            var account = _server.Shared<Accounts>().Add(Email, password, true);
+            Settings.Email = Email;
+            Settings.Password = password;
+            Settings.ApplicationType = ApplicationType.Coach;
+            Settings.ExpirationDate = expiredLicence ? DateTime.Now.AddDays(-1) : (DateTime?)null;
+            Settings.ChangeUser(account.Id);
+            Resolve<IDataAccessSetup>().SetupDatabaseForUser(account.Id);
+            Resolve<ConfigurationService>().LoadApplicationConfiguration();
+        }
+
+        private static void Frames(int milliseconds)
+        {
+            Thread.Sleep(milliseconds);
+            Runner.Frame(0.02f);
+        }
+
+        private Scene AddScene(string name, SceneType type = SceneType.Picture)
+        {
+            var scene = new Scene { Name = name, Type = type, Flags = SceneFlags.MyFiles };
+            var scenes = Resolve<ISceneRepository>();
+            scenes.Add(scene);
+            if (type == SceneType.Picture)
+            {
+                scenes.AddPicture(scene, _ui.NewImage());
+                scenes.AddPreview(scene, _ui.Preview);
+            }
+            return scene;
+        }
+
+        [Fact]
+        public void ARegisteredCoachIsWarnedOfAWrongPasswordThenLogsInWithTheLicenceExpired()
+        {
+            var login = Open<LoginViewModel>();
+            login.Email = Email;
+            login.Password = login.ConfirmPassword = "secret";
+            login.ConfirmedNewsletterApproval = true;
+            login.RegisterCommand.Execute(null);
+            Assert.Equal("We sent a confirmation e-mail to " + Email + ".", login.MessageText);
+
+            login.Password = "wrong";
+            login.LoginCommand.Execute(null);
+            Assert.Equal("Wrong e-mail address or password.", login.WarningText);
+
+            login.Password = "secret";
+            login.LoginCommand.Execute(null);
+            Assert.Equal("FileBrowserView", _views.Last());
+            Assert.True(Resolve<IDataAccessSetup>().IsDatabaseSetup);
+            Assert.Equal(UserRight.ExpiredCoach, Settings.UserRight);
+
+            login.SelectedLanguage = login.SupportedLanguages.Single(x => x.Tag == LanguageTag.de);
+            Assert.Equal("Ja", Resolve<Localizator>().GetTranslationByKey("Yes_Text"));
+        }
+
+        [Fact]
+        public void TheMainViewOpensTheLoggedInUsersFilesAfterARestartAndAsksOnceForTheNewsletter()
+        {
+            Open<MainViewModel>().NavigateFrom(() => { });
+            Assert.Equal("LoginView", _views.Last());
+
+            LogIn(false);
+            Settings.Save();
+            var restarted = new XMLUserSettings(Resolve<IHCVApplication>());
+            Assert.Equal(Email, restarted.Email);
+            Assert.Equal(UserRight.Coach, restarted.UserRight);
+
+            _views.Clear();
+            Open<MainViewModel>();
+            Frames(0);
+            Assert.Equal(new[] { "FileBrowserView", "NewsletterConfirmationView" }, _views);
+            Open<NewsletterConfirmationViewModel>().ConfirmCommand.Execute(null);
+            Assert.Equal(NewsletterConfirmationState.Submitted, Settings.NewsletterConfirmationState);
+            Assert.True(_server.Shared<Accounts>().Find(Email).Newsletter);
+        }
+
+        [Fact]
+        public void APictureDrillMadeInTheEditorIsFilteredSearchedSortedDuplicatedAndDeletedInTheFileBrowser()
+        {
+            LogIn(false);
+            AddScene("Breakout");
+            var editor = Open<EditFileViewModel>(new Scene { Type = SceneType.Picture }, null, null, true);
+            editor.Scene.Name = "Backcheck";
+            editor.ImportImageFromGalleryCommand.Execute(null);
+            editor.SaveCommand.Execute(null);
+            Assert.Equal("FileBrowserView", _views.Last());
+
+            var browser = Open<FileBrowserViewModel>(true);
+            Frames(40);
+            Assert.Equal(-1, Resolve<ISceneRepository>().GetAll().Count() * 1000 + Resolve<ISceneRepository>().GetFiltered(new SceneFilter(), Settings.UserId).Count() * 10 + browser.Scenes.Count);
+            Assert.Equal(new[] { "Backcheck", "Breakout" }, browser.Scenes.Select(x => x.Name));
+            browser.ListSorting = FileBrowserViewModel.SceneSorting.NameDescending;
+            browser.SearchPattern = "B";
+            Frames(40);
+            Assert.Equal(new[] { "Breakout", "Backcheck" }, browser.Scenes.Select(x => x.Name));
+            browser.AnimationChecked = true;
+            Frames(40);
+            Assert.Empty(browser.Scenes);
+            browser.AnimationChecked = false;
+            browser.SearchPattern = "check";
+            Frames(40);
+
+            browser.SelectedScene = browser.Scenes.Single();
+            browser.DuplicateSceneCommand.Execute(null);
+            Assert.Equal(2, browser.Scenes.Count(x => x.Name == "Backcheck"));
+            browser.DeleteSceneCommand.Execute(null);
+            Assert.Single(Resolve<ISceneRepository>().GetAll(), x => x.Name == "Backcheck");
+        }
+
+        [Fact]
+        public void AnExpiredCoachIsSentToTheLicenceWindowAtEachLimit()
+        {
+            LogIn(true);
+            AddScene("Breakout", SceneType.Animation);
+            Resolve<IPackageRepository>().Add(new Package { Name = "Power play" });
+            Resolve<ITeamRepository>().Add(new Team { Name = "U15" });
+            Resolve<ITeamRepository>().Add(new Team { Name = "U17" });
+
+            Open<CreateNewFileViewModel>().CreateNewAnimationCommand.Execute(null);
+            Open<PackageBrowserViewModel>().CreateNewPackageCommand.Execute(null);
+            Open<RosterViewModel>().CreateNewTeamCommand.Execute(null);
+            var browser = Open<FileBrowserViewModel>(true);
+            Frames(40);
+            browser.SelectedScene = browser.Scenes.Single();
+            browser.DuplicateSceneCommand.Execute(null);
+            Assert.Equal(4, _views.Count(x => x == "PurchuaseCoachLicenseWindow"));
+
+            var window = Open<PurchuaseCoachLicenseViewModel>("Sales text");
+            Assert.Equal("Sales text", window.Message);
+            Assert.False(window.BuyCommand.CanExecute(null));
+        }
+
+        [Fact]
+        public void TagsAreAddedAndMergedAndLevelsAdded()
+        {
+            LogIn(false);
+            var tags = Open<EditTagsViewModel>();
+            foreach (var tag in new[] { "backcheck", "forecheck" })
+            {
+                _ui.Text = tag;
+                tags.AddTagCommand.Execute(null);
+            }
+            tags.StartMergingTagCommand.Execute(null);
+            tags.SelectedTag = tags.Tags.Single(x => x.Tag.Name == "BACKCHECK");
+            tags.PrepareMergeCandidatesCommand.Execute(null);
+            tags.MergeCandidates.Single(x => x.Item.Tag.Name == "FORECHECK").IsChecked = true;
+            tags.MergeTagsCommand.Execute(null);
+            Assert.Equal("FORECHECK", tags.Tags.Single(x => x.Tag.Name == "BACKCHECK").Synonyms.Single().Tag.Name);
+
+            var levels = Open<EditLevelsViewModel>();
+            levels.AddLevelCommand.Execute(null);
+            levels.Levels.Last().Name = "U9";
+            levels.SaveCommand.Execute(null);
+            Assert.Contains(Resolve<LevelRepository>().GetAll(), x => x.Name == "U9");
+        }
+
+        [Fact]
+        public void ATeamGetsTwelveLinesAPlayerAndALineupAndIsRenamed()
+        {
+            LogIn(false);
+            var roster = Open<RosterViewModel>();
+            _ui.Text = "U15";
+            roster.CreateNewTeamCommand.Execute(null);
+            var team = roster.SelectedTeam;
+            Assert.Equal(12, Resolve<ITeamRepository>().GetAllLinesInTeam(team).Count());
+
+            var player = Open<EditPlayerViewModel>(new Models.Player());
+            player.Player.FirstName = "Ann";
+            player.SelectedPlayerPosition = player.PlayerPositions.Single(x => x.Item == PlayerPosition.Center);
+            player.Teams.Single(x => x.Item.Name == "U15").IsChecked = true;
+            player.SavePlayerCommand.Execute(null);
+            roster.RefreshTeamsCommand.Execute(null);
+            Assert.Equal("Ann", roster.Players.Single().FirstName);
+
+            var lineups = Open<LineupsViewModel>(team);
+            lineups.EditLineCommand.Execute(lineups.Lines.First());
+            lineups.EditedLine.Center = lineups.Players.Single();
+            lineups.CloseEditedLineCommand.Execute(null);
+            Assert.Equal("Ann", Resolve<ITeamRepository>().GetAllLinesInTeam(team).Select(x => x.Center).Single(x => x != null).FirstName);
+
+            var edit = Open<EditTeamViewModel>(team);
+            edit.Name = "U16";
+            edit.SaveCommand.Execute(null);
+            Assert.Equal("U16", Resolve<ITeamRepository>().GetById(team.Id).Name);
+        }
+
+        [Fact]
+        public void PackagesAreCreatedFilledGroupedAndShownWithTheirDrillsInOrder()
+        {
+            LogIn(false);
+            var first = AddScene("Breakout");
+            var second = AddScene("Backcheck");
+            Resolve<ITeamRepository>().Add(new Team { Name = "U15" });
+            var browser = Open<PackageBrowserViewModel>();
+            _ui.Text = "Power play";
+            browser.CreateNewPackageCommand.Execute(null);
+            _ui.Text = "Season";
+            browser.CreateNewPackageGroupCommand.Execute(null);
+            var package = browser.Packages.Single(x => x.Package.Name == "Power play");
+            package.AddSceneCommand.Execute(first);
+            package.AddSceneCommand.Execute(second);
+            Assert.False(package.AddSceneCommand.CanExecute(first));
+            browser.UpdatePackageList();
+            Assert.Equal(2, browser.Packages.Count);
+
+            var group = browser.Packages.Single(x => x.Package.Type == PackageType.Group).Package;
+            var add = Open<AddPackageToGroupViewModel>(group);
+            add.SelectedPackage = add.Packages.Single();
+            add.AddPackageCommand.Execute(null);
+            Assert.Equal("Power play", Open<PackageGroupViewModel>(group).Packages.Single().Package.Name);
+
+            var details = Open<PackageDetailsViewModel>(package.Package);
+            Assert.Equal(new[] { "Breakout", "Backcheck" }, details.ScenesInSelectedPackage.Select(x => x.Name));
+            Assert.Equal(20, details.ScenesInSelectedPackage.Sum(x => x.Minutes));
+            details.MoveSceneDownCommand.Execute(null);
+            var team = Open<AddTeamViewModel>(package.Package);
+            team.SelectedTeam = team.Teams.Single(x => x.Name == "U15");
+            team.AddTeamCommand.Execute(null);
+            details.NavigateFrom(() => { });
+            Assert.Equal(new[] { "Backcheck", "Breakout" }, Resolve<IPackageRepository>().GetAllScenesInPackage(package.Package).OrderBy(x => x.Order).Select(x => x.Name));
+            Assert.Equal("U15", Resolve<IPackageRepository>().GetTeamInPackage(package.Package).Name);
+        }
+
+        [Fact]
+        public void APackageAndANoteArePlacedOnACalendarDayOnlyForAPaidCoach()
+        {
+            LogIn(false);
+            Resolve<ITeamRepository>().Add(new Team { Name = "U15" });
+            var package = new Package { Name = "Power play" };
+            Resolve<IPackageRepository>().Add(package);
+            var calendar = Open<CalendarViewModel>();
+            var today = DateTime.Now.Date;
+            Assert.True(calendar.AddPackage(package, today.AddHours(18)));
+            Assert.Equal("Power play", calendar.CurrentCalendarDay.Packages.Single().Name);
+
+            var note = Open<EditNoteViewModel>(new Note { Date = today, TeamId = calendar.SelectedTeam.Id });
+            note.Title = "Bring pucks";
+            note.SaveCommand.Execute(null);
+            Assert.Equal("Bring pucks", calendar.CurrentCalendarDay.Notes.Single().Title);
+
+            Settings.ExpirationDate = DateTime.Now.AddDays(-1);
+            Assert.False(calendar.AddPackage(package, today));
+            Assert.Equal("PurchuaseCoachLicenseWindow", _views.Last());
+        }
+
+        [Fact]
+        public void ADrillSharedByEMailArrivesInTheInboxAndIsDeleted()
+        {
+            LogIn(false);
+            var share = Open<ShareViewModel>(AddScene("Breakout"));
+            share.CurrentSelection = ShareViewModel.TypeSelection.Other;
+            share.Email = Email;
+            share.SendCommand.Execute(null);
+            Frames(150);
+            Assert.Equal(new[] { Email }, share.SentToAdress);
+
+            var messages = Open<MessagesViewModel>();
+            Assert.Equal("Breakout", messages.Messages.Single().Name);
+            messages.SelectedMessage = messages.Messages.Single();
+            messages.DeleteSelectedMessageCommand.Execute(null);
+            Assert.Empty(messages.Messages);
+        }
+
+        [Fact]
+        public void SettingsChangeThePasswordClubIconAndBackgroundAndLogOut()
+        {
+            LogIn(false);
+            var settings = Open<SettingsViewModel>();
+            settings.Password = "secret";
+            settings.NewPassword = settings.ConfirmPassword = "better";
+            settings.ChangePasswordCommand.Execute(null);
+            Assert.Equal("Your password was changed.", settings.WarningMessage);
+            Assert.Equal(SecurityHelper.EncryptPasswordAsString("better"), _server.Shared<Accounts>().Find(Email).Password);
+
+            settings.ChangeClubIconCommand.Execute(null);
+            Assert.Equal(_ui.Preview, Resolve<SynchronizedUserSettings>().ClubIcon);
+            settings.SelectedBackgroundColor = settings.BackgroundColors.Last();
+            Assert.Equal(settings.BackgroundColors.Last().Id, Settings.AppBackgroundId);
+
+            settings.LogoutCommand.Execute(null);
+            Assert.Equal("LoginView", _views.Last());
+            Assert.Equal(0, new XMLUserSettings(Resolve<IHCVApplication>()).UserId);
+        }
+
+        [Fact]
+        public void TheShopSendsADesktopBuyerToTheWebStoreUnpaidAndTutorialsArrive()
+        {
+            LogIn(false);
+            var shop = Open<ShopViewModel>();
+            shop.SelectedArticle = new ShopViewModel.ArticleViewModel { Article = new Article { Uid = 77, Price = 9 } };
+            Assert.True(shop.BuyCommand.CanExecute(null));
+            shop.BuyCommand.Execute(null);
+            Assert.Contains(Application.OpenedUrls, x => x.EndsWith("/77"));
+            Assert.False(shop.SelectedArticle.IsArticleBought);
+
+            var tutorials = Open<VideoTutorialsViewModel>();
+            Frames(1100);
+            Assert.NotEmpty(tutorials.Tutorials);
+        }
+
+        private class Ui : IOptionDialogPresenter, ITextInputDialogPresenter, IWarningDialogPresenter, IProgressPresenter, IImagePicker, IVideoPicker,
+            IImagePresenter, IVideoPresenter, IPdfPresenter, ICreatorPresenter
+        {
+            public string Text;
+            public readonly byte[] Preview = { 4, 5, 6 };
+            public readonly List<string> Warnings = new List<string>();
+
+            public string NewImage()
+            {
+                var path = Path.Combine(Application.persistentDataPath, Guid.NewGuid() + ".jpg");
+                File.WriteAllBytes(path, Preview);
+                return path;
+            }
+
+            public void Show(string title, string message, string left, string right, Action leftClick, Action rightClick = null, Action discard = null) => leftClick?.Invoke();
+            public void Show(string message, Action<string> onComplete, Action onCancel = null) => onComplete(Text);
+            public void Show(string title, string text) => Warnings.Add(text);
+            public void ShowTranslated(string title, string text) => Warnings.Add(text);
+            public void Show(string title, string text, bool canExit) => Warnings.Add(text);
+            public void ShowTranslated(string title, string text, bool canExit) => Warnings.Add(text);
+            public void Show(string title, string message, Action discard) => Warnings.Add(message);
+            public void ShowTranslated(string title, string message, Action discard) => Warnings.Add(message);
+            public void Show(string title, string text, Action discard, bool canExit) => Warnings.Add(text);
+            public void ShowTranslated(string title, string text, Action discard, bool canExit) => Warnings.Add(text);
+            public void Close() { }
+            public void Show(ProgresPresenterOptions option, Action<CancelationToken, GALLANIX.MVVM.IProgress<string>, Action> action) => action(new CancelationToken(), null, () => { });
+            public void ReportProgress(string text) { }
+            public void Show(MediaType type, Action<string> onChooseImage, Action onCancel = null) => onChooseImage(NewImage());
+            public byte[] GetPreviewAsJpeg(string path, int maxWidth, int maxHeight) => Preview;
+            public void Show(MediaType type, Action<string, byte[]> onChooseVideo, float maxVideoDurationTime) { }
+            public void Show(string imagePath) { }
+            public void Show(byte[] img) { }
+            public void Edit(Spielfeld_DataModel model, AudioClip audioComment, Action<Spielfeld_DataModel, byte[], AudioClip> onExitCreator) { }
+            public void EditVideo(Spielfeld_DataModel model, string videoPath, AudioClip audioComment, Action<Spielfeld_DataModel, byte[], AudioClip> onExitCreator) { }
+            public void Show(Spielfeld_DataModel model, string name, string audioCommentPath) { }
+            public void ShowVideo(Spielfeld_DataModel model, string videoPath, string audioCommentPath) { }
+            public bool SupportsModel(Spielfeld_DataModel model) => true;
+        }
+    }
+}
