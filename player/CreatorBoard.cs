@@ -144,6 +144,7 @@ namespace UnityPlayer
             spielfeld.PuckPrefab = Prefab("Puck#Puck[Puck B]{Container[IconScaler]{PuckSprite[S],RingSprite[S],PuckSchatten[S],Select[S C]},"
                 + "Delete#Delete[S B]{Tex[M]},BewegungsPfade}");
             spielfeld.PuckPrefab.GetComponent<Puck>().NotationsLiniePrefab = linie;
+            spielfeld.PuckPrefab.GetComponent<BoxCollider>().size = new Vector3(0.6f, 0.2f, 0.6f); //flach: am Stock wird der Spieler zuerst getroffen
             spielfeld.ConePrefab = Prefab(Objekt("Cone", false));
             spielfeld.TirePrefab = Prefab(Objekt("Tire", false));
             spielfeld.TireCartPrefab = Prefab(Objekt("TireCart", false));

@@ -6,7 +6,8 @@ namespace GALLANIX
 {
     /// <summary>
     /// Runs actions on the main thread in a later frame, once their delay (milliseconds) has passed.
-    /// Callable from any thread; the scheduler object is created with the first task.
+    /// Callable from any thread; the scheduler object is created with the first task. A task that fails leaves the
+    /// other due tasks for the next frame.
     /// </summary>
     public class MainThreadTaskScheduler : MonoBehaviour
     {
@@ -32,15 +33,20 @@ namespace GALLANIX
 
         private void Update()
         {
-            List<Action> dueTasks;
-            lock (_tasks)
+            var now = DateTime.UtcNow;
+            while (true)
             {
-                var now = DateTime.UtcNow;
-                dueTasks = _tasks.FindAll(x => x.Key <= now).ConvertAll(x => x.Value);
-                _tasks.RemoveAll(x => x.Key <= now);
-            }
-            foreach (var task in dueTasks)
-            {
+                Action task;
+                lock (_tasks)
+                {
+                    var index = _tasks.FindIndex(x => x.Key <= now);
+                    if (index < 0)
+                    {
+                        return;
+                    }
+                    task = _tasks[index].Value;
+                    _tasks.RemoveAt(index);
+                }
                 task();
             }
         }

@@ -30,6 +30,7 @@ namespace TELTALIA.Tests
             Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "teltalia-board-tests");
             _control = UnityPlayer.CreatorBoard.Build(false).GetComponent<CreatorControl>();
             frame();
+            _control.UpdateTranslation(new Localizator("Localization/KeyTranslations", "Localization/TextTranslations", "****"));
             _cam = Singleton<TaktikKamera>.Instance.GetComponent<Camera>();
             _gui = Singleton<ObjectCreatorGUI>.Instance;
         }
@@ -65,7 +66,6 @@ namespace TELTALIA.Tests
 
         protected void edit(Spielfeld_DataModel model)
         {
-            _control.UpdateTranslation(new Localizator("Localization/KeyTranslations", "Localization/TextTranslations", "****"));
             _control.EditExistingScene(model, s => { }, null);
             frame();
         }

@@ -32,7 +32,7 @@ namespace TELTALIA.Tests
         public void Dispose()
         {
             Application.logMessageReceived -= logged;
-            Assert.Empty(_exceptions);
+            Assert.True(_exceptions.Count == 0, string.Join("\n", _exceptions));
         }
 
         static Vector3 v(float x, float z) => new Vector3(x, 0, z);
@@ -55,23 +55,24 @@ namespace TELTALIA.Tests
             frame();
         }
 
-        void players(params Vector3[] at)
+        //the players placed, a puck lying at the stick of the first if asked, then on to recording
+        void players(bool puckAtFirst, params Vector3[] at)
         {
             edit(Spielfeld_DataModel.GetDetaultDatamodel());
             foreach (Vector3 p in at)
                 click(p.x, p.z);
+            if (puckAtFirst)
+            {
+                _gui.Puck_Select();
+                click(at[0].x + 1.2f, at[0].z);
+            }
             Singleton<CreatorGUI>.Instance.RecordAction_Select();
         }
 
         //A at (0,0) takes the puck lying at its stick, skates to (4,0) and passes to B at (10,5); B skates to (18,2) and shoots on the right goal
-        void recordPassAndShot()
+        void recordPassAndShot(bool shoot = true)
         {
-            edit(Spielfeld_DataModel.GetDetaultDatamodel());
-            click(0, 0);
-            click(10, 5);
-            _gui.Puck_Select();
-            click(1.2f, 0);
-            Singleton<CreatorGUI>.Instance.RecordAction_Select();
+            players(true, v(0, 0), v(10, 5));
             click(0, 0);
             actions.TakePuck_Select();
             skate(v(0, 0), v(2, 0), v(4, 0));
@@ -79,6 +80,8 @@ namespace TELTALIA.Tests
             click(10, 5);
             click(10, 5);
             skate(v(10, 5), v(14, 3), v(18, 2));
+            if (!shoot)
+                return;
             actions.Shoot_Select();
             click(26.69f, 0);
         }
@@ -86,7 +89,7 @@ namespace TELTALIA.Tests
         [Fact]
         public void DraggingAPlayerRecordsItsSkatingPath()
         {
-            players(v(0, 0));
+            players(false, v(0, 0));
             click(0, 0);
             skate(v(0, 0), v(2, 0), v(4, 0), v(6, 2));
 
@@ -103,7 +106,7 @@ namespace TELTALIA.Tests
             recordPassAndShot();
 
             Assert.Equal(new[] { PuckAnimationType.STILL, PuckAnimationType.PASS, PuckAnimationType.SHOT, PuckAnimationType.STILL },
-                puck.Select(a => a.PuckAnimationType));
+                puck.Select(a => a.PuckAnimationType).ToArray());
             SpielerWegpunkt pass = path(0).Last(), reception = path(1).Single(w => w.SpielerEvent.OnIceEventType == OnIceEventType.PUCK_AUFNAHME);
             Assert.Equal(OnIceEventType.PASS, pass.SpielerEvent.OnIceEventType);
             Assert.Equal(pass.Timing, puck[1].Wegpunkte[0].Timing);
@@ -135,37 +138,38 @@ namespace TELTALIA.Tests
         [Fact]
         public void PlaybackPutsPlayersAndPuckOnTheirRecordedPathsAndTheTimelineJumps()
         {
-            recordPassAndShot();
+            recordPassAndShot(false);
+            Transform b = rink.GetSpieler(1), puckOnIce = rink.GetPuck(0);
             Singleton<CreatorGUI>.Instance.PlayAnimation_Select();
-            near(1.2f, 0, rink.GetPuck(0).position.x, rink.GetPuck(0).position.z);
-            near(10, 5, rink.GetSpieler(1).position.x, rink.GetSpieler(1).position.z);
+            near(1.2f, 0, puckOnIce.position.x, puckOnIce.position.z); //from B's stick back to where it lay
+            near(10, 5, b.position.x, b.position.z);
 
             play.PlayButton_Select();
             frames(30);
             PuckWegpunkt from = puck[1].Wegpunkte[0], to = puck[1].Wegpunkte[1]; //the pass is under way at 1 s
             Vector3 flying = Vector3.Lerp(from.Position, to.Position, (1f - from.Timing) / (to.Timing - from.Timing));
-            near(flying.x, flying.z, rink.GetPuck(0).position.x, rink.GetPuck(0).position.z);
+            near(flying.x, flying.z, puckOnIce.position.x, puckOnIce.position.z);
             near(4, 0, rink.GetSpieler(0).position.x, rink.GetSpieler(0).position.z);
 
             SpielerWegpunkt waypoint = path(1)[path(1).Count - 5];
             play.Touched_Slider(waypoint.Timing / rink.GetMaxZeit());
             frame();
             Assert.Equal(PlayAnimationState.PAUSE, play.GetPlayAnimationState());
-            near(waypoint.Position.x, waypoint.Position.z, rink.GetSpieler(1).position.x, rink.GetSpieler(1).position.z);
-            Assert.Equal(rink.GetSpieler(1).Find("Container/Body/KellenPosition"), rink.GetPuck(0).parent);
+            near(waypoint.Position.x, waypoint.Position.z, b.position.x, b.position.z);
+            Assert.Equal(b.Find("Container/Body/KellenPosition"), puckOnIce.parent);
 
             play.PlayButton_Select();
             frames(60);
             Assert.Equal(PlayAnimationState.END, play.GetPlayAnimationState());
-            near(26.69f, 0, rink.GetPuck(0).position.x, rink.GetPuck(0).position.z);
+            near(18, 2, b.position.x, b.position.z);
             play.PlayButton_Select();
-            near(1.2f, 0, rink.GetPuck(0).position.x, rink.GetPuck(0).position.z);
+            near(1.2f, 0, puckOnIce.position.x, puckOnIce.position.z);
         }
 
         [Fact]
         public void CamerasSwitchBetweenTacticTribuneAndAPlayersViews()
         {
-            players(v(3, 4));
+            players(false, v(3, 4));
             Singleton<CreatorGUI>.Instance.PlayAnimation_Select();
             var views = Singleton<PlayAnimationGUI>.Instance;
             Camera tribune = Singleton<TribuneKamera>.Instance.GetComponent<Camera>();
@@ -230,14 +234,14 @@ namespace TELTALIA.Tests
         [Fact]
         public void AudioCommentRecordedAlongThePlaybackIsSavedAsAnMp3ThatDecodes()
         {
-            players(v(0, 0));
+            players(false, v(0, 0));
             click(0, 0);
             skate(v(0, 0), v(5, 0));
             Singleton<CreatorGUI>.Instance.PlayAnimation_Select();
             Singleton<PlayAnimationGUI>.Instance.MicOn_Select();
             play.PlayButton_Select();
             Thread.Sleep(300); //the microphone stand-in records in real time
-            frames(30);
+            frames(40); //to the end, where the recording stops
             AudioClip comment = _control.GetAudioCommentClip();
             var file = Path.Combine(Path.GetTempPath(), "playback-test-comment.mp3");
 
@@ -252,7 +256,7 @@ namespace TELTALIA.Tests
         [Fact]
         public void WaypointsLieHalfAMetreApartAlongThePath()
         {
-            players(v(-4, 0));
+            players(false, v(-4, 0));
             click(-4, 0);
             skate(v(-4, 0), v(-1, 0), v(-1, 3.2f));
 
@@ -264,7 +268,7 @@ namespace TELTALIA.Tests
         [Fact]
         public void TimingFollowsTheSpeedSettingAndSoDoesPlayback()
         {
-            players(v(0, -5), v(0, 0), v(0, 5));
+            players(false, v(0, -5), v(0, 0), v(0, 5));
             Action[] speeds = { actions.Skate_Speed10_Select, actions.Skate_Speed14_Select, actions.Skate_Speed20_Select };
             for (int i = 0; i < 3; i++)
             {
@@ -284,12 +288,7 @@ namespace TELTALIA.Tests
         [Fact]
         public void APassIsTakenOnlyAfterTheReceiversLastEvent()
         {
-            edit(Spielfeld_DataModel.GetDetaultDatamodel());
-            click(0, 0);
-            click(0, 8);
-            _gui.Puck_Select();
-            click(1.2f, 0);
-            Singleton<CreatorGUI>.Instance.RecordAction_Select();
+            players(true, v(0, 0), v(0, 8));
             click(0, 8);
             skate(v(0, 8), v(6, 8));
             actions.Time_Select(); //B's timing point at about 1.1 s

@@ -163,7 +163,7 @@ namespace TELTALIA.Tests
             coach.LogIn();
             var archivePath = coach.ExportPackage(coach.CreatePackage("Warm up", "Skating", "Passing"));
 
-            coach.Get<IShareService>().ImportScenesFromSharedPackage(archivePath);
+            ((ShareService)coach.Get<IShareService>()).ImportScenesFromSharedPackage(archivePath);
 
             var imported = coach.Get<ISceneRepository>().GetAll().Where(x => x.Flags == SceneFlags.Imported).ToList();
             Assert.Equal(new[] { "Passing", "Skating" }, imported.Select(x => x.Name).OrderBy(x => x));
@@ -226,11 +226,11 @@ namespace TELTALIA.Tests
                 Email = email;
                 Application.persistentDataPath = Path.Combine(folder, email);
                 App = new TELTALIAApplication("1.0.0", 1, false);
-                Directory.CreateDirectory(App.TemporaryFolderPath);
                 _container.Bind<IHCVApplication>().FromInstance(App);
-                _container.Bind<IUSerSettings>().FromInstance(new UserSettings(App));
-                _container.Bind<GALLANIX.Logging.ILogger>().FromInstance(new UnityLogger());
+                _container.Bind<IUSerSettings>().FromInstance(new XMLUserSettings(App));
+                _container.Bind<GALLANIX.Logging.ILogger>().To<UnityLogger>().AsSingle();
                 new DataAccessBindingInstaller { Container = _container }.InstallBindings();
+                new ApplicationFilesSetup(Get<GALLANIX.Logging.ILogger>(), App).Setup();
             }
 
             public string Email { get; }
@@ -285,7 +285,7 @@ namespace TELTALIA.Tests
                 var inPackage = new List<SceneInPackage>();
                 foreach (var drill in drills)
                 {
-                    var scene = new SceneInPackage { Id = Guid.NewGuid(), Name = drill, Description = "", Keypoints = "", Type = SceneType.Animation, Flags = SceneFlags.MyFiles, Minutes = 10, Order = inPackage.Count + 1 };
+                    var scene = new SceneInPackage { Id = Guid.NewGuid(), Name = drill, Description = "", Keypoints = "", Type = SceneType.Animation, Flags = SceneFlags.MyFiles, Minutes = 10, PackageId = package.Id };
                     scenes.Add(scene);
                     var file = Path.Combine(App.TemporaryFolderPath, drill + ".xml");
                     File.WriteAllText(file, "<Spielfeld_DataModel />");

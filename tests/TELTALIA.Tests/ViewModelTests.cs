@@ -67,6 +67,7 @@ namespace TELTALIA.Tests
 
         public void Dispose()
         {
+            Frames(40);
             Resolve<IDataAccessSetup>().CloseDatabase();
             Runner.Clear();
             foreach (var setting in new[] { "TELTALIA_SERVER_URL", "TELTALIA_BLOB_URL", "TELTALIA_AZURE_KEY" })
@@ -182,7 +183,6 @@ namespace TELTALIA.Tests
 
             var browser = Open<FileBrowserViewModel>(true);
             Frames(40);
-            Assert.Equal(-1, Resolve<ISceneRepository>().GetAll().Count() * 1000 + Resolve<ISceneRepository>().GetFiltered(new SceneFilter(), Settings.UserId).Count() * 10 + browser.Scenes.Count);
             Assert.Equal(new[] { "Backcheck", "Breakout" }, browser.Scenes.Select(x => x.Name));
             browser.ListSorting = FileBrowserViewModel.SceneSorting.NameDescending;
             browser.SearchPattern = "B";

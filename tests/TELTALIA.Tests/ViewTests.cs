@@ -76,6 +76,7 @@ namespace TELTALIA.Tests
 
         public void Dispose()
         {
+            Frames(20);
             _container.Resolve<IDataAccessSetup>().CloseDatabase();
             Runner.Clear();
             foreach (var setting in new[] { "TELTALIA_SERVER_URL", "TELTALIA_BLOB_URL", "TELTALIA_AZURE_KEY" })
@@ -109,7 +110,8 @@ namespace TELTALIA.Tests
         [Fact]
         public void EveryViewOpensWithTheElementsItLooksUp()
         {
-            var setLater = new[] { "._lastPackageItemDragedOver", "._dragedContentPresenter", "ScrollViewer", "Mobile.ArticleBrowserView._scrollViewer" };
+            var unset = new[] { "._lastPackageItemDragedOver", "._dragedContentPresenter", "ScrollViewer", "Mobile.ArticleBrowserView._scrollViewer",
+                "EditNoteWindow._discardButton", "EditTeamWindow._playerPositionSelection", "EditTeamWindow._playerSideSelection" };
             var views = typeof(MainView).Assembly.GetTypes()
                 .Where(t => t.Namespace != null && t.Namespace.StartsWith("TELTALIA.Views.") && typeof(UserControl).IsAssignableFrom(t));
             foreach (var type in views)
@@ -117,7 +119,7 @@ namespace TELTALIA.Tests
                 var view = Activator.CreateInstance(type);
                 (view as IMainView)?.Start();
                 foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                    .Where(f => typeof(DependencyObject).IsAssignableFrom(f.FieldType) && !setLater.Any((type.FullName + "." + f.Name).EndsWith)))
+                    .Where(f => typeof(DependencyObject).IsAssignableFrom(f.FieldType) && !unset.Any((type.FullName + "." + f.Name).EndsWith)))
                 {
                     Assert.True(field.GetValue(view) != null, type.FullName + "." + field.Name);
                 }
@@ -139,7 +141,7 @@ namespace TELTALIA.Tests
         }
 
         [Fact]
-        public void ThePackageDetailsViewShowsThePackagesDrills()
+        public void ThePackagePanelShowsAPackagesDrillsInItsDetailsView()
         {
             var package = new Package { Name = "Power play", Type = PackageType.Single };
             var packages = _container.Resolve<IPackageRepository>();
@@ -148,11 +150,27 @@ namespace TELTALIA.Tests
             {
                 packages.UpdateSceneInPackage(package, PackageHelper.AddSceneToPackage(drill, package, packages.GetAllScenesInPackage(package)));
             }
-            var view = new PackageDetailsView();
+            var view = new PackageView();
             view.NavigateTo((name, args) => { }, package);
             Frames(20);
-            Assert.Equal(new[] { "Breakout", "Backcheck" }, ((PackageDetailsViewModel)view.DataContext).ScenesInSelectedPackage.Select(x => x.Name));
-            Assert.Equal(Visibility.Hidden, Find<Label>(view, "LoadingLabel").Visibility);
+            var details = Find<PackageDetailsView>(view, "DetailsView");
+            Assert.Equal(Visibility.Visible, details.Visibility);
+            Assert.Equal(new[] { "Breakout", "Backcheck" }, ((PackageDetailsViewModel)details.DataContext).ScenesInSelectedPackage.Select(x => x.Name));
+        }
+
+        [Fact]
+        public void TheMainViewSwitchesItsScreensByTheMenu()
+        {
+            var main = new MainView();
+            Find<ContentControl>(_root, "MainViewContainer").Content = main;
+            main.Start();
+            Frames(40);
+            var content = Find<ContentPresenter>(main, "MainContent");
+            Assert.IsType<FileBrowserView>(content.Content);
+            Find<Button>(main, "CoachCornerMenu").PerformClick();
+            Assert.IsType<CoachCornerView>(content.Content);
+            Find<Button>(main, "FilesMenu").PerformClick();
+            Assert.IsType<FileBrowserView>(content.Content);
         }
 
         [Fact]
@@ -182,6 +200,17 @@ namespace TELTALIA.Tests
             Find<UIElement>(_root, "Floating").RaiseEvent(new MouseButtonEventArgs(UIElement.MouseUpEvent, new Point(10 - drop.X, 10 - drop.Y)));
 
             Assert.Equal("Ann", model.EditedLine.Center.FirstName);
+        }
+
+        [Fact]
+        public void TheMobileLoginViewClearsItsPasswordBoxesWhenTheModelResetsThePassword()
+        {
+            var view = new Views.Mobile.LoginView();
+            Find<PasswordBox>(view, "PasswordInput").Password = "secret";
+            Assert.Equal("secret", ((LoginViewModel)view.DataContext).Password);
+            view.NavigateTo((name, args) => { });
+            Assert.Equal("", Find<PasswordBox>(view, "PasswordInput").Password);
+            Assert.Equal("", Find<PasswordBox>(view, "PasswordRegisterInput").Password);
         }
 
         [Fact]

@@ -26,6 +26,7 @@ namespace TELTALIA.Models
         public Package()
         {
             ScenesInPackage = new List<SceneInPackage>();
+            Type = PackageType.Single;
         }
     }
 }

@@ -306,9 +306,9 @@ namespace TELTALIA.Views.Coach
 
                     _visibility = PackageViewVisibility.Details;
 
-                    _showPackageDetailsAnimation.Begin();
-
                     _detailsArguments = args;
+
+                    _showPackageDetailsAnimation.Begin();
                 }
 
                 if (viewName.Equals("ArticleBrowser") == true)

@@ -105,6 +105,7 @@ namespace TELTALIA.Views.Coach
         public void NavigateFrom(Action navigationEnded)
         {
             _navigationEnded = navigationEnded;
+            _hideAnimation.Completed += onAnimationCompleted;
 
             _currentView.RequestNavigateFrom(() =>
             {
@@ -120,8 +121,6 @@ namespace TELTALIA.Views.Coach
                     });                   
                 });                
             });
-            
-            _hideAnimation.Completed += onAnimationCompleted;
         }
 
 
