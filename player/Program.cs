@@ -76,7 +76,7 @@ namespace UnityPlayer
                     Frames(int.Parse(name));
                     return null;
                 case "click":
-                    if (root.Visibility != Visibility.Visible) //der Creator ist offen: seine Knoepfe rufen ihre Methode der GUI
+                    if (root.Visibility != Visibility.Visible) //the creator covers the views: its buttons call their handler on the GUI
                     {
                         UnityEngine.MonoBehaviour gui = Singleton<CreatorGUI>.Instance.GetComponents<UnityEngine.MonoBehaviour>().First(c => c.GetType().GetMethod(name) != null);
                         gui.GetType().GetMethod(name).Invoke(gui, null);
@@ -92,7 +92,7 @@ namespace UnityPlayer
                         ((TextBox)box).Text = text ?? "";
                     return null;
             }
-            string[] path = name.Split('.'); //ein Pfad wie in einer Bindung: Scene.Name
+            string[] path = name.Split('.'); //a path as in a binding: Scene.Name
             object context = Elements(root).Select(e => e.DataContext).LastOrDefault(c => c?.GetType().GetProperty(path[0]) != null)
                 ?? throw new ArgumentException("nothing shown has " + path[0]);
             foreach (string part in path.Take(path.Length - 1))

@@ -107,7 +107,7 @@ namespace UnityEngine
                         if (channels == 2)
                             samples.Add(right[i] / 32768f);
                     }
-                    if (n > 0)
+                    if (n > 0 || len > 0)
                     {
                         len = 0;
                         continue;

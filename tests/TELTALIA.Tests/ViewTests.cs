@@ -5,7 +5,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
-using GALLANIX.Localization;
 using Noesis;
 using TELTALIA.DataAccess;
 using TELTALIA.Helpers;
@@ -30,7 +29,7 @@ namespace TELTALIA.Tests
         private const string Email = "coach@club.example";
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "teltalia-views-" + Guid.NewGuid().ToString("N"));
         private readonly AppServer _server = new AppServer();
-        private readonly DiContainer _container = new DiContainer();
+        private readonly DiContainer _container;
         private readonly FrameworkElement _root;
 
         public ViewTests()
@@ -46,24 +45,10 @@ namespace TELTALIA.Tests
             Environment.SetEnvironmentVariable("TELTALIA_BLOB_URL", "http://127.0.0.1:" + port + "/blob");
             Environment.SetEnvironmentVariable("TELTALIA_AZURE_KEY", "a2V5");
 
-            UnityPlayer.CreatorBoard.Build(false);
-            var gui = new GameObject("GUI");
-            var data = gui.AddComponent<DataAccessBindingInstaller>();
-            data.Container = _container;
-            data.InstallBindings();
-            _container.Bind<IHCVApplication>().FromInstance(new TELTALIAApplication("1.0", 1, false));
-            _container.Bind<IUSerSettings>().To<XMLUserSettings>().AsSingle();
-            _container.Bind<GALLANIX.Logging.ILogger>().To<UnityLogger>().AsSingle();
-            _container.Instantiate<ApplicationFilesSetup>().Setup();
-            var view = gui.AddComponent<NoesisView>();
-            view.XamlPath = "Assets/Manager/Views/Root.xaml";
-            var ui = gui.AddComponent<UIBindingInstaller>();
-            ui.Container = _container;
-            ui.InstallBindings();
-            gui.AddComponent<DragDropManager>();
-            ServiceLocator.Instance.Container = _container;
-            _root = view.Content;
+            _root = UnityPlayer.MainScene.Build(false).Content;
+            Directory.CreateDirectory(UnityLogger.GetLogDirectoryPath()); // fixed on the logger's first use, maybe by an earlier test
             Runner.Frame(0.02f);
+            _container = ServiceLocator.Instance.Container;
 
             var password = SecurityHelper.EncryptPasswordAsString("secret");
             var settings = _container.Resolve<IUSerSettings>();
@@ -76,9 +61,13 @@ namespace TELTALIA.Tests
 
         public void Dispose()
         {
-            Frames(20);
+            for (int i = 0; i < 5; i++)
+            {
+                Frames(10);
+            }
             _container.Resolve<IDataAccessSetup>().CloseDatabase();
             Runner.Clear();
+            UnityLogger.GlobalLogLevel = GALLANIX.Logging.LogLevel.None;
             foreach (var setting in new[] { "TELTALIA_SERVER_URL", "TELTALIA_BLOB_URL", "TELTALIA_AZURE_KEY" })
             {
                 Environment.SetEnvironmentVariable(setting, null);
