@@ -122,10 +122,13 @@ namespace TELTALIA.Tests
             AddDrill("Backcheck");
             var view = new FileBrowserView();
             view.NavigateTo((name, args) => { }, true);
+            var model = (FileBrowserViewModel)view.DataContext;
+            model.ListSorting = FileBrowserViewModel.SceneSorting.NameDescending;
             Frames(40);
+            Assert.Equal(new[] { "Breakout", "Backcheck" }, model.Scenes.Select(x => x.Name));
             Find<Button>(view, "NameHeader").PerformClick();
             Frames(40);
-            Assert.Equal(new[] { "Backcheck", "Breakout" }, ((FileBrowserViewModel)view.DataContext).Scenes.Select(x => x.Name));
+            Assert.Equal(new[] { "Backcheck", "Breakout" }, model.Scenes.Select(x => x.Name));
             Assert.Equal(FontWeight.Bold, Find<TextBlock>(view, "NameHeaderText").FontWeight);
         }
 
@@ -179,7 +182,7 @@ namespace TELTALIA.Tests
             var model = (LineupsViewModel)view.DataContext;
             model.EditLineCommand.Execute(model.Lines.First());
             var list = Find<ListBox>(view, "PlayerList");
-            list.ItemsSource = model.Players;
+            list.ItemsSource = model.Players; // what the XAML's binding would do
             list.SelectedIndex = 0;
 
             list.RaiseEvent(new MouseEventArgs(UIElement.MouseMoveEvent, new Point(10, 10)) { LeftButton = MouseButtonState.Pressed });
@@ -215,7 +218,7 @@ namespace TELTALIA.Tests
             email.RaiseEvent(new KeyEventArgs(UIElement.KeyDownEvent, Key.Enter));
             Find<Button>(window, "NextButton").PerformClick();
             var send = Find<Button>(window, "SendButton");
-            send.Command = model.SendCommand;
+            send.Command = model.SendCommand; // what the XAML's binding would do
             send.PerformClick();
             Frames(150);
 
