@@ -1,4 +1,3 @@
-using Noesis;
 using TELTALIA;
 using UnityEngine;
 using UnityEngine.PlayerLoop;

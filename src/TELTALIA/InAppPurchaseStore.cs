@@ -57,11 +57,6 @@ namespace TELTALIA
             _controller = controller;
         }
 
-        public void OnInitializeFailed(InitializationFailureReason error)
-        {
-            Debug.LogWarning("In-app store not available: " + error);
-        }
-
         // Paid in the store: the server verifies the receipt, then the purchase is confirmed to the store.
         public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e)
         {

@@ -45,8 +45,6 @@ namespace Noesis
         public ScrollViewer ScrollOwner => VisualTreeHelper.Ancestors(this).OfType<ScrollViewer>().FirstOrDefault();
     }
 
-    public class WrapPanel : Panel { }
-
     public class Canvas : Panel
     {
         public static readonly DependencyProperty LeftProperty = DependencyProperty.RegisterAttached("Left", typeof(float), typeof(Canvas), new PropertyMetadata(float.NaN));
@@ -57,20 +55,12 @@ namespace Noesis
         public static void SetTop(UIElement element, float length) => element.SetValue(TopProperty, length);
     }
 
-    public class ColumnDefinition : DependencyObject { }
-    public class RowDefinition : DependencyObject { }
-
     public class Grid : Panel
     {
         public static readonly DependencyProperty ColumnProperty = DependencyProperty.RegisterAttached("Column", typeof(int), typeof(Grid));
         public static readonly DependencyProperty ColumnSpanProperty = DependencyProperty.RegisterAttached("ColumnSpan", typeof(int), typeof(Grid), new PropertyMetadata(1));
 
-        public List<ColumnDefinition> ColumnDefinitions { get; } = new List<ColumnDefinition>();
-        public List<RowDefinition> RowDefinitions { get; } = new List<RowDefinition>();
-
-        public static int GetColumn(UIElement element) => (int)element.GetValue(ColumnProperty);
         public static void SetColumn(UIElement element, int value) => element.SetValue(ColumnProperty, value);
-        public static int GetColumnSpan(UIElement element) => (int)element.GetValue(ColumnSpanProperty);
         public static void SetColumnSpan(UIElement element, int value) => element.SetValue(ColumnSpanProperty, value);
     }
 
@@ -104,16 +94,8 @@ namespace Noesis
         private FrameworkElement _templateRoot;
 
         public static readonly DependencyProperty TemplateProperty = DependencyProperty.Register("Template", typeof(ControlTemplate), typeof(Control));
-        public static readonly DependencyProperty BackgroundProperty = DependencyProperty.Register("Background", typeof(Brush), typeof(Control));
-        public static readonly DependencyProperty BorderBrushProperty = DependencyProperty.Register("BorderBrush", typeof(Brush), typeof(Control));
-        public static readonly DependencyProperty ForegroundProperty = DependencyProperty.Register("Foreground", typeof(Brush), typeof(Control));
-        public static readonly DependencyProperty FontWeightProperty = DependencyProperty.Register("FontWeight", typeof(FontWeight), typeof(Control), new PropertyMetadata(FontWeight.Normal));
 
         public ControlTemplate Template { get => (ControlTemplate)GetValue(TemplateProperty); set => SetValue(TemplateProperty, value); }
-        public Brush Background { get => (Brush)GetValue(BackgroundProperty); set => SetValue(BackgroundProperty, value); }
-        public Brush BorderBrush { get => (Brush)GetValue(BorderBrushProperty); set => SetValue(BorderBrushProperty, value); }
-        public Brush Foreground { get => (Brush)GetValue(ForegroundProperty); set => SetValue(ForegroundProperty, value); }
-        public FontWeight FontWeight { get => (FontWeight)GetValue(FontWeightProperty); set => SetValue(FontWeightProperty, value); }
 
         /// <summary>Builds the Template's element tree (once) as this control's first child.</summary>
         public bool ApplyTemplate()
@@ -182,13 +164,7 @@ namespace Noesis
 
     public class UserControl : ContentControl { }
 
-    public class HeaderedContentControl : ContentControl
-    {
-        public static readonly DependencyProperty HeaderProperty = DependencyProperty.Register("Header", typeof(object), typeof(HeaderedContentControl));
-        public object Header { get => GetValue(HeaderProperty); set => SetValue(HeaderProperty, value); }
-    }
-
-    public class Expander : HeaderedContentControl
+    public class Expander : ContentControl
     {
         public static readonly DependencyProperty IsExpandedProperty = DependencyProperty.Register("IsExpanded", typeof(bool), typeof(Expander), new PropertyMetadata(false, IsExpandedChanged));
         public static readonly RoutedEvent ExpandedEvent = Bubble("Expanded");
@@ -222,7 +198,7 @@ namespace Noesis
             if (horizontal == HorizontalOffset && vertical == VerticalOffset) return;
             HorizontalOffset = horizontal;
             VerticalOffset = vertical;
-            RaiseEvent(new ScrollChangedEventArgs(ScrollChangedEvent) { HorizontalOffset = horizontal, VerticalOffset = vertical });
+            RaiseEvent(new ScrollChangedEventArgs(ScrollChangedEvent) { VerticalOffset = vertical });
         }
     }
 
@@ -313,12 +289,7 @@ namespace Noesis
         public FontWeight FontWeight { get => (FontWeight)GetValue(FontWeightProperty); set => SetValue(FontWeightProperty, value); }
     }
 
-    [ContentProperty("Text")]
-    public class Run : Inline
-    {
-        public static readonly DependencyProperty TextProperty = DependencyProperty.Register("Text", typeof(string), typeof(Run), new PropertyMetadata(""));
-        public string Text { get => (string)GetValue(TextProperty); set => SetValue(TextProperty, value); }
-    }
+    public class Run : Inline { }
 
     [ContentProperty("Inlines")]
     public class TextBlock : FrameworkElement

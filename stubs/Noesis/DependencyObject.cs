@@ -1,5 +1,5 @@
 // Stand-in for NoesisGUI (the UI library is not available here): dependency objects and properties.
-// Values are stored per object; changed callbacks fire on SetValue/ClearValue when the value changes.
+// Values are stored per object; changed callbacks fire on SetValue when the value changes.
 using System;
 using System.Collections.Generic;
 
@@ -10,8 +10,7 @@ namespace Noesis
     [Flags]
     public enum FrameworkPropertyMetadataOptions
     {
-        None = 0, AffectsMeasure = 1, AffectsArrange = 2, AffectsParentMeasure = 4, AffectsParentArrange = 8,
-        AffectsRender = 16, Inherits = 32, BindsTwoWayByDefault = 256
+        Inherits = 32, BindsTwoWayByDefault = 256
     }
 
     public class PropertyMetadata
@@ -28,7 +27,6 @@ namespace Noesis
 
     public class FrameworkPropertyMetadata : PropertyMetadata
     {
-        public FrameworkPropertyMetadata() { }
         public FrameworkPropertyMetadata(object defaultValue) : base(defaultValue) { }
         public FrameworkPropertyMetadata(PropertyChangedCallback propertyChangedCallback) : base(propertyChangedCallback) { }
         public FrameworkPropertyMetadata(object defaultValue, PropertyChangedCallback propertyChangedCallback) : base(defaultValue, propertyChangedCallback) { }
@@ -46,11 +44,10 @@ namespace Noesis
         private readonly Dictionary<Type, PropertyMetadata> _overrides = new Dictionary<Type, PropertyMetadata>();
         private readonly PropertyMetadata _metadata;
 
-        private DependencyProperty(string name, Type propertyType, Type ownerType, PropertyMetadata metadata)
+        private DependencyProperty(string name, Type propertyType, PropertyMetadata metadata)
         {
             Name = name;
             PropertyType = propertyType;
-            OwnerType = ownerType;
             _metadata = metadata ?? new PropertyMetadata();
             if (!_metadata.HasDefault && propertyType.IsValueType)
             {
@@ -60,12 +57,11 @@ namespace Noesis
 
         public string Name { get; }
         public Type PropertyType { get; }
-        public Type OwnerType { get; }
         internal bool Inherits => (_metadata as FrameworkPropertyMetadata)?.Inherits == true;
 
         public static DependencyProperty Register(string name, Type propertyType, Type ownerType) => Register(name, propertyType, ownerType, null);
         public static DependencyProperty Register(string name, Type propertyType, Type ownerType, PropertyMetadata typeMetadata)
-            => new DependencyProperty(name, propertyType, ownerType, typeMetadata);
+            => new DependencyProperty(name, propertyType, typeMetadata);
         public static DependencyProperty RegisterAttached(string name, Type propertyType, Type ownerType) => Register(name, propertyType, ownerType, null);
         public static DependencyProperty RegisterAttached(string name, Type propertyType, Type ownerType, PropertyMetadata defaultMetadata)
             => Register(name, propertyType, ownerType, defaultMetadata);
@@ -120,15 +116,6 @@ namespace Noesis
             if (_values == null) _values = new Dictionary<DependencyProperty, object>();
             _values[dp] = value;
             if (!Equals(oldValue, value)) OnPropertyChanged(new DependencyPropertyChangedEventArgs(dp, oldValue, value));
-        }
-
-        public void ClearValue(DependencyProperty dp)
-        {
-            if (_values == null || !_values.ContainsKey(dp)) return;
-            var oldValue = GetValue(dp);
-            _values.Remove(dp);
-            var newValue = GetValue(dp);
-            if (!Equals(oldValue, newValue)) OnPropertyChanged(new DependencyPropertyChangedEventArgs(dp, oldValue, newValue));
         }
 
         protected virtual void OnPropertyChanged(DependencyPropertyChangedEventArgs e)

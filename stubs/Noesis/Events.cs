@@ -1,8 +1,6 @@
 // Stand-in for NoesisGUI (the UI library is not available here): routed events and their arguments.
 // Events are plain CLR events stored per element; RaiseEvent routes them (bubble/tunnel/direct) over the element tree.
-using System;
 using System.Collections;
-using System.Collections.Generic;
 
 namespace Noesis
 {
@@ -44,7 +42,7 @@ namespace Noesis
 
     public enum MouseButtonState { Released, Pressed }
 
-    public enum Key { None, Back, Tab, Enter, Escape, Space, PageUp, PageDown, End, Home, Left, Up, Right, Down, Delete }
+    public enum Key { Enter }
 
     /// <summary>Mouse input at a position in root (screen) coordinates; GetPosition translates it by the element's offsets.</summary>
     public class MouseEventArgs : RoutedEventArgs
@@ -70,14 +68,9 @@ namespace Noesis
     /// <summary>Touch input at a position in root (screen) coordinates; GetTouchPoint translates it by the element's offsets.</summary>
     public class TouchEventArgs : RoutedEventArgs
     {
-        public TouchEventArgs(RoutedEvent routedEvent, Point position, ulong touchDevice = 0) : base(routedEvent)
-        {
-            Position = position;
-            TouchDevice = touchDevice;
-        }
+        public TouchEventArgs(RoutedEvent routedEvent, Point position) : base(routedEvent) { Position = position; }
 
         public Point Position { get; set; }
-        public ulong TouchDevice { get; set; }
         public Point GetTouchPoint(UIElement relativeTo) => relativeTo == null ? Position : relativeTo.PointFromScreen(Position);
     }
 
@@ -94,20 +87,14 @@ namespace Noesis
 
     public class SizeChangedEventArgs : RoutedEventArgs
     {
-        public SizeChangedEventArgs(RoutedEvent routedEvent, Size previousSize, Size newSize) : base(routedEvent)
-        {
-            PreviousSize = previousSize;
-            NewSize = newSize;
-        }
+        public SizeChangedEventArgs(RoutedEvent routedEvent, Size newSize) : base(routedEvent) { NewSize = newSize; }
 
-        public Size PreviousSize { get; }
         public Size NewSize { get; }
     }
 
     public class ScrollChangedEventArgs : RoutedEventArgs
     {
         public ScrollChangedEventArgs(RoutedEvent routedEvent) : base(routedEvent) { }
-        public float HorizontalOffset { get; set; }
         public float VerticalOffset { get; set; }
     }
 
@@ -125,13 +112,8 @@ namespace Noesis
 
     public class RoutedPropertyChangedEventArgs<T> : RoutedEventArgs
     {
-        public RoutedPropertyChangedEventArgs(T oldValue, T newValue, RoutedEvent routedEvent) : base(routedEvent)
-        {
-            OldValue = oldValue;
-            NewValue = newValue;
-        }
+        public RoutedPropertyChangedEventArgs(T newValue, RoutedEvent routedEvent) : base(routedEvent) { NewValue = newValue; }
 
-        public T OldValue { get; }
         public T NewValue { get; }
     }
 

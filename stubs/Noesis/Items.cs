@@ -219,7 +219,7 @@ namespace Noesis
             if (SelectedContainer != null && SelectedContainer != container) SelectedContainer.SelectedFlag = false;
             SelectedContainer = container;
             _selectedItem = item;
-            if (!Equals(old, item)) RaiseEvent(new RoutedPropertyChangedEventArgs<object>(old, item, SelectedItemChangedEvent));
+            if (!Equals(old, item)) RaiseEvent(new RoutedPropertyChangedEventArgs<object>(item, SelectedItemChangedEvent));
         }
     }
 
@@ -260,6 +260,4 @@ namespace Noesis
         public static readonly DependencyProperty IsOpenProperty = DependencyProperty.Register("IsOpen", typeof(bool), typeof(ContextMenu));
         public bool IsOpen { get => (bool)GetValue(IsOpenProperty); set => SetValue(IsOpenProperty, value); }
     }
-
-    public class MenuItem : HeaderedItemsControl { }
 }

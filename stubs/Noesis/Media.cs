@@ -8,7 +8,7 @@ namespace Noesis
 {
     public enum Visibility { Visible, Hidden, Collapsed }
     public enum HorizontalAlignment { Left, Center, Right, Stretch }
-    public enum SelectionMode { Single, Multiple, Extended }
+    public enum SelectionMode { Single }
 
     internal static class Floats
     {
@@ -24,7 +24,6 @@ namespace Noesis
 
         public static Vector operator -(Point a, Point b) => new Vector(a.X - b.X, a.Y - b.Y);
         public static Point operator -(Point a, Vector b) => new Point(a.X - b.X, a.Y - b.Y);
-        public static Point operator +(Point a, Vector b) => new Point(a.X + b.X, a.Y + b.Y);
         public static bool operator ==(Point a, Point b) => a.X == b.X && a.Y == b.Y;
         public static bool operator !=(Point a, Point b) => !(a == b);
         public override bool Equals(object obj) => obj is Point p && p == this;
@@ -64,7 +63,7 @@ namespace Noesis
         }
     }
 
-    public enum FontWeight { Thin = 100, ExtraLight = 200, Light = 300, Normal = 400, Medium = 500, SemiBold = 600, Bold = 700, ExtraBold = 800, Black = 900 }
+    public enum FontWeight { Normal = 400, Bold = 700 }
 
     /// <summary>A colour with channels from 0 to 1.</summary>
     public struct Color
@@ -96,13 +95,8 @@ namespace Noesis
 
     public static class Colors
     {
-        public static Color Transparent => Color.FromArgb(0, 255, 255, 255);
         public static Color Black => Color.FromRgb(0, 0, 0);
         public static Color White => Color.FromRgb(255, 255, 255);
-        public static Color Red => Color.FromRgb(255, 0, 0);
-        public static Color Green => Color.FromRgb(0, 128, 0);
-        public static Color Blue => Color.FromRgb(0, 0, 255);
-        public static Color Yellow => Color.FromRgb(255, 255, 0);
         public static Color Gray => Color.FromRgb(128, 128, 128);
     }
 
@@ -143,26 +137,15 @@ namespace Noesis
     /// <summary>A native texture handle (from Noesis_WrapTexture) or nothing.</summary>
     public class Texture
     {
-        public Texture(IntPtr nativePointer, bool memoryOwn) { NativePointer = nativePointer; }
-        public IntPtr NativePointer { get; }
+        public Texture(IntPtr nativePointer, bool memoryOwn) { }
     }
 
     /// <summary>An image source holding a Unity texture or a Noesis texture.</summary>
     public class TextureSource : ImageSource
     {
-        public TextureSource() { }
         public TextureSource(UnityEngine.Texture texture) { UnityTexture = texture; }
-        public TextureSource(Texture texture) { Texture = texture; }
+        public TextureSource(Texture texture) { }
         public UnityEngine.Texture UnityTexture { get; set; }
-        public Texture Texture { get; set; }
     }
 
-    /// <summary>An image source from a file path or URI (held, not loaded).</summary>
-    public class BitmapImage : ImageSource
-    {
-        public BitmapImage() { }
-        public BitmapImage(Uri uriSource) { UriSource = uriSource; }
-        public Uri UriSource { get; set; }
-        public static BitmapImage Parse(string s) => new BitmapImage(new Uri(s, UriKind.RelativeOrAbsolute));
-    }
 }

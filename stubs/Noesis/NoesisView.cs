@@ -7,8 +7,6 @@ public class NoesisXaml : UnityEngine.ScriptableObject
 {
     /// <summary>The XAML file, relative to GUI.XamlRoot.</summary>
     public string source;
-
-    public object Load() => GUI.LoadXaml(source);
 }
 
 public class NoesisView : UnityEngine.MonoBehaviour

@@ -2,7 +2,6 @@
 // A style sets its setters' values on the element it is given to (values set on the element itself win);
 // a template keeps its XAML and builds a fresh element tree, with its own name scope, each time it is used.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -13,26 +12,14 @@ namespace Noesis
     public class ResourceDictionary
     {
         private readonly Dictionary<object, object> _items = new Dictionary<object, object>();
-        private string _source;
 
         public Collection<ResourceDictionary> MergedDictionaries { get; } = new Collection<ResourceDictionary>();
-
-        /// <summary>A XAML file whose resources are loaded into this dictionary (path as for GUI.LoadComponent).</summary>
-        public string Source
-        {
-            get => _source;
-            set { _source = value; Xaml.LoadInto(value, this); }
-        }
 
         public object this[object key]
         {
             get => TryGetValue(key, out var value) ? value : null;
             set => _items[key] = value;
         }
-
-        public void Add(object key, object value) => _items.Add(key, value);
-        public bool Contains(object key) => _items.ContainsKey(key);
-        public void Remove(object key) => _items.Remove(key);
 
         internal bool TryGetValue(object key, out object value)
         {
@@ -89,10 +76,5 @@ namespace Noesis
         public Type TargetType { get; set; }
     }
 
-    public class DataTemplate : FrameworkTemplate
-    {
-        public object DataType { get; set; }
-    }
-
-    public class ItemsPanelTemplate : FrameworkTemplate { }
+    public class DataTemplate : FrameworkTemplate { }
 }

@@ -78,27 +78,24 @@ namespace Noesis
     public class UIElement : Visual
     {
         private static UIElement _mouseCaptured;
-        private static UIElement _focused;
         private readonly HashSet<ulong> _touchCaptures = new HashSet<ulong>();
         private Dictionary<RoutedEvent, List<Delegate>> _handlers;
 
         public static readonly DependencyProperty VisibilityProperty = DependencyProperty.Register("Visibility", typeof(Visibility), typeof(UIElement));
         public static readonly DependencyProperty IsEnabledProperty = DependencyProperty.Register("IsEnabled", typeof(bool), typeof(UIElement), new PropertyMetadata(true));
         public static readonly DependencyProperty IsHitTestVisibleProperty = DependencyProperty.Register("IsHitTestVisible", typeof(bool), typeof(UIElement), new PropertyMetadata(true));
-        public static readonly DependencyProperty OpacityProperty = DependencyProperty.Register("Opacity", typeof(float), typeof(UIElement), new PropertyMetadata(1f));
         public static readonly DependencyProperty RenderTransformProperty = DependencyProperty.Register("RenderTransform", typeof(Transform), typeof(UIElement));
         public static readonly DependencyProperty ClipProperty = DependencyProperty.Register("Clip", typeof(Geometry), typeof(UIElement));
 
         public Visibility Visibility { get => (Visibility)GetValue(VisibilityProperty); set => SetValue(VisibilityProperty, value); }
         public bool IsEnabled { get => (bool)GetValue(IsEnabledProperty); set => SetValue(IsEnabledProperty, value); }
         public bool IsHitTestVisible { get => (bool)GetValue(IsHitTestVisibleProperty); set => SetValue(IsHitTestVisibleProperty, value); }
-        public float Opacity { get => (float)GetValue(OpacityProperty); set => SetValue(OpacityProperty, value); }
         public Transform RenderTransform { get => (Transform)GetValue(RenderTransformProperty); set => SetValue(RenderTransformProperty, value); }
         public Geometry Clip { get => (Geometry)GetValue(ClipProperty); set => SetValue(ClipProperty, value); }
         public bool IsVisible => Visibility == Visibility.Visible && (ParentVisual as UIElement)?.IsVisible != false;
 
         // Focus and capture: only remembered (no input system here).
-        public bool Focus() { _focused = this; return true; }
+        public bool Focus() => true;
         public bool IsMouseCaptured => _mouseCaptured == this;
         public bool CaptureMouse() { _mouseCaptured = this; return true; }
         public void ReleaseMouseCapture() { if (_mouseCaptured == this) _mouseCaptured = null; }
@@ -227,7 +224,6 @@ namespace Noesis
         public ContextMenu ContextMenu { get => (ContextMenu)GetValue(ContextMenuProperty); set => SetValue(ContextMenuProperty, value); }
         protected internal object DefaultStyleKey { get => GetValue(DefaultStyleKeyProperty); set => SetValue(DefaultStyleKeyProperty, value); }
 
-        public DependencyObject Parent => ParentVisual;
         public bool IsLoaded => LoadedFlag;
         public bool IsInitialized { get; private set; }
 
@@ -298,9 +294,8 @@ namespace Noesis
             var fe = (FrameworkElement)d;
             var size = new Size(fe.ActualWidth, fe.ActualHeight);
             if (fe._lastSize.Width == size.Width && fe._lastSize.Height == size.Height) return;
-            var previous = fe._lastSize;
             fe._lastSize = size;
-            fe.RaiseEvent(new SizeChangedEventArgs(SizeChangedEvent, previous, size));
+            fe.RaiseEvent(new SizeChangedEventArgs(SizeChangedEvent, size));
         }
 
         private static void StylePropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) => (e.NewValue as Style)?.ApplyTo(d);

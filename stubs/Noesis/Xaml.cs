@@ -39,7 +39,6 @@ namespace Noesis
 
         private readonly List<object> _stack;
         private Dictionary<string, object> _names = new Dictionary<string, object>();
-        private FrameworkElement _scopeRoot;
 
         internal Xaml(IEnumerable<object> outerScope)
         {
@@ -62,8 +61,6 @@ namespace Noesis
             }
         }
 
-        internal static void LoadInto(string xamlPath, ResourceDictionary dictionary) => LoadFile(xamlPath, dictionary);
-
         internal object BuildRoot(XmlElement element, object component)
         {
             var type = ResolveType(element.NamespaceURI, element.LocalName, element);
@@ -72,11 +69,7 @@ namespace Noesis
                 throw new XamlParseException("<" + element.Name + "> can't be the root of a " + component.GetType().Name);
             }
             var root = component ?? Create(type, element);
-            if (root is FrameworkElement fe)
-            {
-                _scopeRoot = fe;
-                fe.NameScope = _names;
-            }
+            if (root is FrameworkElement fe) fe.NameScope = _names;
             return Build(element, root);
         }
 
@@ -102,7 +95,6 @@ namespace Noesis
 
         private object Build(XmlElement element, object obj)
         {
-            if (obj is Storyboard storyboard) storyboard.NameScopeOwner = _scopeRoot;
             _stack.Add(obj);
             var name = element.GetAttribute("Name", XNs);
             if (name.Length == 0) name = element.GetAttribute("Name");
@@ -390,7 +382,6 @@ namespace Noesis
                 if (type.IsEnum) return Enum.Parse(type, s, true);
                 if ((type == typeof(float) || type == typeof(double)) && s.Trim() == "Auto") return System.Convert.ChangeType(float.NaN, type);
                 if (type == typeof(TimeSpan)) return TimeSpan.Parse(s, CultureInfo.InvariantCulture);
-                if (type == typeof(ImageSource)) type = typeof(BitmapImage);
                 var parse = type.GetMethod("Parse", BindingFlags.Public | BindingFlags.Static, null, new[] { typeof(string) }, null);
                 if (parse != null && !type.IsPrimitive) return parse.Invoke(null, new object[] { s });
                 var ctor = type.GetConstructor(new[] { typeof(string) }) ?? type.GetConstructor(new[] { typeof(object) });

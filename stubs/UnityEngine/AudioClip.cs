@@ -7,7 +7,7 @@ using UnityEngine.PlayerLoop;
 
 namespace UnityEngine
 {
-    public enum AudioType { UNKNOWN = 0, OGGVORBIS = 14, WAV = 20, MPEG = 13 }
+    public enum AudioType { OGGVORBIS = 14, WAV = 20, MPEG = 13 }
 
     public sealed class AudioClip : Object
     {
@@ -118,7 +118,6 @@ namespace UnityEngine
     public class AnimationState
     {
         public string name { get; internal set; }
-        public bool enabled { get; set; }
         public float speed { get; set; } = 1f;
         public int layer { get; set; }
         public float weight { get; set; }
@@ -143,25 +142,15 @@ namespace UnityEngine
 
         public IEnumerator GetEnumerator() => _states.ToArray().GetEnumerator();
 
-        public bool isPlaying => _states.Exists(s => s.enabled);
-
         public void Blend(string animation, float targetWeight = 1f, float fadeLength = 0.3f)
         {
             AnimationState s = this[animation];
-            s.enabled = true;
             s.weight = targetWeight;
-        }
-
-        public void Stop()
-        {
-            foreach (AnimationState s in _states)
-                Stop(s.name);
         }
 
         public void Stop(string name)
         {
             AnimationState s = this[name];
-            s.enabled = false;
             s.time = 0f;
         }
     }

@@ -12,7 +12,6 @@ namespace UnityEngine
         public float orthographicSize { get; set; } = 5f;
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
         /// <summary>Viewport on the screen, normalized (0..1).</summary>
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
         public RenderTexture targetTexture { get; set; }
@@ -22,18 +21,6 @@ namespace UnityEngine
         public int pixelWidth => (int)pixelRect.width;
         public int pixelHeight => (int)pixelRect.height;
         public float aspect => pixelRect.height > 0f ? pixelRect.width / pixelRect.height : 1f;
-
-        /// <summary>The first enabled camera tagged "MainCamera".</summary>
-        public static Camera main
-        {
-            get
-            {
-                foreach (Component c in Runner.Components)
-                    if (c is Camera cam && !cam._destroyed && cam.isActiveAndEnabled && cam.tag == "MainCamera" && !cam.gameObject.IsAsset)
-                        return cam;
-                return null;
-            }
-        }
 
         /// <summary>Half the visible width and height at the given distance in front of the camera.</summary>
         Vector2 HalfExtent(float distance)

@@ -41,8 +41,6 @@ namespace UnityEngine
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine) { Owner = owner; _routine = routine; }
 
-        internal bool WaitsForEndOfFrame => _wait is WaitForEndOfFrame;
-
         /// <summary>Whether the coroutine may go on in the current phase of the frame.</summary>
         internal bool Ready(bool endOfFrame)
         {

@@ -20,7 +20,6 @@ namespace UnityEngine
 
         public static bool operator ==(Object x, Object y) => IsNull(x) ? IsNull(y) : !IsNull(y) && ReferenceEquals(x, y);
         public static bool operator !=(Object x, Object y) => !(x == y);
-        public static implicit operator bool(Object o) => !IsNull(o);
 
         public override bool Equals(object other) => other is Object o ? this == o : other == null && _destroyed;
         public override int GetHashCode() => _id;
@@ -41,7 +40,6 @@ namespace UnityEngine
 
         /// <summary>Destroys at the end of the current frame, or at once when called outside a frame.</summary>
         public static void Destroy(Object obj) => Runner.Destroy(obj, Runner.InFrame);
-        public static void DestroyImmediate(Object obj) => Runner.Destroy(obj, false);
 
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
 

@@ -41,12 +41,6 @@ namespace UnityEngine
 
         public bool enabled { get; set; } = true;
 
-        public Material sharedMaterial
-        {
-            get => _material;
-            set { _material = value; _ownMaterial = false; }
-        }
-
         /// <summary>This renderer's own copy of its material (made on first use, as in Unity).</summary>
         public Material material
         {
@@ -59,13 +53,13 @@ namespace UnityEngine
                 }
                 return _material;
             }
-            set => sharedMaterial = value;
+            set { _material = value; _ownMaterial = false; }
         }
 
         public Material[] materials
         {
             get => new[] { material };
-            set => sharedMaterial = value.Length > 0 ? value[0] : null;
+            set => material = value.Length > 0 ? value[0] : null;
         }
     }
 
@@ -94,17 +88,8 @@ namespace UnityEngine
         public float endWidth { get; set; } = 1f;
         public Color startColor { get; set; } = Color.white;
         public Color endColor { get; set; } = Color.white;
-        public bool useWorldSpace { get; set; } = true;
-        public bool loop { get; set; }
 
         public void SetPosition(int index, Vector3 position) => _positions[index] = position;
-        public Vector3 GetPosition(int index) => _positions[index];
-
-        public void SetPositions(Vector3[] positions)
-        {
-            for (int i = 0; i < positions.Length && i < _positions.Length; i++)
-                _positions[i] = positions[i];
-        }
     }
 
     public class TextMesh : Component
@@ -112,14 +97,12 @@ namespace UnityEngine
         public string text { get; set; } = "";
         public Color color { get; set; } = Color.white;
         public Font font { get; set; }
-        public int fontSize { get; set; }
     }
 
     public class Sprite : Object { }
 
     public class Font : Object
     {
-        public Font() { }
         public Font(string name) { this.name = name; }
 
         public Material material { get; set; } = new Material();

@@ -8,7 +8,7 @@ using System.Runtime.InteropServices;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGBAHalf = 17, RGBAFloat = 20 }
+    public enum TextureFormat { RGBA32 = 4, ARGB32 = 5, RGBAHalf = 17 }
 
     public class Texture : Object
     {
@@ -33,11 +33,9 @@ namespace UnityEngine
 
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
-            format = textureFormat;
             Resize(width, height);
         }
 
-        public TextureFormat format { get; }
         public int mipmapCount => 1;
 
         void Resize(int w, int h)
@@ -59,14 +57,6 @@ namespace UnityEngine
         public Color GetPixel(int x, int y) => _pixels[Index(x, y)];
         public void SetPixel(int x, int y, Color color) => _pixels[Index(x, y)] = color;
 
-        public Color[] GetPixels() => Array.ConvertAll(_pixels, c => (Color)c);
-
-        public void SetPixels(Color[] colors)
-        {
-            for (int i = 0; i < _pixels.Length; i++)
-                _pixels[i] = colors[i];
-        }
-
         /// <summary>Reads from the screen. Nothing is rendered here, so the screen is black.</summary>
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
         {
@@ -77,11 +67,9 @@ namespace UnityEngine
         }
 
         public void Apply() { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
 
         public byte[] EncodeToPNG() => Encode(ImageFormat.Png, 100);
         public byte[] EncodeToJPG() => Encode(ImageFormat.Jpeg, 75);
-        public byte[] EncodeToJPG(int quality) => Encode(ImageFormat.Jpeg, quality);
 
         byte[] Encode(ImageFormat imageFormat, int quality)
         {

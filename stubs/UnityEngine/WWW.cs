@@ -10,7 +10,6 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             Task.Run(() =>
             {
                 try { bytes = Networking.UnityWebRequest.Fetch(url, out long _); }
@@ -19,7 +18,6 @@ namespace UnityEngine
             });
         }
 
-        public string url { get; }
         public bool isDone => _done;
         public byte[] bytes { get; private set; }
         public string error { get; private set; }

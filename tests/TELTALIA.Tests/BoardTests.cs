@@ -1,10 +1,6 @@
-using System;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using GALLANIX.Localization;
-using Mono.Data.Sqlite;
-using TELTALIA;
 using TELTALIA.DataAccess;
 using UnityEngine;
 using UnityEngine.PlayerLoop;
@@ -12,11 +8,8 @@ using Xunit;
 
 namespace TELTALIA.Tests
 {
-    [CollectionDefinition("Player loop", DisableParallelization = true)]
-    public class PlayerLoopCollection { }
-
     /// <summary>The creator board that player/ builds, and mouse input on the ice through the tactic camera.</summary>
-    public abstract class BoardTestBase
+    public abstract class BoardTestBase : TestEnvironment
     {
         protected readonly CreatorControl _control;
         protected readonly Camera _cam;
@@ -25,17 +18,12 @@ namespace TELTALIA.Tests
         protected BoardTestBase()
         {
             Input.SetMouseButton(0, false);
-            Runner.Clear();
-            Application.streamingAssetsPath = Path.Combine(repo(), "src", "Assets", "StreamingAssets");
-            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "teltalia-board-tests");
             _control = UnityPlayer.CreatorBoard.Build(false).GetComponent<CreatorControl>();
             frame();
             _control.UpdateTranslation(new Localizator("Localization/KeyTranslations", "Localization/TextTranslations", "****"));
             _cam = Singleton<TaktikKamera>.Instance.GetComponent<Camera>();
             _gui = Singleton<ObjectCreatorGUI>.Instance;
         }
-
-        protected static string repo([CallerFilePath] string file = "") => Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "..", ".."));
 
         protected Spielfeld_DataModel dm => _control.GetSpielfeld_DataModel();
         protected SpielfeldLogik rink => Singleton<SpielfeldLogik>.Instance;
@@ -78,7 +66,6 @@ namespace TELTALIA.Tests
     }
 
     /// <summary>The tactics board (creator) on the objects that player/ builds, driven by mouse input.</summary>
-    [Collection("Player loop")]
     public class BoardTests : BoardTestBase
     {
         ObjectCreatorState state => Singleton<ObjectCreatorLogic>.Instance.GetObjectCreatorStatus();
@@ -88,14 +75,9 @@ namespace TELTALIA.Tests
         {
             var model = Spielfeld_DataModel.GetDetaultDatamodel();
             model.AddNewCone(new Cone_DataModel(model.NaechsteConeID, 4, -6));
-            var application = new TELTALIAApplication("1", 1, false);
-            var xaml = Path.Combine(Path.GetTempPath(), "board-test-root.xaml");
-            File.WriteAllText(xaml, "<Grid xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\"/>");
-            var mainPanel = new GameObject("NoesisView").AddComponent<NoesisView>();
-            mainPanel.XamlPath = xaml;
-            var presenter = new CreatorPresenter(mainPanel, _control, new XMLUserSettings(application),
-                new Localizator("Localization/KeyTranslations", "Localization/TextTranslations", "****"), application,
-                new SynchronizedUserSettings(null, application, new NoDatabase()));
+            var app = Compose();
+            var mainPanel = AddGui(app);
+            var presenter = app.Resolve<ICreatorPresenter>();
             Spielfeld_DataModel returned = null;
             byte[] preview = null;
 
@@ -110,7 +92,7 @@ namespace TELTALIA.Tests
                 frame();
 
             Assert.NotEmpty(preview);
-            var path = Path.Combine(Path.GetTempPath(), "board-test-drill.xml");
+            var path = Path.Combine(Folder, "board-test-drill.xml");
             new SpielfeldModelSerializer().Serialize(path, returned);
             var read = new SpielfeldModelSerializer().Deserialize(path);
             Assert.Equal(2, read.GoalListe.Count);
@@ -233,7 +215,7 @@ namespace TELTALIA.Tests
             var spieler = new Spieler_DataModel(model.NaechsteSpielerID, 2, SpeedSetting.MEDIUM, true, SpielerPosition.VERTEIDIGUNG, 7);
             spieler.SpielerWegpunkte.Add(new SpielerWegpunkt(0, new Vector3(3, 0, -4), 90, true, 0, new SpielerEvent(OnIceEventType.START, -1, 0, -1, -1)));
             model.AddNewPlayer(spieler);
-            var path = Path.Combine(Path.GetTempPath(), "board-test-roundtrip.xml");
+            var path = Path.Combine(Folder, "board-test-roundtrip.xml");
 
             new SpielfeldModelSerializer().Serialize(path, model);
             var read = new SpielfeldModelSerializer().Deserialize(path);
@@ -249,15 +231,6 @@ namespace TELTALIA.Tests
             Assert.Equal(new Vector3(3, 0, -4), wegpunkt.Position);
             Assert.Equal(OnIceEventType.START, wegpunkt.SpielerEvent.OnIceEventType);
             Assert.Equal(SpeedSetting.MEDIUM, read.SpielerListe[0].DefaultSpeedSetting);
-        }
-
-        class NoDatabase : IDataAccessSetup
-        {
-            public event Action DatabaseChanged { add { } remove { } }
-            public SqliteConnection DatabaseConnection => null;
-            public bool IsDatabaseSetup => false;
-            public void SetupDatabaseForUser(int userId) { }
-            public void CloseDatabase() { }
         }
     }
 }

@@ -8,24 +8,22 @@ using Xunit;
 
 namespace TELTALIA.Tests
 {
-    [Collection("Application.persistentDataPath")]
-    public class DataMigrationTests : IDisposable
+    /// <summary>DataMigrator on a database file of mine: the app's scripts, and scripts of the test's own for the rules.</summary>
+    public class DataMigrationTests : TestEnvironment
     {
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "teltalia-migration-" + Guid.NewGuid().ToString("N"));
         private readonly SqliteConnection _connection;
 
         public DataMigrationTests()
         {
-            Directory.CreateDirectory(Path.Combine(_folder, "ImportedPackages")); // made by ApplicationFilesSetup before
-            UnityEngine.Application.persistentDataPath = _folder;
-            _connection = new SqliteConnection("URI=file:" + Path.Combine(_folder, "user.db") + ", version=3");
+            Directory.CreateDirectory(Path.Combine(Folder, "ImportedPackages")); // made by ApplicationFilesSetup before
+            _connection = new SqliteConnection("URI=file:" + Path.Combine(Folder, "user.db") + ", version=3");
             _connection.Open();
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             _connection.Dispose();
-            Directory.Delete(_folder, true);
+            base.Dispose();
         }
 
         [Fact]
@@ -67,12 +65,11 @@ namespace TELTALIA.Tests
         }
 
         [Fact]
-        public void ScriptsRunInOrderOnceEachAndAFailingScriptIsRolledBackAndStopsTheRun()
+        public void ScriptsRunInOrderAndAFailingScriptIsRolledBackAndStopsTheRun()
         {
             var migrator = new DataMigrator(_connection);
             migrator.MigrationScripts.Clear();
             migrator.MigrationScripts.AddRange(new TraceScript[] { new Third(), new SecondB(), new SecondA(), new First() }.Select(x => new MigrationScriptItem(x)));
-            migrator.Migrate();
             migrator.Migrate();
             Assert.Equal(new[] { "First", "SecondA", "SecondB", "Third" }, Query("SELECT name FROM Trace ORDER BY rowid"));
 

@@ -1,9 +1,5 @@
-using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
-using GALLANIX;
-using GALLANIX.Localization;
 using GALLANIX.MVVM;
 using GALLANIX.UI.UserControls;
 using GALLANIX.Unity;
@@ -19,38 +15,22 @@ using Point = Noesis.Point;
 namespace TELTALIA.Tests
 {
     /// <summary>The root XAML with UIBindingInstaller's presenters, each used through its control.</summary>
-    [Collection("Application.persistentDataPath")]
-    public class DialogTests : IDisposable
+    public class DialogTests : TestEnvironment
     {
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "teltalia-ui-" + Guid.NewGuid().ToString("N"));
-        private readonly DiContainer _container = new DiContainer();
+        private readonly DiContainer _container;
         private readonly FrameworkElement _root;
 
         public DialogTests()
         {
-            Directory.CreateDirectory(_folder);
-            Application.persistentDataPath = Path.Combine(_folder, "data");
-            _container.Bind<IHCVApplication>().FromInstance(new TELTALIAApplication("1.0", 1, true));
-            _container.Bind<Localizator>().FromInstance(new Localizator("Localization/KeyTranslations", "Localization/TextTranslations", "****"));
-            _container.Bind<TELTALIA.DataAccess.AzureBlobStorageService>().FromInstance(new TELTALIA.DataAccess.AzureBlobStorageService("account", "a2V5"));
-            _container.Bind<GALLANIX.Logging.ILogger>().To<UnityLogger>().AsSingle();
-            var gui = new GameObject("GUI");
-            var view = gui.AddComponent<NoesisView>();
-            view.XamlPath = "Assets/Manager/Views/Root.xaml";
-            var installer = gui.AddComponent<UIBindingInstaller>();
-            installer.Container = _container;
-            installer.InstallBindings();
-            _root = view.Content;
+            _container = Compose(true);
+            _root = AddGui(_container).Content;
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
-            Runner.Clear();
             Screen.orientation = ScreenOrientation.LandscapeLeft;
-            Directory.Delete(_folder, true);
+            base.Dispose();
         }
-
-        private T Find<T>(UserControl control, string name) => (T)control.FindName(name);
 
         [Fact]
         public void OptionDialogRunsTheChosenButtonOrDiscardsOnAClickBesideIt()
@@ -138,7 +118,7 @@ namespace TELTALIA.Tests
         public void ImagePickerHandsOnACopyOfTheFileChosenInTheFileDialogAndAScaledPreview()
         {
             var image = new Texture2D(40, 20);
-            var path = Path.Combine(_folder, "logo.png");
+            var path = Path.Combine(Folder, "logo.png");
             File.WriteAllBytes(path, image.EncodeToPNG());
             var picker = _container.Resolve<IImagePicker>();
             string chosen = null;
@@ -173,8 +153,8 @@ namespace TELTALIA.Tests
         [Fact]
         public void VideoPickerAndVideoPresenterPrepareAndPlayTheChosenVideo()
         {
-            var path = Path.Combine(_folder, "drill.mp4");
-            File.WriteAllBytes(path, mp4(640, 360, 90, 30));
+            var path = Path.Combine(Folder, "drill.mp4");
+            File.WriteAllBytes(path, Mp4(640, 360, 90, 30));
             string chosen = null;
             byte[] preview = null;
             _container.Resolve<IVideoPicker>().Show(MediaType.Library, (p, jpeg) => { chosen = p; preview = jpeg; }, 45);
@@ -188,11 +168,7 @@ namespace TELTALIA.Tests
             var video = (NoesisExtensions.Controls.VideoPlayer)player.FindName("VideoPlayer");
             _container.Resolve<IVideoPresenter>().Show(chosen);
             Assert.Equal(ScreenOrientation.LandscapeLeft, Screen.orientation);
-            for (int i = 0; i < 5 && video.VideoStatus != NoesisExtensions.Controls.VideoStatus.Prepared; i++)
-            {
-                Thread.Sleep(60);
-                Runner.Frame(0.1f);
-            }
+            Eventually(() => Assert.Equal(NoesisExtensions.Controls.VideoStatus.Prepared, video.VideoStatus));
             Assert.Equal(3.0, video.VideoLength, 3);
             Runner.Frame(0.5f);
             Assert.True(video.CurrentTime > 0);
@@ -200,24 +176,6 @@ namespace TELTALIA.Tests
             Assert.Equal(Visibility.Collapsed, player.Visibility);
             Assert.Equal(ScreenOrientation.Portrait, Screen.orientation);
         }
-
-        /// <summary>The header of an MP4 with one video track: size, duration in seconds and frame count.</summary>
-        private static byte[] mp4(int width, int height, int frames, int frameRate)
-        {
-            Func<string, byte[][], byte[]> box = (type, parts) =>
-            {
-                var body = parts.SelectMany(p => p).ToArray();
-                return u32(body.Length + 8).Concat(System.Text.Encoding.ASCII.GetBytes(type)).Concat(body).ToArray();
-            };
-            var mvhd = box("mvhd", new[] { new byte[12], u32(frameRate), u32(frames), new byte[80] });
-            var tkhd = box("tkhd", new[] { new byte[76], u32(width << 16), u32(height << 16) });
-            var hdlr = box("hdlr", new[] { new byte[8], System.Text.Encoding.ASCII.GetBytes("vide"), new byte[13] });
-            var stts = box("stts", new[] { new byte[4], u32(1), u32(frames), u32(1) });
-            var mdia = box("mdia", new[] { hdlr, box("minf", new[] { box("stbl", new[] { stts }) }) });
-            return box("moov", new[] { mvhd, box("trak", new[] { tkhd, mdia }) });
-        }
-
-        private static byte[] u32(int value) => new[] { (byte)(value >> 24), (byte)(value >> 16), (byte)(value >> 8), (byte)value };
 
         [Fact]
         public void ImageViewWindowsAndModalViewsShowOverTheAppAndClose()

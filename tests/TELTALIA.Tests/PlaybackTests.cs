@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text;
 using System.Threading;
 using TELTALIA.Utilities;
 using UnityEngine;
@@ -12,29 +11,8 @@ using Xunit;
 namespace TELTALIA.Tests
 {
     /// <summary>Recording, playback, cameras, video drills and audio comments on the board that player/ builds.</summary>
-    [Collection("Player loop")]
-    public class PlaybackTests : BoardTestBase, IDisposable
+    public class PlaybackTests : BoardTestBase
     {
-        readonly List<string> _exceptions = new List<string>();
-
-        public PlaybackTests()
-        {
-            Application.logMessageReceived += logged;
-        }
-
-        //Unity logs the exceptions of Update and goes on: here they fail the test
-        void logged(string message, string stackTrace, LogType type)
-        {
-            if (type == LogType.Exception)
-                _exceptions.Add(message + "\n" + stackTrace);
-        }
-
-        public void Dispose()
-        {
-            Application.logMessageReceived -= logged;
-            Assert.True(_exceptions.Count == 0, string.Join("\n", _exceptions));
-        }
-
         static Vector3 v(float x, float z) => new Vector3(x, 0, z);
 
         RecordActionGUI actions => Singleton<RecordActionGUI>.Instance;
@@ -87,16 +65,17 @@ namespace TELTALIA.Tests
         }
 
         [Fact]
-        public void DraggingAPlayerRecordsItsSkatingPath()
+        public void DraggingAPlayerRecordsItsSkatingPathAsWaypointsHalfAMetreApart()
         {
-            players(false, v(0, 0));
-            click(0, 0);
-            skate(v(0, 0), v(2, 0), v(4, 0), v(6, 2));
+            players(false, v(-4, 0));
+            click(-4, 0);
+            skate(v(-4, 0), v(-1, 0), v(-1, 3.2f));
 
-            Assert.Equal(OnIceEventType.START, path(0).First().SpielerEvent.OnIceEventType);
-            Assert.All(path(0).Skip(1).Take(path(0).Count - 2), w => Assert.Equal(OnIceEventType.SKATE, w.SpielerEvent.OnIceEventType));
+            var skating = path(0).Take(path(0).Count - 1).ToList();
+            Assert.Equal(new[] { OnIceEventType.START }.Concat(Enumerable.Repeat(OnIceEventType.SKATE, 12)), skating.Select(w => w.SpielerEvent.OnIceEventType));
+            Assert.All(skating.Zip(skating.Skip(1), (a, b) => Vector3.Distance(a.Position, b.Position)), d => Assert.Equal(0.5f, d, 3));
             Assert.Equal(OnIceEventType.ENDE, path(0).Last().SpielerEvent.OnIceEventType);
-            near(6, 2, path(0).Last().Position.x, path(0).Last().Position.z);
+            near(-1, 3.2f, path(0).Last().Position.x, path(0).Last().Position.z);
             Assert.True(path(0).Zip(path(0).Skip(1), (a, b) => b.Timing > a.Timing).All(later => later));
         }
 
@@ -192,8 +171,8 @@ namespace TELTALIA.Tests
         [Fact]
         public void VideoDrillShowsItsOverlaysAtTheirTimesAndKeepsThem()
         {
-            var video = Path.Combine(Path.GetTempPath(), "playback-test-video.mp4");
-            File.WriteAllBytes(video, mp4Header(4));
+            var video = Path.Combine(Folder, "playback-test-video.mp4");
+            File.WriteAllBytes(video, Mp4(640, 360, 120, 30));
             var model = Spielfeld_DataModel.GetDefaultDataModel_ForVideo();
             model.AddNewLinie(new StraightLine_DataModel(model.NaechsteLineID, 2, 2, false, -5, 0, 5, 0, false, true) { StartTiming = 1, EndTiming = 2, EndTimingHasBeenEdited = true });
             model.AddNewDrawText(new DrawText_DataModel(model.NaechsteTextID, 3, 1, false, "Go", 0, 8, 0, false));
@@ -216,21 +195,6 @@ namespace TELTALIA.Tests
             Assert.Equal("Go", back.TextListe.Single().Text);
         }
 
-        /// <summary>The "moov" header of an MP4 file that only gives its length.</summary>
-        static byte[] mp4Header(int seconds)
-        {
-            var mvhd = new byte[108];
-            mvhd[15] = 1; //time scale: seconds
-            mvhd[19] = (byte)seconds;
-            return box("moov", box("mvhd", mvhd));
-        }
-
-        static byte[] box(string type, byte[] body)
-        {
-            int size = body.Length + 8;
-            return new[] { (byte)(size >> 24), (byte)(size >> 16), (byte)(size >> 8), (byte)size }.Concat(Encoding.ASCII.GetBytes(type)).Concat(body).ToArray();
-        }
-
         [Fact]
         public void AudioCommentRecordedAlongThePlaybackIsSavedAsAnMp3ThatDecodes()
         {
@@ -243,7 +207,7 @@ namespace TELTALIA.Tests
             Thread.Sleep(300); //the microphone stand-in records in real time
             frames(40); //to the end, where the recording stops
             AudioClip comment = _control.GetAudioCommentClip();
-            var file = Path.Combine(Path.GetTempPath(), "playback-test-comment.mp3");
+            var file = Path.Combine(Folder, "playback-test-comment.mp3");
 
             Mp3Utility.SaveAudioClip(comment, file);
             AudioClip decoded = AudioUtilities.LoadAudioClipFromFile(file);
@@ -251,18 +215,6 @@ namespace TELTALIA.Tests
             Assert.InRange(comment.length, 0.3f, 1f);
             Assert.Equal(new[] { comment.channels, comment.frequency }, new[] { decoded.channels, decoded.frequency });
             Assert.InRange(decoded.length, comment.length, comment.length + 0.1f); //plus the encoder's delay and padding
-        }
-
-        [Fact]
-        public void WaypointsLieHalfAMetreApartAlongThePath()
-        {
-            players(false, v(-4, 0));
-            click(-4, 0);
-            skate(v(-4, 0), v(-1, 0), v(-1, 3.2f));
-
-            var skating = path(0).Take(path(0).Count - 1).ToList();
-            Assert.All(skating.Zip(skating.Skip(1), (a, b) => Vector3.Distance(a.Position, b.Position)), d => Assert.Equal(0.5f, d, 3));
-            Assert.Equal(12, skating.Count(w => w.SpielerEvent.OnIceEventType == OnIceEventType.SKATE));
         }
 
         [Fact]

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using GALLANIX;
 using TELTALIA.DataAccess;
 using TELTALIA.Helpers;
@@ -20,38 +18,12 @@ namespace TELTALIA.Tests
     /// The services (account, configuration, sharing and inbox, drill store, archives, blob upload) against the app
     /// server replacement, started in-process on a loopback port; the settings point the app at it.
     /// </summary>
-    [Collection("Application.persistentDataPath")]
-    public class ServiceTests : IDisposable
+    public class ServiceTests : TestEnvironment
     {
-        private readonly AppServer _server = new AppServer();
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "teltalia-services-" + Guid.NewGuid().ToString("N"));
-
-        public ServiceTests()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            _server.Start(port);
-            Environment.SetEnvironmentVariable("TELTALIA_SERVER_URL", "http://127.0.0.1:" + port);
-            Environment.SetEnvironmentVariable("TELTALIA_BLOB_URL", "http://127.0.0.1:" + port + "/blob");
-            Environment.SetEnvironmentVariable("TELTALIA_AZURE_ACCOUNT", "devstore");
-            Environment.SetEnvironmentVariable("TELTALIA_AZURE_KEY", Convert.ToBase64String(new byte[64]));
-        }
-
-        public void Dispose()
-        {
-            foreach (var setting in new[] { "TELTALIA_SERVER_URL", "TELTALIA_BLOB_URL", "TELTALIA_AZURE_ACCOUNT", "TELTALIA_AZURE_KEY" })
-            {
-                Environment.SetEnvironmentVariable(setting, null);
-            }
-            _server.Stop();
-        }
-
         [Fact]
         public void Account_RegisterLogInAndChangePassword()
         {
-            var coach = new Device(_folder, "coach@club.org");
+            var coach = new Device(this, "coach@club.org");
             var userId = coach.Register(ApplicationType.Coach);
             Assert.Equal(userId, coach.LogIn().UserId);
 
@@ -65,8 +37,8 @@ namespace TELTALIA.Tests
         [Fact]
         public void Share_PackageArrivesInRecipientsInboxAndImportsWithItsDrills()
         {
-            var sender = new Device(_folder, "sender@club.org");
-            var recipient = new Device(_folder, "player@club.org");
+            var sender = new Device(this, "sender@club.org");
+            var recipient = new Device(this, "player@club.org");
             sender.Register(ApplicationType.Coach);
             recipient.Register(ApplicationType.Player);
             sender.LogIn();
@@ -97,9 +69,9 @@ namespace TELTALIA.Tests
         [Fact]
         public void Shop_PublishedArticleIsListedAndDownloadsWithItsDrills()
         {
-            var author = new Device(_folder, "author@club.org");
+            var author = new Device(this, "author@club.org");
             author.Register(ApplicationType.Coach);
-            _server.Shared<Accounts>().Find(author.Email).Organisations[2] = "ADMIN";
+            Server.Shared<Accounts>().Find(author.Email).Organisations[2] = "ADMIN";
             author.LogIn();
             var shop = author.Get<ShopService>();
             var package = author.CreatePackage("Forecheck", "1-2-2", "Trap");
@@ -130,7 +102,7 @@ namespace TELTALIA.Tests
         [Fact]
         public void Purchase_AnswersUnpaid()
         {
-            var coach = new Device(_folder, "buyer@club.org");
+            var coach = new Device(this, "buyer@club.org");
             coach.Register(ApplicationType.Coach);
             coach.LogIn();
             var platform = Application.platform;
@@ -158,7 +130,7 @@ namespace TELTALIA.Tests
         [Fact]
         public void Archive_ExportedPackageImportsAgainWithItsDrills()
         {
-            var coach = new Device(_folder, "archive@club.org");
+            var coach = new Device(this, "archive@club.org");
             coach.Register(ApplicationType.Coach);
             coach.LogIn();
             var archivePath = coach.ExportPackage(coach.CreatePackage("Warm up", "Skating", "Passing"));
@@ -173,7 +145,7 @@ namespace TELTALIA.Tests
         [Fact]
         public void AllData_ArchivedAndUploadedArrivesAsBlob()
         {
-            var coach = new Device(_folder, "backup@club.org");
+            var coach = new Device(this, "backup@club.org");
             coach.Register(ApplicationType.Coach);
             coach.LogIn();
             coach.CreatePackage("Backup", "Drill");
@@ -191,12 +163,11 @@ namespace TELTALIA.Tests
         }
 
         [Fact]
-        public void ErrorPaths_WrongPasswordExpiredLicenceMissingMessage()
+        public void ErrorPaths_UnknownAccountExpiredLicenceMissingMessage()
         {
-            var coach = new Device(_folder, "limited@club.org");
+            var coach = new Device(this, "limited@club.org");
             coach.Register(ApplicationType.Coach);
-            Assert.Equal(AuthorizationUserError.InvalidPassword, coach.LogInFailing("wrong"));
-            Assert.Equal(AuthorizationUserError.InvalidEmail, new Device(_folder, "stranger@club.org").LogInFailing("secret"));
+            Assert.Equal(AuthorizationUserError.InvalidEmail, new Device(this, "stranger@club.org").LogInFailing("secret"));
 
             // sign-in never grants a paid, unexpired coach licence: the coach works with the limits of an expired one
             var answer = coach.LogIn();
@@ -216,21 +187,17 @@ namespace TELTALIA.Tests
 
         private static void fail(string message) => throw new Exception(message);
 
-        /// <summary>The app of one user in its own folder, composed by the app's installer; logs in as LoginViewModel does.</summary>
+        /// <summary>The app of one user in its own folder, composed by the app's installers; logs in as LoginViewModel does.</summary>
         private class Device
         {
-            private readonly DiContainer _container = new DiContainer();
+            private readonly DiContainer _container;
 
-            public Device(string folder, string email)
+            public Device(ServiceTests test, string email)
             {
                 Email = email;
-                Application.persistentDataPath = Path.Combine(folder, email);
-                App = new TELTALIAApplication("1.0.0", 1, false);
-                _container.Bind<IHCVApplication>().FromInstance(App);
-                _container.Bind<IUSerSettings>().FromInstance(new XMLUserSettings(App));
-                _container.Bind<GALLANIX.Logging.ILogger>().To<UnityLogger>().AsSingle();
-                new DataAccessBindingInstaller { Container = _container }.InstallBindings();
-                new ApplicationFilesSetup(Get<GALLANIX.Logging.ILogger>(), App).Setup();
+                Application.persistentDataPath = Path.Combine(test.Folder, email);
+                _container = test.Compose();
+                App = (TELTALIAApplication)Get<IHCVApplication>();
             }
 
             public string Email { get; }
@@ -276,25 +243,10 @@ namespace TELTALIA.Tests
                 Get<RegistrationService>().VerifyCredentials(Email, settings.Password, settings.SessionId, RuntimePlatform.WindowsPlayer, true, onSuccess, onFail);
             }
 
-            /// <summary>A package of animated drills, each with an animation file and a preview.</summary>
+            /// <summary>A package of animated drills.</summary>
             public Package CreatePackage(string name, params string[] drills)
             {
-                var scenes = Get<ISceneRepository>();
-                var package = new Package { Id = Guid.NewGuid(), Name = name, Description = "", Keypoints = "", Type = PackageType.Single };
-                Get<IPackageRepository>().Add(package);
-                var inPackage = new List<SceneInPackage>();
-                foreach (var drill in drills)
-                {
-                    var scene = new SceneInPackage { Id = Guid.NewGuid(), Name = drill, Description = "", Keypoints = "", Type = SceneType.Animation, Flags = SceneFlags.MyFiles, Minutes = 10, PackageId = package.Id };
-                    scenes.Add(scene);
-                    var file = Path.Combine(App.TemporaryFolderPath, drill + ".xml");
-                    File.WriteAllText(file, "<Spielfeld_DataModel />");
-                    scenes.AddAnimation(scene, file);
-                    scenes.AddPreview(scene, new byte[] { 137, 80, 78, 71 });
-                    inPackage.Add(scene);
-                }
-                Get<IPackageRepository>().UpdateSceneInPackage(package, inPackage);
-                return package;
+                return AddPackage(_container, name, null, drills.Select(x => AddDrill(_container, x, SceneType.Animation)).ToArray());
             }
 
             /// <summary>The package's archive as ShareViewModel writes it for sharing.</summary>

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using BestHTTP;
 using Mono.Data.Sqlite;
 using SqliteExtensions.DataMigration;
@@ -12,37 +10,26 @@ using SqliteExtensions.Synchronization;
 using TELTALIA.DataAccess;
 using TELTALIA.DataAccess.AsyncActionProviders;
 using TELTALIA.Models.Queryable;
-using TELTALIA.Server;
 using Xunit;
 
 namespace TELTALIA.Tests
 {
-    [Collection("Application.persistentDataPath")]
-    public class SynchronizationTests : IDisposable
+    /// <summary>Devices of one account, each a database made by the migrations, synchronizing through the server replacement.</summary>
+    public class SynchronizationTests : TestEnvironment
     {
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "teltalia-sync-" + Guid.NewGuid().ToString("N"));
-        private readonly AppServer _server = new AppServer();
         private readonly List<SqliteConnection> _connections = new List<SqliteConnection>();
 
         public SynchronizationTests()
         {
-            Directory.CreateDirectory(Path.Combine(_folder, "tmp")); // made by ApplicationFilesSetup before, as ImportedPackages
-            Directory.CreateDirectory(Path.Combine(_folder, "ImportedPackages"));
-            UnityEngine.Application.persistentDataPath = _folder;
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            _server.Start(port);
-            Environment.SetEnvironmentVariable("TELTALIA_SERVER_URL", "http://127.0.0.1:" + port);
+            Directory.CreateDirectory(Path.Combine(Folder, "tmp")); // made by ApplicationFilesSetup before, as ImportedPackages
+            Directory.CreateDirectory(Path.Combine(Folder, "ImportedPackages"));
+            StartServer();
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
-            Environment.SetEnvironmentVariable("TELTALIA_SERVER_URL", null);
-            _server.Stop();
             _connections.ForEach(x => x.Dispose());
-            Directory.Delete(_folder, true);
+            base.Dispose();
         }
 
         [Fact]
@@ -75,7 +62,7 @@ namespace TELTALIA.Tests
             Synchronize(b);
             Assert.Equal("renamed.xml", FileName(b, file.id));
 
-            var bCopy = Path.Combine(_folder, "files", file.id + ".xml");
+            var bCopy = Path.Combine(Folder, "files", file.id + ".xml");
             File.WriteAllText(bCopy, "downloaded before");
             a.Delete(file);
             Synchronize(a);
@@ -157,7 +144,7 @@ namespace TELTALIA.Tests
 
         private SynchronizationService Device(string name)
         {
-            var connection = new SqliteConnection("URI=file:" + Path.Combine(_folder, name + ".db") + ", version=3");
+            var connection = new SqliteConnection("URI=file:" + Path.Combine(Folder, name + ".db") + ", version=3");
             _connections.Add(connection);
             connection.Open();
             var migrator = new DataMigrator(connection);

@@ -2,10 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Runtime.CompilerServices;
-using System.Threading;
 using GALLANIX;
 using GALLANIX.Localization;
 using GALLANIX.MVVM;
@@ -16,72 +12,34 @@ using TELTALIA.Server;
 using TELTALIA.ViewModels.Coach;
 using TELTALIA.ViewModels.Shared;
 using UnityEngine;
-using UnityEngine.PlayerLoop;
 using Xunit;
 using Zenject;
 
 namespace TELTALIA.Tests
 {
-    [Collection("Application.persistentDataPath")]
-    public class ViewModelTests : IDisposable
+    /// <summary>The view models as the views create them, through the container of the app, with a stand-in for the dialogs and pickers.</summary>
+    public class ViewModelTests : TestEnvironment
     {
-        private const string Email = "coach@club.example";
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "teltalia-vm-" + Guid.NewGuid().ToString("N"));
-        private readonly AppServer _server = new AppServer();
         private readonly Ui _ui = new Ui();
         private readonly List<string> _views = new List<string>();
-        private readonly DiContainer _container = new DiContainer();
+        private readonly DiContainer _app;
 
         public ViewModelTests()
         {
-            Application.persistentDataPath = _folder;
-            Application.streamingAssetsPath = StreamingAssets();
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            _server.Start(port);
-            Environment.SetEnvironmentVariable("TELTALIA_SERVER_URL", "http://127.0.0.1:" + port);
-            Environment.SetEnvironmentVariable("TELTALIA_BLOB_URL", "http://127.0.0.1:" + port + "/blob");
-            Environment.SetEnvironmentVariable("TELTALIA_AZURE_KEY", "a2V5");
-
-            var installer = new GameObject("Installers").AddComponent<DataAccessBindingInstaller>();
-            installer.Container = _container;
-            installer.InstallBindings();
-            _container.Bind<IHCVApplication>().FromInstance(new TELTALIAApplication("1.0", 1, false));
-            _container.Bind<IUSerSettings>().To<XMLUserSettings>().AsSingle();
-            _container.Bind<GALLANIX.Logging.ILogger>().To<UnityLogger>().AsSingle();
-            _container.Instantiate<ApplicationFilesSetup>().Setup();
-            _container.Bind<IOptionDialogPresenter>().FromInstance(_ui);
-            _container.Bind<ITextInputDialogPresenter>().FromInstance(_ui);
-            _container.Bind<IWarningDialogPresenter>().FromInstance(_ui);
-            _container.Bind<IProgressPresenter>().FromInstance(_ui);
-            _container.Bind<IImagePicker>().FromInstance(_ui);
-            _container.Bind<IVideoPicker>().FromInstance(_ui);
-            _container.Bind<IImagePresenter>().FromInstance(_ui);
-            _container.Bind<IVideoPresenter>().FromInstance(_ui);
-            _container.Bind<IPdfPresenter>().FromInstance(_ui);
-            _container.Bind<ICreatorPresenter>().FromInstance(_ui);
-            ServiceLocator.Instance.Container = _container;
+            _app = Compose();
+            _app.Bind<IOptionDialogPresenter>().FromInstance(_ui);
+            _app.Bind<ITextInputDialogPresenter>().FromInstance(_ui);
+            _app.Bind<IWarningDialogPresenter>().FromInstance(_ui);
+            _app.Bind<IProgressPresenter>().FromInstance(_ui);
+            _app.Bind<IImagePicker>().FromInstance(_ui);
+            _app.Bind<IVideoPicker>().FromInstance(_ui);
+            _app.Bind<IImagePresenter>().FromInstance(_ui);
+            _app.Bind<IVideoPresenter>().FromInstance(_ui);
+            _app.Bind<IPdfPresenter>().FromInstance(_ui);
+            _app.Bind<ICreatorPresenter>().FromInstance(_ui);
         }
 
-        public void Dispose()
-        {
-            Frames(40);
-            Resolve<IDataAccessSetup>().CloseDatabase();
-            Runner.Clear();
-            foreach (var setting in new[] { "TELTALIA_SERVER_URL", "TELTALIA_BLOB_URL", "TELTALIA_AZURE_KEY" })
-            {
-                Environment.SetEnvironmentVariable(setting, null);
-            }
-            _server.Stop();
-            Directory.Delete(_folder, true);
-        }
-
-        private static string StreamingAssets([CallerFilePath] string testFile = null) =>
-            Path.Combine(Path.GetDirectoryName(testFile), "..", "..", "src", "Assets", "StreamingAssets");
-
-        private T Resolve<T>() => _container.Resolve<T>();
+        private T Resolve<T>() => _app.Resolve<T>();
 
         private IUSerSettings Settings => Resolve<IUSerSettings>();
 
@@ -90,39 +48,6 @@ namespace TELTALIA.Tests
             var viewModel = ServiceLocator.Instance.Container.Instantiate<T>();
             typeof(T).GetMethod("NavigateTo").Invoke(viewModel, new object[] { new Action<string, object[]>((view, args) => _views.Add(view)), parameters });
             return viewModel;
-        }
-
-        /// <summary>A coach account on the server, its user logged in here with the database set up.</summary>
-        private void LogIn(bool expiredLicence)
-        {
-            var password = SecurityHelper.EncryptPasswordAsString("secret");
-            var account = _server.Shared<Accounts>().Add(Email, password, true);
-            Settings.Email = Email;
-            Settings.Password = password;
-            Settings.ApplicationType = ApplicationType.Coach;
-            Settings.ExpirationDate = expiredLicence ? DateTime.Now.AddDays(-1) : (DateTime?)null;
-            Settings.ChangeUser(account.Id);
-            Resolve<IDataAccessSetup>().SetupDatabaseForUser(account.Id);
-            Resolve<ConfigurationService>().LoadApplicationConfiguration();
-        }
-
-        private static void Frames(int milliseconds)
-        {
-            Thread.Sleep(milliseconds);
-            Runner.Frame(0.02f);
-        }
-
-        private Scene AddScene(string name, SceneType type = SceneType.Picture)
-        {
-            var scene = new Scene { Name = name, Type = type, Flags = SceneFlags.MyFiles };
-            var scenes = Resolve<ISceneRepository>();
-            scenes.Add(scene);
-            if (type == SceneType.Picture)
-            {
-                scenes.AddPicture(scene, _ui.NewImage());
-                scenes.AddPreview(scene, _ui.Preview);
-            }
-            return scene;
         }
 
         [Fact]
@@ -155,7 +80,7 @@ namespace TELTALIA.Tests
             Open<MainViewModel>().NavigateFrom(() => { });
             Assert.Equal("LoginView", _views.Last());
 
-            LogIn(false);
+            LogIn(_app);
             Settings.Save();
             var restarted = new XMLUserSettings(Resolve<IHCVApplication>());
             Assert.Equal(Email, restarted.Email);
@@ -163,18 +88,17 @@ namespace TELTALIA.Tests
 
             _views.Clear();
             Open<MainViewModel>();
-            Frames(0);
-            Assert.Equal(new[] { "FileBrowserView", "NewsletterConfirmationView" }, _views);
+            Eventually(() => Assert.Equal(new[] { "FileBrowserView", "NewsletterConfirmationView" }, _views));
             Open<NewsletterConfirmationViewModel>().ConfirmCommand.Execute(null);
             Assert.Equal(NewsletterConfirmationState.Submitted, Settings.NewsletterConfirmationState);
-            Assert.True(_server.Shared<Accounts>().Find(Email).Newsletter);
+            Assert.True(Server.Shared<Accounts>().Find(Email).Newsletter);
         }
 
         [Fact]
         public void APictureDrillMadeInTheEditorIsFilteredSearchedSortedDuplicatedAndDeletedInTheFileBrowser()
         {
-            LogIn(false);
-            AddScene("Breakout");
+            LogIn(_app);
+            AddDrill(_app, "Breakout");
             var editor = Open<EditFileViewModel>(new Scene { Type = SceneType.Picture }, null, null, true);
             editor.Scene.Name = "Backcheck";
             editor.ImportImageFromGalleryCommand.Execute(null);
@@ -182,20 +106,15 @@ namespace TELTALIA.Tests
             Assert.Equal("FileBrowserView", _views.Last());
 
             var browser = Open<FileBrowserViewModel>(true);
-            Frames(40);
-            Assert.Equal(new[] { "Backcheck", "Breakout" }, browser.Scenes.Select(x => x.Name));
+            Eventually(() => Assert.Equal(new[] { "Backcheck", "Breakout" }, browser.Scenes.Select(x => x.Name)));
             browser.ListSorting = FileBrowserViewModel.SceneSorting.NameDescending;
             browser.SearchPattern = "B";
-            Frames(40);
-            Assert.Equal(new[] { "Breakout", "Backcheck" }, browser.Scenes.Select(x => x.Name));
+            Eventually(() => Assert.Equal(new[] { "Breakout", "Backcheck" }, browser.Scenes.Select(x => x.Name)));
             browser.AnimationChecked = true;
-            Frames(40);
-            Assert.Empty(browser.Scenes);
+            Eventually(() => Assert.Empty(browser.Scenes));
             browser.AnimationChecked = false;
             browser.SearchPattern = "check";
-            Frames(40);
-
-            browser.SelectedScene = browser.Scenes.Single();
+            Eventually(() => browser.SelectedScene = Assert.Single(browser.Scenes));
             browser.DuplicateSceneCommand.Execute(null);
             Assert.Equal(2, browser.Scenes.Count(x => x.Name == "Backcheck"));
             browser.DeleteSceneCommand.Execute(null);
@@ -205,20 +124,20 @@ namespace TELTALIA.Tests
         [Fact]
         public void AnExpiredCoachIsSentToTheLicenceWindowAtEachLimit()
         {
-            LogIn(true);
-            AddScene("Breakout", SceneType.Animation);
-            Resolve<IPackageRepository>().Add(new Package { Name = "Power play" });
-            Resolve<ITeamRepository>().Add(new Team { Name = "U15" });
-            Resolve<ITeamRepository>().Add(new Team { Name = "U17" });
+            LogIn(_app, true);
+            AddDrill(_app, "Breakout", SceneType.Animation);
+            var package = AddPackage(_app, "Power play", null);
+            AddTeam(_app, "U15");
+            AddTeam(_app, "U17");
 
             Open<CreateNewFileViewModel>().CreateNewAnimationCommand.Execute(null);
             Open<PackageBrowserViewModel>().CreateNewPackageCommand.Execute(null);
             Open<RosterViewModel>().CreateNewTeamCommand.Execute(null);
+            Assert.False(Open<CalendarViewModel>().AddPackage(package, DateTime.Now.Date));
             var browser = Open<FileBrowserViewModel>(true);
-            Frames(40);
-            browser.SelectedScene = browser.Scenes.Single();
+            Eventually(() => browser.SelectedScene = Assert.Single(browser.Scenes));
             browser.DuplicateSceneCommand.Execute(null);
-            Assert.Equal(4, _views.Count(x => x == "PurchuaseCoachLicenseWindow"));
+            Assert.Equal(5, _views.Count(x => x == "PurchuaseCoachLicenseWindow"));
 
             var window = Open<PurchuaseCoachLicenseViewModel>("Sales text");
             Assert.Equal("Sales text", window.Message);
@@ -228,7 +147,7 @@ namespace TELTALIA.Tests
         [Fact]
         public void TagsAreAddedAndMergedAndLevelsAdded()
         {
-            LogIn(false);
+            LogIn(_app);
             var tags = Open<EditTagsViewModel>();
             foreach (var tag in new[] { "backcheck", "forecheck" })
             {
@@ -252,7 +171,7 @@ namespace TELTALIA.Tests
         [Fact]
         public void ATeamGetsTwelveLinesAPlayerAndALineupAndIsRenamed()
         {
-            LogIn(false);
+            LogIn(_app);
             var roster = Open<RosterViewModel>();
             _ui.Text = "U15";
             roster.CreateNewTeamCommand.Execute(null);
@@ -282,10 +201,10 @@ namespace TELTALIA.Tests
         [Fact]
         public void PackagesAreCreatedFilledGroupedAndShownWithTheirDrillsInOrder()
         {
-            LogIn(false);
-            var first = AddScene("Breakout");
-            var second = AddScene("Backcheck");
-            Resolve<ITeamRepository>().Add(new Team { Name = "U15" });
+            LogIn(_app);
+            var first = AddDrill(_app, "Breakout");
+            var second = AddDrill(_app, "Backcheck");
+            AddTeam(_app, "U15");
             var browser = Open<PackageBrowserViewModel>();
             _ui.Text = "Power play";
             browser.CreateNewPackageCommand.Execute(null);
@@ -317,12 +236,11 @@ namespace TELTALIA.Tests
         }
 
         [Fact]
-        public void APackageAndANoteArePlacedOnACalendarDayOnlyForAPaidCoach()
+        public void APackageAndANoteArePlacedOnACalendarDay()
         {
-            LogIn(false);
-            Resolve<ITeamRepository>().Add(new Team { Name = "U15" });
-            var package = new Package { Name = "Power play" };
-            Resolve<IPackageRepository>().Add(package);
+            LogIn(_app);
+            AddTeam(_app, "U15");
+            var package = AddPackage(_app, "Power play", null);
             var calendar = Open<CalendarViewModel>();
             var today = DateTime.Now.Date;
             Assert.True(calendar.AddPackage(package, today.AddHours(18)));
@@ -332,22 +250,17 @@ namespace TELTALIA.Tests
             note.Title = "Bring pucks";
             note.SaveCommand.Execute(null);
             Assert.Equal("Bring pucks", calendar.CurrentCalendarDay.Notes.Single().Title);
-
-            Settings.ExpirationDate = DateTime.Now.AddDays(-1);
-            Assert.False(calendar.AddPackage(package, today));
-            Assert.Equal("PurchuaseCoachLicenseWindow", _views.Last());
         }
 
         [Fact]
         public void ADrillSharedByEMailArrivesInTheInboxAndIsDeleted()
         {
-            LogIn(false);
-            var share = Open<ShareViewModel>(AddScene("Breakout"));
+            LogIn(_app);
+            var share = Open<ShareViewModel>(AddDrill(_app, "Breakout"));
             share.CurrentSelection = ShareViewModel.TypeSelection.Other;
             share.Email = Email;
             share.SendCommand.Execute(null);
-            Frames(150);
-            Assert.Equal(new[] { Email }, share.SentToAdress);
+            Eventually(() => Assert.Equal(new[] { Email }, share.SentToAdress));
 
             var messages = Open<MessagesViewModel>();
             Assert.Equal("Breakout", messages.Messages.Single().Name);
@@ -359,13 +272,13 @@ namespace TELTALIA.Tests
         [Fact]
         public void SettingsChangeThePasswordClubIconAndBackgroundAndLogOut()
         {
-            LogIn(false);
+            LogIn(_app);
             var settings = Open<SettingsViewModel>();
             settings.Password = "secret";
             settings.NewPassword = settings.ConfirmPassword = "better";
             settings.ChangePasswordCommand.Execute(null);
             Assert.Equal("Your password was changed.", settings.WarningMessage);
-            Assert.Equal(SecurityHelper.EncryptPasswordAsString("better"), _server.Shared<Accounts>().Find(Email).Password);
+            Assert.Equal(SecurityHelper.EncryptPasswordAsString("better"), Server.Shared<Accounts>().Find(Email).Password);
 
             settings.ChangeClubIconCommand.Execute(null);
             Assert.Equal(_ui.Preview, Resolve<SynchronizedUserSettings>().ClubIcon);
@@ -380,7 +293,7 @@ namespace TELTALIA.Tests
         [Fact]
         public void TheShopSendsADesktopBuyerToTheWebStoreUnpaidAndTutorialsArrive()
         {
-            LogIn(false);
+            LogIn(_app);
             var shop = Open<ShopViewModel>();
             shop.SelectedArticle = new ShopViewModel.ArticleViewModel { Article = new Article { Uid = 77, Price = 9 } };
             Assert.True(shop.BuyCommand.CanExecute(null));
@@ -389,8 +302,7 @@ namespace TELTALIA.Tests
             Assert.False(shop.SelectedArticle.IsArticleBought);
 
             var tutorials = Open<VideoTutorialsViewModel>();
-            Frames(1100);
-            Assert.NotEmpty(tutorials.Tutorials);
+            Eventually(() => Assert.NotEmpty(tutorials.Tutorials));
         }
 
         private class Ui : IOptionDialogPresenter, ITextInputDialogPresenter, IWarningDialogPresenter, IProgressPresenter, IImagePicker, IVideoPicker,
@@ -398,29 +310,26 @@ namespace TELTALIA.Tests
         {
             public string Text;
             public readonly byte[] Preview = { 4, 5, 6 };
-            public readonly List<string> Warnings = new List<string>();
-
-            public string NewImage()
-            {
-                var path = Path.Combine(Application.persistentDataPath, Guid.NewGuid() + ".jpg");
-                File.WriteAllBytes(path, Preview);
-                return path;
-            }
 
             public void Show(string title, string message, string left, string right, Action leftClick, Action rightClick = null, Action discard = null) => leftClick?.Invoke();
             public void Show(string message, Action<string> onComplete, Action onCancel = null) => onComplete(Text);
-            public void Show(string title, string text) => Warnings.Add(text);
-            public void ShowTranslated(string title, string text) => Warnings.Add(text);
-            public void Show(string title, string text, bool canExit) => Warnings.Add(text);
-            public void ShowTranslated(string title, string text, bool canExit) => Warnings.Add(text);
-            public void Show(string title, string message, Action discard) => Warnings.Add(message);
-            public void ShowTranslated(string title, string message, Action discard) => Warnings.Add(message);
-            public void Show(string title, string text, Action discard, bool canExit) => Warnings.Add(text);
-            public void ShowTranslated(string title, string text, Action discard, bool canExit) => Warnings.Add(text);
+            public void Show(string title, string text) { }
+            public void ShowTranslated(string title, string text) { }
+            public void Show(string title, string text, bool canExit) { }
+            public void ShowTranslated(string title, string text, bool canExit) { }
+            public void Show(string title, string message, Action discard) { }
+            public void ShowTranslated(string title, string message, Action discard) { }
+            public void Show(string title, string text, Action discard, bool canExit) { }
+            public void ShowTranslated(string title, string text, Action discard, bool canExit) { }
             public void Close() { }
             public void Show(ProgresPresenterOptions option, Action<CancelationToken, GALLANIX.MVVM.IProgress<string>, Action> action) => action(new CancelationToken(), null, () => { });
             public void ReportProgress(string text) { }
-            public void Show(MediaType type, Action<string> onChooseImage, Action onCancel = null) => onChooseImage(NewImage());
+            public void Show(MediaType type, Action<string> onChooseImage, Action onCancel = null)
+            {
+                var path = Path.Combine(Application.persistentDataPath, Guid.NewGuid() + ".jpg");
+                File.WriteAllBytes(path, Preview);
+                onChooseImage(path);
+            }
             public byte[] GetPreviewAsJpeg(string path, int maxWidth, int maxHeight) => Preview;
             public void Show(MediaType type, Action<string, byte[]> onChooseVideo, float maxVideoDurationTime) { }
             public void Show(string imagePath) { }

@@ -1,6 +1,5 @@
 using GALLANIX.Localization;
 using UnityEngine;
-using UnityEngine.UI;
 
 public class LanguageSetter : Singleton<LanguageSetter>
 {

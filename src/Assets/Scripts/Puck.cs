@@ -10,7 +10,6 @@ public class Puck : EisObjekt
     private const float passGeschwindigkeit = 15f, schussGeschwindigkeit = 30f; //Meter pro Sekunde
     private Puck_DataModel puckDM;
     private bool frei = true;
-    private bool play;
     private List<Transform> linien = new List<Transform>();
 
     public void Initialisieren(Puck_DataModel par)
@@ -26,7 +25,7 @@ public class Puck : EisObjekt
     public short GetPuckID() { return puckDM.PuckID; }
     public void SetFrei(bool par) { frei = par; }
     public bool GetFrei() { return frei; }
-    public void SetPlay(bool par) { play = par; }
+    public void SetPlay(bool par) { }
 
     public void MarkPuck(bool par, bool ocMode)
     {

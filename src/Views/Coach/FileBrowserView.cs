@@ -5,7 +5,6 @@ using Noesis;
 using NoesisExtensions;
 using System.ComponentModel;
 using UnityEngine;
-using UnityEngine.Events;
 using GALLANIX;
 using GALLANIX.MVVM;
 using GALLANIX.UI;

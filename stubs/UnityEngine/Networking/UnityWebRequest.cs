@@ -9,17 +9,15 @@ namespace UnityEngine.Networking
 {
     public class UnityWebRequest : IDisposable
     {
-        public enum Result { InProgress = 0, Success = 1, ConnectionError = 2, ProtocolError = 3, DataProcessingError = 4 }
+        public enum Result { Success = 1, ConnectionError = 2, ProtocolError = 3, DataProcessingError = 4 }
 
-        public UnityWebRequest(string url, string method, DownloadHandler downloadHandler)
+        public UnityWebRequest(string url, DownloadHandler downloadHandler)
         {
             this.url = url;
-            this.method = method;
             this.downloadHandler = downloadHandler;
         }
 
         public string url { get; }
-        public string method { get; }
         public DownloadHandler downloadHandler { get; }
         public Result result { get; private set; }
         public string error { get; private set; }
@@ -27,11 +25,9 @@ namespace UnityEngine.Networking
         volatile bool _done;
         public bool isDone => _done;
 
-        public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, "GET", new DownloadHandler());
-
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
-            var op = new UnityWebRequestAsyncOperation(this);
+            var op = new UnityWebRequestAsyncOperation();
             Task.Run(() =>
             {
                 try
@@ -83,16 +79,11 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
-        internal UnityWebRequestAsyncOperation(UnityWebRequest request) { webRequest = request; }
-        public UnityWebRequest webRequest { get; }
     }
 
-    public class DownloadHandler
+    public abstract class DownloadHandler
     {
-        public byte[] data { get; private set; }
-        public string text => data == null ? null : System.Text.Encoding.UTF8.GetString(data);
-
-        internal virtual void Receive(byte[] bytes) => data = bytes;
+        internal abstract void Receive(byte[] bytes);
     }
 
     public sealed class DownloadHandlerAudioClip : DownloadHandler
@@ -104,7 +95,6 @@ namespace UnityEngine.Networking
 
         internal override void Receive(byte[] bytes)
         {
-            base.Receive(bytes);
             _clip = AudioDecoder.Decode(bytes, _type);
         }
 
@@ -116,6 +106,6 @@ namespace UnityEngine.Networking
     public static class UnityWebRequestMultimedia
     {
         public static UnityWebRequest GetAudioClip(string uri, AudioType audioType) =>
-            new UnityWebRequest(uri, "GET", new DownloadHandlerAudioClip(uri, audioType));
+            new UnityWebRequest(uri, new DownloadHandlerAudioClip(uri, audioType));
     }
 }

@@ -7,9 +7,9 @@ using UnityEngine.PlayerLoop;
 
 namespace UnityEngine.Video
 {
-    public enum VideoRenderMode { CameraFarPlane = 0, CameraNearPlane = 1, RenderTexture = 2, MaterialOverride = 3, APIOnly = 4 }
-    public enum VideoSource { VideoClip = 0, Url = 1 }
-    public enum VideoAudioOutputMode { None = 0, AudioSource = 1, Direct = 2, APIOnly = 3 }
+    public enum VideoRenderMode { RenderTexture = 2 }
+    public enum VideoSource { Url = 1 }
+    public enum VideoAudioOutputMode { AudioSource = 1 }
 
     public sealed class VideoPlayer : Behaviour
     {
@@ -48,7 +48,6 @@ namespace UnityEngine.Video
         public VideoAudioOutputMode audioOutputMode { get; set; }
 
         public void SetDirectAudioMute(ushort trackIndex, bool mute) => _muted[trackIndex] = mute;
-        public bool GetDirectAudioMute(ushort trackIndex) => _muted[trackIndex];
         public void SetDirectAudioVolume(ushort trackIndex, float volume) => _volume[trackIndex] = volume;
         public void EnableAudioTrack(ushort trackIndex, bool enabled) => _trackEnabled[trackIndex] = enabled;
         public void SetTargetAudioSource(ushort trackIndex, AudioSource source) => _targets[trackIndex] = source;

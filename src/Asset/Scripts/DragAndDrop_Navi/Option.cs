@@ -1,8 +1,5 @@
 using UnityEngine;
-using UnityEngine.UI;
-using UnityEngine.Events;
 using System;
-using UnityEngine.EventSystems;
 
 public class Option : MonoBehaviour
 {

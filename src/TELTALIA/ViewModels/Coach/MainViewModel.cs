@@ -39,7 +39,6 @@ namespace TELTALIA.ViewModels.Coach
             set { _hasNewMessage = value; NotifyPropertyChanged(nameof(HasNewMessage)); }
         }
 
-        public IUSerSettings UserSettings => _userSettings;
         public Localizator Localizator { get; private set; }
 
         /// <summary>

@@ -1,8 +1,6 @@
 using System.Xml.Serialization;
 
 using UnityEngine;
-using UnityEngine.EventSystems;
-using UnityEngine.UI;
 
 using Zenject;
 

@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Xml;
-using UnityEngine.UI;
 using Debug = UnityEngine.Debug;
 
 namespace TELTALIA.DataAccess

@@ -9,7 +9,6 @@ using System.Linq;
 using System.Text;
 using System.Xml.Serialization;
 using UnityEngine;
-using UnityEngine.Purchasing.MiniJSON;
 
 namespace TELTALIA
 {

@@ -13,7 +13,6 @@ using TELTALIA.DataAccess;
 using TELTALIA.Models;
 using TELTALIA.Utilities;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace TELTALIA.ViewModels.Coach
 {
