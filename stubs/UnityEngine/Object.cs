@@ -43,10 +43,12 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
 
-        public static Object FindObjectOfType(Type type)
+        public static T FindObjectOfType<T>(bool includeInactive) where T : Object => (T)FindObjectOfType(typeof(T), includeInactive);
+
+        public static Object FindObjectOfType(Type type, bool includeInactive = false)
         {
             foreach (Component c in Runner.Components)
-                if (type.IsInstanceOfType(c) && !c._destroyed && !c.gameObject.IsAsset && c.gameObject.activeInHierarchy)
+                if (type.IsInstanceOfType(c) && !c._destroyed && !c.gameObject.IsAsset && (includeInactive || c.gameObject.activeInHierarchy))
                     return c;
             return null;
         }

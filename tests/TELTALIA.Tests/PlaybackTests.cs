@@ -260,6 +260,80 @@ namespace TELTALIA.Tests
             Assert.Equal(OnIceEventType.PUCK_AUFNAHME, path(1).Last().SpielerEvent.OnIceEventType);
         }
 
+        TimingLine timingLine => Singleton<RecordActionLogic>.Instance.transform.Find("NORMAL/DRILL/RECORD_ACTION/TIMINGBAR/TimingLine").GetComponent<TimingLine>();
+
+        //the event icon pressed, dragged along the timing line to the time (through the GUI camera) and let go
+        void slide(int icon, float to)
+        {
+            Camera gui = GameObject.Find("Kameras").transform.Find("CreatorGUICamCustom").GetComponent<Camera>();
+            EventIcon e = timingLine.GetEventIconScript(icon);
+            Vector3 target = timingLine.transform.TransformPoint(new Vector3(Mathf.Lerp(-5, 5, to / rink.GetMaxZeit()), 0, 0));
+            mouse(new Vector3(e.transform.position.x, 0, 0), false, gui);
+            e.EventIcon_Down();
+            mouse(new Vector3(e.transform.position.x, 0, 0), true, gui);
+            mouse(new Vector3(target.x, 0, 0), true, gui);
+            mouse(new Vector3(target.x, 0, 0), false, gui);
+        }
+
+        [Fact]
+        public void DraggingAnEventIconRetimesThePathUpToTheNextEventAndPlaybackFollows()
+        {
+            players(false, v(0, 0));
+            click(0, 0);
+            skate(v(0, 0), v(4, 0));
+            actions.Time_Select();
+            skate(v(4, 0), v(4, 4));
+            SpielerWegpunkt timing = path(0).Single(w => w.SpielerEvent.OnIceEventType == OnIceEventType.TIMING_PUNKT), end = path(0).Last();
+            float endTime = end.Timing, before = timing.Timing;
+
+            slide(1, endTime + 1); //not past the next event
+            Assert.Equal(endTime - 0.1f, timing.Timing, 3);
+            actions.RA_Undo_Select();
+            Assert.Equal(before, path(0).Single(w => w.SpielerEvent.OnIceEventType == OnIceEventType.TIMING_PUNKT).Timing, 3);
+            timing = path(0).Single(w => w.SpielerEvent.OnIceEventType == OnIceEventType.TIMING_PUNKT);
+            end = path(0).Last();
+            slide(1, endTime - 0.3f);
+
+            Assert.Equal(endTime - 0.3f, timing.Timing, 2);
+            Assert.Equal(endTime, end.Timing);
+            Assert.Equal((endTime - 0.3f) / 2, path(0).Single(w => w.Position == v(2, 0)).Timing, 2);
+            Singleton<CreatorGUI>.Instance.PlayAnimation_Select();
+            play.Touched_Slider((endTime - 0.3f) / 4 / rink.GetMaxZeit());
+            frame();
+            near(1, 0, rink.GetSpieler(0).position.x, rink.GetSpieler(0).position.z);
+        }
+
+        [Fact]
+        public void AMovedPassTakesThePuckAlongButStaysBeforeItsReception()
+        {
+            recordPassAndShot(false);
+            click(4, 0);
+            SpielerWegpunkt pass = path(0).Last(), reception = path(1).Single(w => w.SpielerEvent.OnIceEventType == OnIceEventType.PUCK_AUFNAHME);
+
+            slide(2, reception.Timing + 1);
+            Assert.Equal(reception.Timing - 0.1f, pass.Timing, 3);
+            Assert.Equal(pass.Timing, puck[1].Wegpunkte[0].Timing);
+        }
+
+        [Fact]
+        public void DraggingAShapesEndIconEndsItsVisibilityThere()
+        {
+            var model = Spielfeld_DataModel.GetDetaultDatamodel();
+            model.AddNewLinie(new StraightLine_DataModel(model.NaechsteLineID, 2, 2, false, -5, 0, 5, 0, false, true));
+            edit(model);
+            Singleton<CreatorGUI>.Instance.RecordAction_Select();
+            click(3, 0); //beside its centre handle
+
+            slide(1, 0.5f);
+            StraightLine_DataModel line = dm.LinieListe.Single();
+            Assert.True(line.EndTimingHasBeenEdited);
+            Assert.Equal(0.5f, line.EndTiming, 2);
+            Singleton<CreatorGUI>.Instance.PlayAnimation_Select();
+            Renderer form = rink.GetDrawLine(0).Find("Form").GetComponent<Renderer>();
+            bool[] seen = new[] { 0.4f, 0.6f }.Select(t => { play.Touched_Slider(t / rink.GetMaxZeit()); frame(); return form.enabled; }).ToArray();
+            Assert.Equal(new[] { true, false }, seen);
+        }
+
         class Near : IEqualityComparer<float>
         {
             readonly float _tolerance;

@@ -11,7 +11,7 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
         get
         {
             if (instance == null)
-                instance = FindObjectOfType<T>();
+                instance = FindObjectOfType<T>() ?? FindObjectOfType<T>(true);
             return instance;
         }
     }
