@@ -86,7 +86,7 @@ namespace UnityPlayer
             "VIDEO_TIMINGS{TIMINGBAR{TimingLine{TimePassedButton{Icon{Text}},Graphic1,PreviewIcon{PlayerIcon{Select," +
             "HilfsEventIcon,Nummer,StockIcon}}}}},Video_Tabs{1_VideoObjects_TabButton{Graphic{Text},VO_Icon}," +
             "2_VideoTimings_TabButton{Graphic{Text},VT_Icon},3_PlayVideo_TabButton{Graphic{Text},PV_Icon}}}}," +
-            "POPUP{Block_WholeArea,HelpMeasure{TooNarrow,TooWide},LayerDown,LayerUp,TextCenter,TextUp}";
+            "POPUP[PopUpLayer]{Block_WholeArea,HelpMeasure{TooNarrow,TooWide},LayerDown,LayerUp,TextCenter,TextUp}";
 
         static GameObject gui;
 
@@ -108,7 +108,7 @@ namespace UnityPlayer
                 + "GUI[CreatorGUI ObjectCreatorLogic ObjectCreatorGUI RecordActionLogic RecordActionGUI PlayAnimationLogic PlayAnimationGUI "
                 + "PlayVideoLogic PlayVideoGUI VideoObjectsLogic VideoObjectsGUI VideoTimingsLogic VideoTimingsGUI]}");
             gui = creator.transform.Find("GUI").gameObject;
-            Node(gui.transform, Gui + ",POPUP[PopUpLayer]{TextUp,TextCenter,LayerUp,LayerDown,Block_WholeArea,HelpMeasure{TooNarrow,TooWide}},Background", true);
+            Node(gui.transform, Gui + ",Background", true);
             gui.transform.localPosition = new Vector3(0, 0, 10000); //weit weg vom Eis: die GUI hat keine Flaechen
 
             Add("NORMAL/DRILL/CRE_CLOSE/POPUP_PictureTimeRange", typeof(TimeRangeSelection));

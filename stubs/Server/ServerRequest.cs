@@ -10,17 +10,12 @@ namespace TELTALIA.Server
     public class ServerRequest
     {
         public ServerRequest(HttpListenerRequest request, byte[] data)
-            : this(request, Encoding.UTF8.GetString(data))
-        {
-            Data = data;
-        }
-
-        public ServerRequest(HttpListenerRequest request, string body)
         {
             Method = request.HttpMethod;
             Path = request.Url.AbsolutePath;
             Query = request.QueryString;
-            Body = body;
+            Data = data;
+            Body = Encoding.UTF8.GetString(data);
             User = userOf(request.Headers["Authorization"]);
         }
 

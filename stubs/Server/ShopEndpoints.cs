@@ -23,8 +23,8 @@ namespace TELTALIA.Server
         public void Register(ServerRoutes routes)
         {
             _accounts = routes.Shared<Accounts>();
-            routes.Add("GET", "/app/articles/shop", r => ServerResponse.Json(_articles.Where(a => (int)a["organisationId"] == 1 && (bool)a["productionReady"]).Select(a => view(a, r))));
-            routes.Add("GET", "/app/articles/shop/player", r => ServerResponse.Json(_articles.Where(a => (int)a["organisationId"] == 1 && (bool)a["productionReady"]).Select(a => view(a, r))));
+            routes.Add("GET", "/app/articles/shop", drillStore);
+            routes.Add("GET", "/app/articles/shop/player", drillStore);
             routes.Add("GET", "/app/organisation/{id}/articles-grouped", grouped);
             routes.Add("PUT", "/app/article/create", create);
             routes.Add("POST", "/app/article", update);
@@ -37,6 +37,11 @@ namespace TELTALIA.Server
                 .Select(id => new JObject { { "id", id }, { "name", Accounts.OrganisationName(id) } })));
             routes.Add("GET", "/app/tags/{organisation}", r => ServerResponse.Json(_scenes.Where(s => _sceneOrganisations[s.Key] == int.Parse(r.RouteValues["organisation"]))
                 .SelectMany(s => s.Value["tags"].Select(t => (string)t)).Distinct().Select(t => new JObject { { "name", t } })));
+        }
+
+        private ServerResponse drillStore(ServerRequest request)
+        {
+            return ServerResponse.Json(_articles.Where(a => (int)a["organisationId"] == 1 && (bool)a["productionReady"]).Select(a => view(a, request)));
         }
 
         private ServerResponse create(ServerRequest request)
@@ -106,7 +111,7 @@ namespace TELTALIA.Server
             {
                 return ServerResponse.Error(404, "Article with id " + request.RouteValues["uid"] + " does not exists");
             }
-            if (article["price"].Type != JTokenType.Null && (double)article["price"] > 0 && !(bool)view(article, request)["bought"])
+            if (article["price"].Type != JTokenType.Null && (double)article["price"] > 0 && !boughtBy(request.User, article))
             {
                 return ServerResponse.Error(403, "Article " + article["id"] + " is not bought");
             }
@@ -149,8 +154,7 @@ namespace TELTALIA.Server
             var body = JObject.Parse(request.Body);
             var productId = (string)(body["googlePlayArticleId"] ?? body["appleStoreArticleId"]);
             var article = _articles.FirstOrDefault(a => productId != null && ((string)a["googleId"] == productId || (string)a["appleId"] == productId));
-            var account = _accounts.Find(request.User);
-            if (request.RouteValues["kind"] == "package" && article != null && account != null && account.Bought.Contains((long)article["id"]))
+            if (request.RouteValues["kind"] == "package" && article != null && boughtBy(request.User, article))
             {
                 return new ServerResponse();
             }
@@ -173,10 +177,15 @@ namespace TELTALIA.Server
         {
             var result = (JObject)article.DeepClone();
             var scenes = article["scenes"].Select(s => _scenes[(long)s["uid"]]).ToList();
-            result["bought"] = _accounts.Find(request.User)?.Bought.Contains((long)article["id"]) ?? false;
+            result["bought"] = boughtBy(request.User, article);
             result["levels"] = new JArray(scenes.SelectMany(s => s["levels"].Select(l => (string)l)).Distinct());
             result["files"] = new JObject { { "animations", scenes.Count(s => (string)s["type"] == "ANIMATION") }, { "pictures", scenes.Count(s => (string)s["type"] == "PICTURE") }, { "videos", scenes.Count(s => (string)s["type"] == "VIDEO") } };
             return result;
+        }
+
+        private bool boughtBy(string user, JObject article)
+        {
+            return _accounts.Find(user)?.Bought.Contains((long)article["id"]) ?? false;
         }
 
         private static string read(ZipArchive archive, string name)

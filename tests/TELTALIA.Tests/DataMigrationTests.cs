@@ -4,6 +4,8 @@ using System.IO;
 using System.Linq;
 using Mono.Data.Sqlite;
 using SqliteExtensions.DataMigration;
+using SqliteExtensions.SimpleOrm;
+using TELTALIA.Models.Serialization;
 using Xunit;
 
 namespace TELTALIA.Tests
@@ -60,8 +62,8 @@ namespace TELTALIA.Tests
 
             new DataMigrator(_connection).Migrate();
 
-            Assert.Equal(new[] { "Old package" }, Query("SELECT name FROM Package"));
-            Assert.Empty(Query("SELECT name FROM sqlite_master WHERE name = 'MigrationSchema'"));
+            Assert.Equal(new[] { "Old package" }, Query("SELECT name AS value FROM Package"));
+            Assert.Empty(Query("SELECT name AS value FROM sqlite_master WHERE name = 'MigrationSchema'"));
         }
 
         [Fact]
@@ -71,38 +73,23 @@ namespace TELTALIA.Tests
             migrator.MigrationScripts.Clear();
             migrator.MigrationScripts.AddRange(new TraceScript[] { new Third(), new SecondB(), new SecondA(), new First() }.Select(x => new MigrationScriptItem(x)));
             migrator.Migrate();
-            Assert.Equal(new[] { "First", "SecondA", "SecondB", "Third" }, Query("SELECT name FROM Trace ORDER BY rowid"));
+            Assert.Equal(new[] { "First", "SecondA", "SecondB", "Third" }, Query("SELECT name AS value FROM Trace ORDER BY rowid"));
 
             migrator.MigrationScripts.Add(new MigrationScriptItem(new Failing()));
             migrator.MigrationScripts.Add(new MigrationScriptItem(new AfterFailing()));
             Assert.Throws<InvalidOperationException>(() => migrator.Migrate());
-            Assert.Equal(new[] { "First", "SecondA", "SecondB", "Third" }, Query("SELECT name FROM Trace ORDER BY rowid"));
-            Assert.Equal(new[] { "4" }, Query("SELECT COUNT(*) FROM MigrationScript"));
+            Assert.Equal(new[] { "First", "SecondA", "SecondB", "Third" }, Query("SELECT name AS value FROM Trace ORDER BY rowid"));
+            Assert.Equal(new[] { "4" }, Query("SELECT CAST(COUNT(*) AS TEXT) AS value FROM MigrationScript"));
         }
 
         private List<string> Snapshot()
         {
-            return Query("SELECT type || ' ' || name FROM sqlite_master WHERE type IN ('table', 'view') AND name NOT LIKE 'sqlite_%' ORDER BY name")
-                .Select(x => x + ": " + Query("SELECT COUNT(*) FROM " + x.Split(' ')[1])[0])
+            return Query("SELECT type || ' ' || name AS value FROM sqlite_master WHERE type IN ('table', 'view') AND name NOT LIKE 'sqlite_%' ORDER BY name")
+                .Select(x => x + ": " + Query("SELECT CAST(COUNT(*) AS TEXT) AS value FROM " + x.Split(' ')[1])[0])
                 .ToList();
         }
 
-        private List<string> Query(string sql)
-        {
-            var result = new List<string>();
-            using (var command = _connection.CreateCommand())
-            {
-                command.CommandText = sql;
-                using (var reader = command.ExecuteReader())
-                {
-                    while (reader.Read())
-                    {
-                        result.Add(Convert.ToString(reader.GetValue(0)));
-                    }
-                }
-            }
-            return result;
-        }
+        private List<string> Query(string sql) => _connection.Query<PrimitiveQueryable<string>>(sql).Select(x => x.value).ToList();
 
         private void Execute(string sql)
         {

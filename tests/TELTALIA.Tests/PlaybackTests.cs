@@ -101,8 +101,7 @@ namespace TELTALIA.Tests
         {
             recordPassAndShot();
             click(18, 2); //the shooter selected again: its last event icon opens
-            Option[] options = Singleton<RecordActionLogic>.Instance.transform.Find("NORMAL/DRILL/RECORD_ACTION/TIMINGBAR/TimingLine")
-                .GetComponentsInChildren<Option>().ToArray();
+            Option[] options = timingLine.GetComponentsInChildren<Option>();
             Assert.Equal(new[] { "WRIST", "SNAP", "SLAP", "BACK", "REMOVE" }, options.Select(o => o.transform.Find("Type").GetComponent<TextMesh>().text));
 
             options[2].Option_Down();

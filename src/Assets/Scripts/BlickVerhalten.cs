@@ -7,7 +7,7 @@ public class BlickVerhalten : MonoBehaviour
     private const float daempfung = 5f;
     private bool hatZiel;
     private float ziel;
-    private bool playDamping, listenToTouch, thirdPersonCam;
+    private bool playDamping, listenToTouch;
     private float blickVersatz;
     private Transform body;
 
@@ -56,8 +56,7 @@ public class BlickVerhalten : MonoBehaviour
     //Aussenkamera: der Blick bleibt beim Koerper, damit die Kamera hinter dem Spieler bleibt
     public void SetThirdPersonCamOn(bool par)
     {
-        thirdPersonCam = par;
-        if (thirdPersonCam)
+        if (par)
             SetKeinZiel();
     }
 }

@@ -14,7 +14,7 @@ public static class CalculationHelper
     //kuerzeste Drehung von a nach b, zwischen -180 und 180 Grad
     public static float GetShortestRotationDistanceBetween(float a, float b)
     {
-        float d = ((b - a) % 360f + 360f) % 360f;
+        float d = GetRotationDistanceBetween(a, b, true);
         return d > 180f ? d - 360f : d;
     }
 

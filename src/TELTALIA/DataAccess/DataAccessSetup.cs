@@ -14,12 +14,7 @@ namespace TELTALIA.DataAccess
     public class DataAccessSetup : IDataAccessSetup
     {
         private readonly IDataMigrator _dataMigrator;
-        private readonly SynchronizationService _synchronizationService;
         private readonly IHCVApplication _application;
-        private readonly IUSerSettings _userSettings;
-        private readonly ShopService _shopService;
-        private readonly AzureBlobStorageService _azureBlobStorageService;
-        private bool _asyncActionsRegistered;
 
         public event Action DatabaseChanged;
         public SqliteConnection DatabaseConnection { get; private set; }
@@ -30,11 +25,10 @@ namespace TELTALIA.DataAccess
         {
             DatabaseConnection = connection;
             _dataMigrator = dataMigrator;
-            _synchronizationService = synchronizationService;
             _application = application;
-            _userSettings = userSettings;
-            _shopService = shopService;
-            _azureBlobStorageService = azureBlobStorageService;
+            synchronizationService.RegisterAsyncAction(new FileContentDownloadProvider(synchronizationService, userSettings, azureBlobStorageService));
+            synchronizationService.RegisterAsyncAction(new SceneFileDownloadProvider(synchronizationService, application, shopService));
+            synchronizationService.RegisterAsyncAction(new DeletedFileFromServerProvider(application));
         }
 
         public void SetupDatabaseForUser(int userId)
@@ -44,15 +38,6 @@ namespace TELTALIA.DataAccess
             DatabaseConnection.ConnectionString = "URI=file:" + Path.Combine(_application.AppDataFolder, userId + ".db") + ", version=3";
             DatabaseConnection.Open();
             _dataMigrator.Migrate();
-
-            if (!_asyncActionsRegistered)
-            {
-                _synchronizationService.RegisterAsyncAction(new FileContentDownloadProvider(_synchronizationService, _userSettings, _azureBlobStorageService));
-                _synchronizationService.RegisterAsyncAction(new SceneFileDownloadProvider(_synchronizationService, _application, _shopService));
-                _synchronizationService.RegisterAsyncAction(new DeletedFileFromServerProvider(_application));
-                _asyncActionsRegistered = true;
-            }
-
             IsDatabaseSetup = true;
             DatabaseChanged?.Invoke();
         }

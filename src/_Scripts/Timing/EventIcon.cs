@@ -28,8 +28,8 @@ public class EventIcon : MonoBehaviour
         wegpunkt = parWegpunkt;
         index = parIndex;
         positionieren(wegpunkt.Timing);
-        transform.Find("EventIconDetails").GetComponent<EventIconDetails>().SetupForPlayer(wegpunkt, spielerAnimation.IstWegpunktDerLetzte(wegpunkt.Index));
-        transform.Find("EventIconDetails").GetComponent<EventIconDetails>().PlaceOptionsAndNavis();
+        details.SetupForPlayer(wegpunkt, spielerAnimation.IstWegpunktDerLetzte(wegpunkt.Index));
+        details.PlaceOptionsAndNavis();
         SpeedIconPosAndTextAktualisieren();
         EventIconSelected(false);
     }
@@ -42,10 +42,12 @@ public class EventIcon : MonoBehaviour
         drawingType = typ;
         index = (short)nr;
         positionieren(nr == 0 ? drawing.StartTiming : drawing.GetEffektiveEndZeit());
-        transform.Find("EventIconDetails").GetComponent<EventIconDetails>().SetupForDrawing(drawing, nr == 0);
-        transform.Find("EventIconDetails").GetComponent<EventIconDetails>().PlaceOptionsAndNavis();
+        details.SetupForDrawing(drawing, nr == 0);
+        details.PlaceOptionsAndNavis();
         EventIconSelected(false);
     }
+
+    private EventIconDetails details { get { return transform.Find("EventIconDetails").GetComponent<EventIconDetails>(); } }
 
     private void positionieren(float zeit)
     {
@@ -69,9 +71,9 @@ public class EventIcon : MonoBehaviour
     public void EventIconSelected(bool par)
     {
         GetComponent<ColorSetter>().SetUnitySpriteColor(par ? 1 : 3);
-        transform.Find("EventIconDetails").gameObject.SetActive(par);
+        details.gameObject.SetActive(par);
         if (par) //keine Navi-Pfeile ueber das erste und letzte Icon hinaus
-            transform.Find("EventIconDetails").GetComponent<EventIconDetails>().ActivateNavis(index == 0, index == timingLine.AnzahlEventIcons() - 1);
+            details.ActivateNavis(index == 0, index == timingLine.AnzahlEventIcons() - 1);
     }
 
     public bool SetSelectedIfReferenzWegpunkt(SpielerWegpunkt par)

@@ -58,7 +58,8 @@ namespace UnityEngine.PlayerLoop
                 Time.deltaTime = deltaTime;
                 Time.time += deltaTime;
                 Phase++;
-                foreach (MonoBehaviour mb in Live())
+                MonoBehaviour[] live = Live(); //scripts added later in the frame start (and update) next frame
+                foreach (MonoBehaviour mb in live)
                     if (mb._awoken && !mb._started && mb.isActiveAndEnabled && !mb._destroyed)
                     {
                         mb._started = true;
@@ -67,10 +68,10 @@ namespace UnityEngine.PlayerLoop
                     }
                 foreach (Action tick in Tickers.ToArray())
                     Guard(tick);
-                RunUpdate(3);
+                RunUpdate(live, 3);
                 StepCoroutines(false);
                 Phase++;
-                RunUpdate(4);
+                RunUpdate(live, 4);
                 Phase++;
                 StepCoroutines(true);
             }
@@ -101,11 +102,11 @@ namespace UnityEngine.PlayerLoop
 
         static int Order(MonoBehaviour mb) => ExecutionOrder.TryGetValue(mb.GetType(), out int order) ? order : 0;
 
-        static IEnumerable<MonoBehaviour> Live() => Components.OfType<MonoBehaviour>().OrderBy(Order).ToArray();
+        static MonoBehaviour[] Live() => Components.OfType<MonoBehaviour>().OrderBy(Order).ToArray();
 
-        static void RunUpdate(int method)
+        static void RunUpdate(MonoBehaviour[] live, int method)
         {
-            foreach (MonoBehaviour mb in Live())
+            foreach (MonoBehaviour mb in live)
                 if (mb._started && mb.isActiveAndEnabled && !mb._destroyed)
                     Call(mb, method);
         }
@@ -174,12 +175,17 @@ namespace UnityEngine.PlayerLoop
                     mb._awoken = true;
                     Call(mb, 0);
                 }
-                if (mb.enabled && !mb._onEnableCalled && !mb._destroyed)
-                {
-                    mb._onEnableCalled = true;
-                    Call(mb, 1);
-                }
+                if (!mb._destroyed)
+                    Enable(mb);
             }
+        }
+
+        static void Enable(MonoBehaviour mb)
+        {
+            if (!mb.enabled || mb._onEnableCalled)
+                return;
+            mb._onEnableCalled = true;
+            Call(mb, 1);
         }
 
         static void Disable(MonoBehaviour mb)
@@ -213,12 +219,9 @@ namespace UnityEngine.PlayerLoop
         {
             if (!mb._awoken || mb.gameObject == null || !mb.gameObject.activeInHierarchy)
                 return;
-            if (mb.enabled && !mb._onEnableCalled)
-            {
-                mb._onEnableCalled = true;
-                Call(mb, 1);
-            }
-            else if (!mb.enabled)
+            if (mb.enabled)
+                Enable(mb);
+            else
                 Disable(mb);
         }
 
@@ -239,12 +242,7 @@ namespace UnityEngine.PlayerLoop
             else if (obj is Component c && !(c is Transform))
             {
                 if (c is MonoBehaviour mb)
-                {
-                    Disable(mb);
-                    if (mb._awoken)
-                        Call(mb, 6);
-                    mb.StopAllCoroutines();
-                }
+                    TearDown(mb);
                 c._destroyed = true;
                 c.gameObject._components.Remove(c);
                 Components.Remove(c);
@@ -257,12 +255,7 @@ namespace UnityEngine.PlayerLoop
         {
             foreach (Component c in go._components.ToArray())
                 if (c is MonoBehaviour mb && !mb._destroyed)
-                {
-                    Disable(mb);
-                    if (mb._awoken)
-                        Call(mb, 6);
-                    mb.StopAllCoroutines();
-                }
+                    TearDown(mb);
             foreach (Transform child in go.transform._children.ToArray())
                 DestroyTree(child.gameObject);
             foreach (Component c in go._components)
@@ -272,6 +265,15 @@ namespace UnityEngine.PlayerLoop
             }
             go._destroyed = true;
             GameObjects.Remove(go);
+        }
+
+        /// <summary>OnDisable, OnDestroy (if it awoke) and the end of its coroutines.</summary>
+        static void TearDown(MonoBehaviour mb)
+        {
+            Disable(mb);
+            if (mb._awoken)
+                Call(mb, 6);
+            mb.StopAllCoroutines();
         }
     }
 }
