@@ -1,9 +1,10 @@
 // Stand-in for NoesisGUI (the UI library is not available here): storyboards and animations without time.
-// Storyboard.Begin sets each animation's final value on its target at once and raises Completed;
-// Pause does nothing. Easing functions only hold their settings.
+// Storyboard.Begin completes the storyboard on the next frame (as NoesisGUI completes it on a later frame): then each
+// animation's final value is set on its target and Completed raised. Pause does nothing. Easing functions only hold their settings.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using UnityEngine.PlayerLoop;
 
 namespace Noesis
 {
@@ -75,8 +76,18 @@ namespace Noesis
         public static void SetTargetProperty(DependencyObject element, PropertyPath path) => element.SetValue(TargetPropertyProperty, path);
         public static PropertyPath GetTargetProperty(DependencyObject element) => (PropertyPath)element.GetValue(TargetPropertyProperty);
 
+        Action _tick;
+
         public void Begin()
         {
+            if (_tick == null) _tick = Complete;
+            Runner.Tickers.Remove(_tick); //begun again: completes once, after storyboards begun before it
+            Runner.Tickers.Add(_tick);
+        }
+
+        void Complete()
+        {
+            Runner.Tickers.Remove(_tick);
             foreach (var child in Children.ToList())
             {
                 var target = GetTarget(child) ?? GetTarget(this);

@@ -62,14 +62,20 @@ namespace TELTALIA.Tests
         }
 
         [Fact]
-        public void ThePackagePanelShowsAPackagesDrillsInItsDetailsView()
+        public void ThePackagePanelOpensAPackagesDetailsFromTheListAndClosesThem()
         {
-            var package = AddPackage(_app, "Power play", null, AddDrill(_app, "Breakout"), AddDrill(_app, "Backcheck"));
+            AddPackage(_app, "Power play", null, AddDrill(_app, "Breakout"), AddDrill(_app, "Backcheck"));
             var view = new PackageView();
-            view.NavigateTo((name, args) => { }, package);
+            view.NavigateTo((name, args) => { });
+            Find<Button>(view, "PackageButton").PerformClick();
+            var browser = Find<PackageBrowserView>(view, "BrowserView");
+            ((PackageBrowserViewModel)browser.DataContext).Packages.Single().ShowDetailsCommand.Execute(null); // what a click on the package does
             var details = Find<PackageDetailsView>(view, "DetailsView");
             Eventually(() => Assert.Equal(new[] { "Breakout", "Backcheck" }, ((PackageDetailsViewModel)details.DataContext).ScenesInSelectedPackage.Select(x => x.Name)));
             Assert.Equal(Visibility.Visible, details.Visibility);
+
+            Find<Button>(view, "PackageButton").PerformClick();
+            Assert.Equal(new[] { Visibility.Collapsed, Visibility.Visible }, new[] { details.Visibility, browser.Visibility });
         }
 
         [Fact]

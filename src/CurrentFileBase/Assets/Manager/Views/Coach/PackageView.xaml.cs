@@ -306,9 +306,9 @@ namespace TELTALIA.Views.Coach
 
                     _visibility = PackageViewVisibility.Details;
 
-                    _detailsArguments = args;
-
                     _showPackageDetailsAnimation.Begin();
+
+                    _detailsArguments = args;
                 }
 
                 if (viewName.Equals("ArticleBrowser") == true)

@@ -105,7 +105,6 @@ namespace TELTALIA.Views.Coach
         public void NavigateFrom(Action navigationEnded)
         {
             _navigationEnded = navigationEnded;
-            _hideAnimation.Completed += onAnimationCompleted;
 
             _currentView.RequestNavigateFrom(() =>
             {
@@ -121,6 +120,8 @@ namespace TELTALIA.Views.Coach
                     });                   
                 });                
             });
+            
+            _hideAnimation.Completed += onAnimationCompleted;
         }
 
 
