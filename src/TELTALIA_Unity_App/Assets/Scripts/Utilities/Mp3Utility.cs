@@ -32,7 +32,7 @@ namespace TELTALIA.Utilities
 
 			while (samplesReaded < totalSamples)
 			{
-				audioClip.GetData(batch, samplesReaded / audioClip.channels);
+				audioClip.GetData(batch, samplesReaded);
 				ConvertAudioClipDataToInt16ByteArray2(batch, Math.Min(batch.Length, totalSamples - samplesReaded), outputStream);
 				samplesReaded += batch.Length;
 			}
