@@ -48,21 +48,21 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>No microphone here: a recording is silence whose length follows the real time since Start.</summary>
+    /// <summary>No microphone here: a recording is silence whose length follows the frames' time since Start.</summary>
     public static class Microphone
     {
         static AudioClip _clip;
-        static readonly System.Diagnostics.Stopwatch _since = new System.Diagnostics.Stopwatch();
+        static float _since;
 
         public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
         {
             _clip = AudioClip.Create("Microphone", lengthSec * frequency, 1, frequency, false);
-            _since.Restart();
+            _since = Time.time;
             return _clip;
         }
 
         public static int GetPosition(string deviceName) =>
-            _clip == null ? 0 : (int)Math.Min(_since.Elapsed.TotalSeconds * _clip.frequency, _clip.samples);
+            _clip == null ? 0 : (int)Math.Min((Time.time - _since) * _clip.frequency, _clip.samples);
 
         public static void End(string deviceName) => _clip = null;
     }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using TELTALIA.Utilities;
 using UnityEngine;
 using UnityEngine.Video;
@@ -203,7 +202,6 @@ namespace TELTALIA.Tests
             Singleton<CreatorGUI>.Instance.PlayAnimation_Select();
             Singleton<PlayAnimationGUI>.Instance.MicOn_Select();
             play.PlayButton_Select();
-            Thread.Sleep(300); //the microphone stand-in records in real time
             frames(40); //to the end, where the recording stops
             AudioClip comment = _control.GetAudioCommentClip();
             var file = Path.Combine(Folder, "playback-test-comment.mp3");
