@@ -14,8 +14,6 @@ namespace TELTALIA.Server
         public DateTime Registered { get; set; }
         public HashSet<string> Devices { get; } = new HashSet<string>();
         public bool Newsletter { get; set; }
-        /// <summary>Ids of the articles paid for: only a test's own call adds one, purchases here answer unpaid.</summary>
-        public HashSet<long> Bought { get; } = new HashSet<long>();
         /// <summary>Organisation id → member type (ADMIN, CONTENT_MANAGER, CONTENT_PROVIDER, MEMBER); set by a test's own call (organisations are managed outside the app).</summary>
         public Dictionary<int, string> Organisations { get; } = new Dictionary<int, string>();
     }

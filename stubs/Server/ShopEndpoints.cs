@@ -1,7 +1,7 @@
 // Replacement of the TELTALIA app server: the drill store and organisation portal that ShopService calls.
 // Articles are what members published (create, then update with their uploaded scenes); the drill store lists
 // the production-ready articles of organisation 1. A package download is put together from the article's scenes.
-// Purchases answer unpaid: a receipt is confirmed only for an article a test's own call set paid (Account.Bought).
+// Purchases answer unpaid.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -111,7 +111,7 @@ namespace TELTALIA.Server
             {
                 return ServerResponse.Error(404, "Article with id " + request.RouteValues["uid"] + " does not exists");
             }
-            if (article["price"].Type != JTokenType.Null && (double)article["price"] > 0 && !boughtBy(request.User, article))
+            if (article["price"].Type != JTokenType.Null && (double)article["price"] > 0)
             {
                 return ServerResponse.Error(403, "Article " + article["id"] + " is not bought");
             }
@@ -151,13 +151,6 @@ namespace TELTALIA.Server
 
         private ServerResponse purchase(ServerRequest request)
         {
-            var body = JObject.Parse(request.Body);
-            var productId = (string)(body["googlePlayArticleId"] ?? body["appleStoreArticleId"]);
-            var article = _articles.FirstOrDefault(a => productId != null && ((string)a["googleId"] == productId || (string)a["appleId"] == productId));
-            if (request.RouteValues["kind"] == "package" && article != null && boughtBy(request.User, article))
-            {
-                return new ServerResponse();
-            }
             return ServerResponse.Error(402, "Payment required: the purchase is not paid");
         }
 
@@ -172,20 +165,14 @@ namespace TELTALIA.Server
             }));
         }
 
-        // The article as the requesting user sees it: bought or not, with its levels and file counts from its scenes.
+        // The article with its levels and file counts from its scenes.
         private JObject view(JObject article, ServerRequest request)
         {
             var result = (JObject)article.DeepClone();
             var scenes = article["scenes"].Select(s => _scenes[(long)s["uid"]]).ToList();
-            result["bought"] = boughtBy(request.User, article);
             result["levels"] = new JArray(scenes.SelectMany(s => s["levels"].Select(l => (string)l)).Distinct());
             result["files"] = new JObject { { "animations", scenes.Count(s => (string)s["type"] == "ANIMATION") }, { "pictures", scenes.Count(s => (string)s["type"] == "PICTURE") }, { "videos", scenes.Count(s => (string)s["type"] == "VIDEO") } };
             return result;
-        }
-
-        private bool boughtBy(string user, JObject article)
-        {
-            return _accounts.Find(user)?.Bought.Contains((long)article["id"]) ?? false;
         }
 
         private static string read(ZipArchive archive, string name)

@@ -8,7 +8,6 @@ using TELTALIA.Helpers;
 using TELTALIA.Models;
 using TELTALIA.Server;
 using UnityEngine;
-using UnityEngine.Purchasing;
 using Xunit;
 using Zenject;
 
@@ -97,34 +96,6 @@ namespace TELTALIA.Tests
             shop.DownloadPackage(listedArticle, new CancelationToken(), path => downloaded = path, fail, null);
             var archive = new HockeyArchive(downloaded, Directory.CreateDirectory(Path.Combine(author.App.TemporaryFolderPath, "article")).FullName);
             Assert.Equal(new[] { "1-2-2", "Trap" }, archive.Package.ScenesInPackage.Select(x => x.Name));
-        }
-
-        [Fact]
-        public void Purchase_AnswersUnpaid()
-        {
-            var coach = new Device(this, "buyer@club.org");
-            coach.Register(ApplicationType.Coach);
-            coach.LogIn();
-            var platform = Application.platform;
-            Application.platform = RuntimePlatform.Android;
-            try
-            {
-                var store = coach.Get<IInAppPurchaseStore>();
-                bool? storeFailure = null;
-                var paid = false;
-                store.BuyArticle(new Article { GoogleId = "article-1" }, null, () => paid = true, (isStoreFailure, message) => storeFailure = isStoreFailure);
-                Assert.Equal((false, true), (paid, storeFailure));
-
-                // a receipt from elsewhere is not confirmed by the server either
-                StandardPurchasingModule.Instance().PurchasesPaid = true;
-                store.BuyArticle(new Article { GoogleId = "article-1" }, null, () => paid = true, (isStoreFailure, message) => storeFailure = isStoreFailure);
-                Assert.Equal((false, false), (paid, storeFailure));
-            }
-            finally
-            {
-                StandardPurchasingModule.Instance().PurchasesPaid = false;
-                Application.platform = platform;
-            }
         }
 
         [Fact]

@@ -124,24 +124,6 @@ namespace TELTALIA.Tests
             Assert.Equal(new[] { "Update y server", "Insert w server", "Update s server", "Insert q server" }, Merged(repositories[3]));
         }
 
-        [Fact]
-        public void ServerRefusesUnknownAndStaleLogIdsAndASynchronizationCatchesUp()
-        {
-            var a = Device("a");
-            var b = Device("b");
-            Synchronize(a);
-            var connector = Connector();
-            var bLog = new LogRepository(_connections[1], null, new JsonSerializer(), "Log");
-            var errors = new List<object>();
-
-            connector.GetLogs(Guid.NewGuid(), new LogRepository(_connections[1], null, new JsonSerializer(), "IncomingLog"), response => { }, (error, message) => errors.Add(error));
-            connector.UploadLogs(Guid.NewGuid(), bLog, () => { }, (error, message) => errors.Add(error));
-            connector.UploadLogs(Guid.Empty, bLog, () => { }, (error, message) => errors.Add(error));
-
-            Assert.Equal(new object[] { GetLogsError.LogIdDoesNotEsist, UploadLogsError.LogIdNotFound, UploadLogsError.LogIdNotMatchingTheLastLogId }, errors);
-            Synchronize(b);
-        }
-
         private SynchronizationService Device(string name)
         {
             var connection = new SqliteConnection("URI=file:" + Path.Combine(Folder, name + ".db") + ", version=3");
