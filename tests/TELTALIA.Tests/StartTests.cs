@@ -28,15 +28,16 @@ namespace TELTALIA.Tests
         [Fact]
         public void TheCoachAppShowsTheLoginThenTheFileBrowserEachMenusViewAndTheCreator()
         {
-            var shown = Run(false, "set Email " + Email, "type PasswordInput secret", "do LoginCommand", "click CalendarMenu", "click CoachCornerMenu", "click ShopMenu",
+            var shown = Run(false, "set Email " + Email, "type PasswordInput secret", "do LoginCommand", "do ConfirmCommand", "click CalendarMenu", "click CoachCornerMenu", "click ShopMenu",
                 "click FilesMenu", "do CreateNewFileCommand", "do CreateNewAnimationCommand", "do OpenPreviewCommand");
 
             Assert.True(File.Exists(Path.Combine(Folder, "ApplicationSettings", "PDF Fonts", "en-US-NunitoSans-Light.ttf")));
             Assert.True(File.Exists(Path.Combine(Folder, _userId + ".db")));
             var login = "shows: MainView, PackageView, PackageBrowserView, LoginView";
+            var newsletter = "shows: MainView, FileBrowserView, PackageView, PackageBrowserView, NewsletterConfirmationWindow";
             var views = new[] { "FileBrowserView", "CalendarView", "CoachCornerView, SettingsView", "ShopView", "FileBrowserView", "CreateNewFileView", "EditFileView" }
-                .Select(x => "shows: MainView, " + x + ", PackageView, PackageBrowserView, NewsletterConfirmationWindow");
-            Assert.Equal(Enumerable.Repeat(login, 3).Concat(views).Concat(new[] { "shows: creator OBJECT_CREATOR" }), shown);
+                .Select(x => "shows: MainView, " + x + ", PackageView, PackageBrowserView");
+            Assert.Equal(Enumerable.Repeat(login, 3).Concat(new[] { newsletter }).Concat(views).Concat(new[] { "shows: creator OBJECT_CREATOR" }), shown);
         }
 
         [Fact]

@@ -5,6 +5,7 @@ using System.Linq;
 using GALLANIX;
 using GALLANIX.Localization;
 using GALLANIX.MVVM;
+using GALLANIX.UI.UserControls;
 using TELTALIA.DataAccess;
 using TELTALIA.Helpers;
 using TELTALIA.Models;
@@ -17,24 +18,19 @@ using Zenject;
 
 namespace TELTALIA.Tests
 {
-    /// <summary>The view models as the views create them, through the container of the app, with a stand-in for the dialogs and pickers.</summary>
+    /// <summary>The view models as the views create them, through the container of the app, with the dialogs and pickers of
+    /// the root XAML (UIBindingInstaller's); a stand-in for the creator and the PDF viewer.</summary>
     public class ViewModelTests : TestEnvironment
     {
         private readonly Ui _ui = new Ui();
         private readonly List<string> _views = new List<string>();
         private readonly DiContainer _app;
+        private readonly Noesis.FrameworkElement _root;
 
         public ViewModelTests()
         {
             _app = Compose();
-            _app.Bind<IOptionDialogPresenter>().FromInstance(_ui);
-            _app.Bind<ITextInputDialogPresenter>().FromInstance(_ui);
-            _app.Bind<IWarningDialogPresenter>().FromInstance(_ui);
-            _app.Bind<IProgressPresenter>().FromInstance(_ui);
-            _app.Bind<IImagePicker>().FromInstance(_ui);
-            _app.Bind<IVideoPicker>().FromInstance(_ui);
-            _app.Bind<IImagePresenter>().FromInstance(_ui);
-            _app.Bind<IVideoPresenter>().FromInstance(_ui);
+            _root = AddGui(_app).Content;
             _app.Bind<IPdfPresenter>().FromInstance(_ui);
             _app.Bind<ICreatorPresenter>().FromInstance(_ui);
         }
@@ -42,6 +38,47 @@ namespace TELTALIA.Tests
         private T Resolve<T>() => _app.Resolve<T>();
 
         private IUSerSettings Settings => Resolve<IUSerSettings>();
+
+        private static void click(Noesis.FrameworkElement view, string button) => Find<Noesis.Button>(view, button).PerformClick();
+
+        /// <summary>Types the text into the text input dialog and presses OK (or the button given).</summary>
+        private void answer(string text, string button = "OkButton")
+        {
+            var dialog = (TextInputDialog)Resolve<ITextInputDialogPresenter>();
+            Find<Noesis.TextBox>(dialog, "Input").Text = text;
+            click(dialog, button);
+        }
+
+        /// <summary>Presses the option dialog's left button (Yes).</summary>
+        private void confirm() => click((DialogBox)Resolve<IOptionDialogPresenter>(), "LeftButton");
+
+        /// <summary>A 40 x 20 PNG image chosen in the file dialog shown.</summary>
+        private void chooseImage() => choose(Path.Combine(Folder, "logo.png"), new Texture2D(40, 20).EncodeToPNG());
+
+        /// <summary>Writes the file, then in the file dialog shown opens the folders down to it, selects it and presses Open.</summary>
+        private void choose(string path, byte[] content)
+        {
+            File.WriteAllBytes(path, content);
+            var fileDialog = (OpenFileDialog)_root.FindName("FileDialog");
+            Assert.Equal(Noesis.Visibility.Visible, fileDialog.Visibility);
+            var item = (Noesis.TreeViewItem)((Noesis.TreeView)fileDialog.FindName("foldersItem")).Items[0];
+            while (((OpenFileDialog.FileDescription)item.Header).Path != path)
+            {
+                item.IsExpanded = true;
+                item = item.Items.OfType<Noesis.TreeViewItem>().First(i => (path + "/").StartsWith(((OpenFileDialog.FileDescription)i.Header).Path + "/")
+                    || ((OpenFileDialog.FileDescription)i.Header).Path == path);
+            }
+            item.IsSelected = true;
+            click(fileDialog, "OpenButton");
+            Assert.Equal(Noesis.Visibility.Collapsed, fileDialog.Visibility);
+        }
+
+        private static int widthOf(byte[] image)
+        {
+            var texture = new Texture2D(1, 1);
+            Assert.True(texture.LoadImage(image));
+            return texture.width;
+        }
 
         private T Open<T>(params object[] parameters)
         {
@@ -102,6 +139,8 @@ namespace TELTALIA.Tests
             var editor = Open<EditFileViewModel>(new Scene { Type = SceneType.Picture }, null, null, true);
             editor.Scene.Name = "Backcheck";
             editor.ImportImageFromGalleryCommand.Execute(null);
+            chooseImage();
+            Assert.Equal(40, widthOf(editor.Preview));
             editor.SaveCommand.Execute(null);
             Assert.Equal("FileBrowserView", _views.Last());
 
@@ -115,10 +154,32 @@ namespace TELTALIA.Tests
             browser.AnimationChecked = false;
             browser.SearchPattern = "check";
             Eventually(() => browser.SelectedScene = Assert.Single(browser.Scenes));
+            browser.OpenPreviewCommand.Execute(null);
+            var imageView = (ImageView)_root.FindName("ImageView");
+            Assert.Equal(40, ((Noesis.TextureSource)Find<Noesis.Image>(imageView, "Image").Source).UnityTexture.width);
+            click(imageView, "CloseButton");
+            Assert.Equal(Noesis.Visibility.Collapsed, imageView.Visibility);
             browser.DuplicateSceneCommand.Execute(null);
             Assert.Equal(2, browser.Scenes.Count(x => x.Name == "Backcheck"));
             browser.DeleteSceneCommand.Execute(null);
+            confirm();
             Assert.Single(Resolve<ISceneRepository>().GetAll(), x => x.Name == "Backcheck");
+        }
+
+        [Fact]
+        public void AVideoDrillMadeInTheEditorIsSavedWithTheChosenVideoAndAPreviewOfIt()
+        {
+            LogIn(_app);
+            var editor = Open<EditFileViewModel>(new Scene { Type = SceneType.Video }, null, null, true);
+            editor.Scene.Name = "Breakout";
+            editor.ImportVideoFromGalleryCommand.Execute(null);
+            var video = Mp4(640, 360, 90, 30);
+            choose(Path.Combine(Folder, "drill.mp4"), video);
+            Eventually(() => Assert.Equal(640, widthOf(editor.Preview)));
+            editor.SaveCommand.Execute(null);
+
+            var scenes = Resolve<ISceneRepository>();
+            Assert.Equal(video, File.ReadAllBytes(scenes.GetVideo(scenes.GetAll().Single(x => x.Name == "Breakout"))));
         }
 
         [Fact]
@@ -149,11 +210,12 @@ namespace TELTALIA.Tests
         {
             LogIn(_app);
             var tags = Open<EditTagsViewModel>();
-            foreach (var tag in new[] { "backcheck", "forecheck" })
+            foreach (var tag in new[] { "backcheck", "forecheck", "powerplay" })
             {
-                _ui.Text = tag;
                 tags.AddTagCommand.Execute(null);
+                answer(tag, tag == "powerplay" ? "CancelButton" : "OkButton");
             }
+            Assert.DoesNotContain(tags.Tags, x => x.Tag.Name == "POWERPLAY");
             tags.StartMergingTagCommand.Execute(null);
             tags.SelectedTag = tags.Tags.Single(x => x.Tag.Name == "BACKCHECK");
             tags.PrepareMergeCandidatesCommand.Execute(null);
@@ -173,8 +235,8 @@ namespace TELTALIA.Tests
         {
             LogIn(_app);
             var roster = Open<RosterViewModel>();
-            _ui.Text = "U15";
             roster.CreateNewTeamCommand.Execute(null);
+            answer("U15");
             var team = roster.SelectedTeam;
             Assert.Equal(12, Resolve<ITeamRepository>().GetAllLinesInTeam(team).Count());
 
@@ -206,10 +268,10 @@ namespace TELTALIA.Tests
             var second = AddDrill(_app, "Backcheck");
             AddTeam(_app, "U15");
             var browser = Open<PackageBrowserViewModel>();
-            _ui.Text = "Power play";
             browser.CreateNewPackageCommand.Execute(null);
-            _ui.Text = "Season";
+            answer("Power play");
             browser.CreateNewPackageGroupCommand.Execute(null);
+            answer("Season");
             var package = browser.Packages.Single(x => x.Package.Name == "Power play");
             package.AddSceneCommand.Execute(first);
             package.AddSceneCommand.Execute(second);
@@ -253,7 +315,7 @@ namespace TELTALIA.Tests
         }
 
         [Fact]
-        public void ADrillSharedByEMailArrivesInTheInboxAndIsDeleted()
+        public void ADrillSharedByEMailArrivesInTheInboxIsImportedAndDeleted()
         {
             LogIn(_app);
             var share = Open<ShareViewModel>(AddDrill(_app, "Breakout"));
@@ -264,8 +326,20 @@ namespace TELTALIA.Tests
 
             var messages = Open<MessagesViewModel>();
             Assert.Equal("Breakout", messages.Messages.Single().Name);
+            var message = Open<MessageDetailsViewModel>(messages.Messages.Single().File.Id.ToString());
+            message.DownloadMessageCommand.Execute(null);
+            confirm();
+            var warning = (WarningDialog)Resolve<IWarningDialogPresenter>();
+            Eventually(() => Assert.Equal(Noesis.Visibility.Visible, warning.Visibility));
+            var progress = (ProgressDialog)Resolve<IProgressPresenter>();
+            Assert.Equal(Noesis.Visibility.Collapsed, progress.Visibility);
+            Assert.Equal(2, Resolve<ISceneRepository>().GetAll().Count(x => x.Name == "Breakout"));
+            click(warning, "CloseButton");
+            Assert.Null(message.Message);
+
             messages.SelectedMessage = messages.Messages.Single();
             messages.DeleteSelectedMessageCommand.Execute(null);
+            confirm();
             Assert.Empty(messages.Messages);
         }
 
@@ -281,7 +355,8 @@ namespace TELTALIA.Tests
             Assert.Equal(SecurityHelper.EncryptPasswordAsString("better"), Server.Shared<Accounts>().Find(Email).Password);
 
             settings.ChangeClubIconCommand.Execute(null);
-            Assert.Equal(_ui.Preview, Resolve<SynchronizedUserSettings>().ClubIcon);
+            chooseImage();
+            Assert.Equal(40, widthOf(Resolve<SynchronizedUserSettings>().ClubIcon));
             settings.SelectedBackgroundColor = settings.BackgroundColors.Last();
             Assert.Equal(settings.BackgroundColors.Last().Id, Settings.AppBackgroundId);
 
@@ -305,35 +380,9 @@ namespace TELTALIA.Tests
             Eventually(() => Assert.NotEmpty(tutorials.Tutorials));
         }
 
-        private class Ui : IOptionDialogPresenter, ITextInputDialogPresenter, IWarningDialogPresenter, IProgressPresenter, IImagePicker, IVideoPicker,
-            IImagePresenter, IVideoPresenter, IPdfPresenter, ICreatorPresenter
+        private class Ui : IPdfPresenter, ICreatorPresenter
         {
-            public string Text;
-            public readonly byte[] Preview = { 4, 5, 6 };
-
-            public void Show(string title, string message, string left, string right, Action leftClick, Action rightClick = null, Action discard = null) => leftClick?.Invoke();
-            public void Show(string message, Action<string> onComplete, Action onCancel = null) => onComplete(Text);
-            public void Show(string title, string text) { }
-            public void ShowTranslated(string title, string text) { }
-            public void Show(string title, string text, bool canExit) { }
-            public void ShowTranslated(string title, string text, bool canExit) { }
-            public void Show(string title, string message, Action discard) { }
-            public void ShowTranslated(string title, string message, Action discard) { }
-            public void Show(string title, string text, Action discard, bool canExit) { }
-            public void ShowTranslated(string title, string text, Action discard, bool canExit) { }
-            public void Close() { }
-            public void Show(ProgresPresenterOptions option, Action<CancelationToken, GALLANIX.MVVM.IProgress<string>, Action> action) => action(new CancelationToken(), null, () => { });
-            public void ReportProgress(string text) { }
-            public void Show(MediaType type, Action<string> onChooseImage, Action onCancel = null)
-            {
-                var path = Path.Combine(Application.persistentDataPath, Guid.NewGuid() + ".jpg");
-                File.WriteAllBytes(path, Preview);
-                onChooseImage(path);
-            }
-            public byte[] GetPreviewAsJpeg(string path, int maxWidth, int maxHeight) => Preview;
-            public void Show(MediaType type, Action<string, byte[]> onChooseVideo, float maxVideoDurationTime) { }
-            public void Show(string imagePath) { }
-            public void Show(byte[] img) { }
+            public void Show(string pdfFilePath, string fileName) { }
             public void Edit(Spielfeld_DataModel model, AudioClip audioComment, Action<Spielfeld_DataModel, byte[], AudioClip> onExitCreator) { }
             public void EditVideo(Spielfeld_DataModel model, string videoPath, AudioClip audioComment, Action<Spielfeld_DataModel, byte[], AudioClip> onExitCreator) { }
             public void Show(Spielfeld_DataModel model, string name, string audioCommentPath) { }
