@@ -551,7 +551,7 @@ namespace SqliteExtensions.Synchronization
                             Executing = numberofActionsToExecute - actionToExecute.Count,
                             AsyncActionParameters = action.Data
                         };
-                        synchronizationStateChanged(SynchronizationStep.AsyncActionExecutedWithError, begginExecutionProgressReport);
+                        synchronizationStateChanged(SynchronizationStep.ExecutingAsyncActions, begginExecutionProgressReport);
                         actionWrapper = getWrapperForAction(action);
                         actionWrapper.ExecuteAction(action.Data, afterExecuteAsyncAction);
                     }
