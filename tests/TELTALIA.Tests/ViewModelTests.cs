@@ -5,6 +5,7 @@ using System.Linq;
 using GALLANIX;
 using GALLANIX.Localization;
 using GALLANIX.MVVM;
+using Mono.Data.Sqlite;
 using TELTALIA.DataAccess;
 using TELTALIA.Helpers;
 using TELTALIA.Models;
@@ -236,6 +237,69 @@ namespace TELTALIA.Tests
         }
 
         [Fact]
+        public void TheMainViewSynchronizesDrillsWithTheirFilesAndAGroupBetweenTwoDevicesAndShowsChangesWaitingOnTheServer()
+        {
+            LogIn(_app);
+            var main = Open<MainViewModel>();
+            var scenes = Resolve<ISceneRepository>();
+            var breakout = AddDrill(_app, "Breakout", SceneType.Animation);
+            var forecheck = AddDrill(_app, "Forecheck");
+            Resolve<IPackageRepository>().Add(new Package { Name = "Season", Description = "", Keypoints = "", Type = PackageType.Group });
+            main.SynchronizeCommand.Execute(null);
+            Assert.False(main.HasDataChanges);
+
+            SwitchDevice("a", "b"); // a new one
+            main.SynchronizeCommand.Execute(null);
+            Assert.Equal(new[] { "Breakout", "Forecheck" }, scenes.GetAll().Select(x => x.Name).OrderBy(x => x));
+            Assert.True(File.Exists(scenes.GetAnimationPath(breakout)) && File.Exists(scenes.GetPicture(forecheck)) && File.Exists(scenes.GetPreviewPath(forecheck)));
+            Assert.Equal("Season", Resolve<IPackageRepository>().GetTopPackages().Single().Name);
+            var forecheckFile = scenes.GetPicture(forecheck);
+            breakout.Name = "Breakout 2-1-2";
+            scenes.Update(breakout);
+            scenes.Remove(forecheck);
+            main.SynchronizeCommand.Execute(null);
+
+            SwitchDevice("b", "a");
+            Assert.False(main.HasDataChanges);
+            Eventually(() => Assert.True(main.HasDataChanges));
+            main.SynchronizeCommand.Execute(null);
+            Assert.Equal("Breakout 2-1-2", scenes.GetAll().Single().Name);
+            Assert.False(File.Exists(forecheckFile));
+            Assert.False(main.HasDataChanges || Settings.LastSynchronizationFinishedWithErrors);
+            Assert.Contains("Transferring files...", _ui.Shown);
+        }
+
+        [Fact]
+        public void ASynchronizationWithTheServerStoppedShowsItsFailureAndLeavesTheDataAsItWas()
+        {
+            LogIn(_app);
+            var main = Open<MainViewModel>();
+            AddDrill(_app, "Breakout");
+            Server.Stop();
+            main.SynchronizeCommand.Execute(null);
+            Assert.Equal("The changes could not be got from the server.", _ui.Shown.Last());
+            Assert.True(Settings.LastSynchronizationFinishedWithErrors);
+            Assert.True(main.HasDataChanges);
+            Assert.Equal("Breakout", Resolve<ISceneRepository>().GetAll().Single().Name);
+        }
+
+        /// <summary>The user's database and files go aside into the folder from, those kept in the folder to come back (none there: a new device).</summary>
+        private void SwitchDevice(string from, string to)
+        {
+            Resolve<IDataAccessSetup>().CloseDatabase();
+            SqliteConnection.ClearAllPools();
+            var database = Settings.UserId + ".db";
+            Directory.Move(Path.Combine(Folder, "files"), Path.Combine(Folder, from));
+            File.Move(Path.Combine(Folder, database), Path.Combine(Folder, from, database));
+            if (Directory.Exists(Path.Combine(Folder, to)))
+            {
+                File.Move(Path.Combine(Folder, to, database), Path.Combine(Folder, database));
+                Directory.Move(Path.Combine(Folder, to), Path.Combine(Folder, "files"));
+            }
+            Resolve<IDataAccessSetup>().SetupDatabaseForUser(Settings.UserId);
+        }
+
+        [Fact]
         public void APackageAndANoteArePlacedOnACalendarDay()
         {
             LogIn(_app);
@@ -305,15 +369,16 @@ namespace TELTALIA.Tests
             Eventually(() => Assert.NotEmpty(tutorials.Tutorials));
         }
 
-        private class Ui : IOptionDialogPresenter, ITextInputDialogPresenter, IWarningDialogPresenter, IProgressPresenter, IImagePicker, IVideoPicker,
+        private class Ui : IOptionDialogPresenter, ITextInputDialogPresenter, IWarningDialogPresenter, IProgressPresenter, GALLANIX.MVVM.IProgress<string>, IImagePicker, IVideoPicker,
             IImagePresenter, IVideoPresenter, IPdfPresenter, ICreatorPresenter
         {
             public string Text;
+            public readonly List<string> Shown = new List<string>();
             public readonly byte[] Preview = { 4, 5, 6 };
 
             public void Show(string title, string message, string left, string right, Action leftClick, Action rightClick = null, Action discard = null) => leftClick?.Invoke();
             public void Show(string message, Action<string> onComplete, Action onCancel = null) => onComplete(Text);
-            public void Show(string title, string text) { }
+            public void Show(string title, string text) => Shown.Add(text);
             public void ShowTranslated(string title, string text) { }
             public void Show(string title, string text, bool canExit) { }
             public void ShowTranslated(string title, string text, bool canExit) { }
@@ -322,8 +387,9 @@ namespace TELTALIA.Tests
             public void Show(string title, string text, Action discard, bool canExit) { }
             public void ShowTranslated(string title, string text, Action discard, bool canExit) { }
             public void Close() { }
-            public void Show(ProgresPresenterOptions option, Action<CancelationToken, GALLANIX.MVVM.IProgress<string>, Action> action) => action(new CancelationToken(), null, () => { });
+            public void Show(ProgresPresenterOptions option, Action<CancelationToken, GALLANIX.MVVM.IProgress<string>, Action> action) => action(new CancelationToken(), this, () => { });
             public void ReportProgress(string text) { }
+            public void Report(string progress) => Shown.Add(progress);
             public void Show(MediaType type, Action<string> onChooseImage, Action onCancel = null)
             {
                 var path = Path.Combine(Application.persistentDataPath, Guid.NewGuid() + ".jpg");

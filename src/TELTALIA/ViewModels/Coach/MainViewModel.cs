@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Windows.Input;
 using GALLANIX;
 using GALLANIX.Localization;
 using GALLANIX.MVVM;
@@ -12,7 +13,8 @@ namespace TELTALIA.ViewModels.Coach
 {
     /// <summary>
     /// The app's frame: opens the logged in user's database (or asks for the login), shows whether there are
-    /// unsynchronized changes and new messages, and asks the user once to agree to the newsletter.
+    /// unsynchronized changes (also those waiting on the server) and new messages, synchronizes on request and asks the
+    /// user once to agree to the newsletter.
     /// </summary>
     public class MainViewModel : BaseViewModel, INavigationAware
     {
@@ -23,6 +25,8 @@ namespace TELTALIA.ViewModels.Coach
         private readonly IShareService _shareService;
         private readonly IRecievedFileRepository _recievedFileRepository;
         private readonly UtilityService _utilityService;
+        private readonly IProgressPresenter _progressPresenter;
+        private readonly IWarningDialogPresenter _warningDialogPresenter;
         private Action<string, object[]> _requestNavigation;
         private bool _hasDataChanges;
         private bool _hasNewMessage;
@@ -41,6 +45,8 @@ namespace TELTALIA.ViewModels.Coach
 
         public Localizator Localizator { get; private set; }
 
+        public ICommand SynchronizeCommand { get; private set; }
+
         /// <summary>
         /// View requested once the user is logged in.
         /// </summary>
@@ -48,7 +54,7 @@ namespace TELTALIA.ViewModels.Coach
 
         public MainViewModel(IUSerSettings userSettings, IDataAccessSetup dataAccessSetup, ConfigurationService configurationService,
             SynchronizationService synchronizationService, IShareService shareService, IRecievedFileRepository recievedFileRepository,
-            UtilityService utilityService, Localizator localizator)
+            UtilityService utilityService, IProgressPresenter progressPresenter, IWarningDialogPresenter warningDialogPresenter, Localizator localizator)
         {
             _userSettings = userSettings;
             _dataAccessSetup = dataAccessSetup;
@@ -57,7 +63,10 @@ namespace TELTALIA.ViewModels.Coach
             _shareService = shareService;
             _recievedFileRepository = recievedFileRepository;
             _utilityService = utilityService;
+            _progressPresenter = progressPresenter;
+            _warningDialogPresenter = warningDialogPresenter;
             Localizator = localizator;
+            SynchronizeCommand = new RelayCommand(execute_Synchronize, o => _userSettings.UserId > 0 && !_synchronizationService.SynchronizationInProgress, _userSettings);
         }
 
         public void NavigateTo(Action<string, object[]> requestNavigation, params object[] parameters)
@@ -104,6 +113,7 @@ namespace TELTALIA.ViewModels.Coach
 
         private void checkServer()
         {
+            _synchronizationService.CheckForServerChanges();
             _shareService.GetRecievedMessages(_userSettings.UserId, _recievedFileRepository.GetLastRecieved().NullOrServerFileId(),
                 files => HasNewMessage = files.Any(), null);
 
@@ -121,6 +131,31 @@ namespace TELTALIA.ViewModels.Coach
                         _requestNavigation("NewsletterConfirmationView", new object[0]);
                     }
                 }, (code, message) => { });
+            }
+        }
+
+        private void execute_Synchronize(object o)
+        {
+            _progressPresenter.Show(new ProgresPresenterOptions { Title = Localizator.GetTranslationByKey("Synchronization_Title") }, (cancelationToken, progress, completed) =>
+            {
+                _synchronizationService.Synchronize(
+                    results => synchronizationFinished(completed, results == SynchronizationCompletedResults.WithErrors, SynchronizationStep.AsyncActionExecutedWithError),
+                    (step, data) => synchronizationFinished(completed, true, step),
+                    (step, data) => progress.Report(Localizator.GetTranslationForEnum(step)));
+            });
+        }
+
+        /// <summary>
+        /// Keeps whether the synchronization finished with errors and shows the step that failed.
+        /// </summary>
+        private void synchronizationFinished(Action closeProgress, bool withErrors, SynchronizationStep failedStep)
+        {
+            closeProgress();
+            _userSettings.LastSynchronizationFinishedWithErrors = withErrors;
+            _userSettings.Save();
+            if (withErrors)
+            {
+                _warningDialogPresenter.Show(Localizator.GetTranslationByKey("Synchronization_Failed_Title"), Localizator.GetTranslationForEnum(failedStep));
             }
         }
     }

@@ -1,4 +1,5 @@
 using GALLANIX.Localization;
+using GALLANIX.MVVM;
 using SqliteExtensions.Synchronization;
 using TELTALIA.DataAccess;
 
@@ -10,8 +11,9 @@ namespace TELTALIA.ViewModels.Mobile
 
         public MainViewModel(IUSerSettings userSettings, IDataAccessSetup dataAccessSetup, ConfigurationService configurationService,
             SynchronizationService synchronizationService, IShareService shareService, IRecievedFileRepository recievedFileRepository,
-            UtilityService utilityService, Localizator localizator)
-            : base(userSettings, dataAccessSetup, configurationService, synchronizationService, shareService, recievedFileRepository, utilityService, localizator)
+            UtilityService utilityService, IProgressPresenter progressPresenter, IWarningDialogPresenter warningDialogPresenter, Localizator localizator)
+            : base(userSettings, dataAccessSetup, configurationService, synchronizationService, shareService, recievedFileRepository, utilityService,
+                progressPresenter, warningDialogPresenter, localizator)
         {
         }
     }
