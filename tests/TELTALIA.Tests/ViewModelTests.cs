@@ -277,7 +277,7 @@ namespace TELTALIA.Tests
             AddDrill(_app, "Breakout");
             Server.Stop();
             main.SynchronizeCommand.Execute(null);
-            Assert.Equal("The changes could not be got from the server.", _ui.Shown.Last());
+            Assert.Equal("Synchronization failed: The changes could not be got from the server.", _ui.Shown.Last());
             Assert.True(Settings.LastSynchronizationFinishedWithErrors);
             Assert.True(main.HasDataChanges);
             Assert.Equal("Breakout", Resolve<ISceneRepository>().GetAll().Single().Name);
@@ -378,7 +378,7 @@ namespace TELTALIA.Tests
 
             public void Show(string title, string message, string left, string right, Action leftClick, Action rightClick = null, Action discard = null) => leftClick?.Invoke();
             public void Show(string message, Action<string> onComplete, Action onCancel = null) => onComplete(Text);
-            public void Show(string title, string text) => Shown.Add(text);
+            public void Show(string title, string text) => Shown.Add(title + ": " + text);
             public void ShowTranslated(string title, string text) { }
             public void Show(string title, string text, bool canExit) { }
             public void ShowTranslated(string title, string text, bool canExit) { }
