@@ -6,6 +6,7 @@ using GALLANIX;
 using GALLANIX.Localization;
 using GALLANIX.MVVM;
 using GALLANIX.UI.UserControls;
+using Mono.Data.Sqlite;
 using TELTALIA.DataAccess;
 using TELTALIA.Helpers;
 using TELTALIA.Models;
@@ -295,6 +296,70 @@ namespace TELTALIA.Tests
             details.NavigateFrom(() => { });
             Assert.Equal(new[] { "Backcheck", "Breakout" }, Resolve<IPackageRepository>().GetAllScenesInPackage(package.Package).OrderBy(x => x.Order).Select(x => x.Name));
             Assert.Equal("U15", Resolve<IPackageRepository>().GetTeamInPackage(package.Package).Name);
+        }
+
+        [Fact]
+        public void TheMainViewSynchronizesDrillsWithTheirFilesAndAGroupBetweenTwoDevicesAndShowsChangesWaitingOnTheServer()
+        {
+            LogIn(_app);
+            var main = Open<MainViewModel>();
+            var scenes = Resolve<ISceneRepository>();
+            var breakout = AddDrill(_app, "Breakout", SceneType.Animation);
+            var forecheck = AddDrill(_app, "Forecheck");
+            Resolve<IPackageRepository>().Add(new Package { Name = "Season", Description = "", Keypoints = "", Type = PackageType.Group });
+            main.SynchronizeCommand.Execute(null);
+            Assert.False(main.HasDataChanges);
+
+            SwitchDevice("a", "b"); // a new one
+            main.SynchronizeCommand.Execute(null);
+            Assert.Equal(new[] { "Breakout", "Forecheck" }, scenes.GetAll().Select(x => x.Name).OrderBy(x => x));
+            Assert.True(File.Exists(scenes.GetAnimationPath(breakout)) && File.Exists(scenes.GetPicture(forecheck)) && File.Exists(scenes.GetPreviewPath(forecheck)));
+            Assert.Equal("Season", Resolve<IPackageRepository>().GetTopPackages().Single().Name);
+            var forecheckFile = scenes.GetPicture(forecheck);
+            breakout.Name = "Breakout 2-1-2";
+            scenes.Update(breakout);
+            scenes.Remove(forecheck);
+            main.SynchronizeCommand.Execute(null);
+
+            SwitchDevice("b", "a");
+            Assert.False(main.HasDataChanges);
+            Eventually(() => Assert.True(main.HasDataChanges));
+            main.SynchronizeCommand.Execute(null);
+            Assert.Equal("Breakout 2-1-2", scenes.GetAll().Single().Name);
+            Assert.False(File.Exists(forecheckFile));
+            Assert.False(main.HasDataChanges || Settings.LastSynchronizationFinishedWithErrors);
+            Assert.Equal("Synchronization completed.", Find<Noesis.TextBlock>((ProgressDialog)Resolve<IProgressPresenter>(), "Text").Text);
+        }
+
+        [Fact]
+        public void ASynchronizationWithTheServerStoppedShowsItsFailureAndLeavesTheDataAsItWas()
+        {
+            LogIn(_app);
+            var main = Open<MainViewModel>();
+            AddDrill(_app, "Breakout");
+            Server.Stop();
+            main.SynchronizeCommand.Execute(null);
+            var warning = (WarningDialog)Resolve<IWarningDialogPresenter>();
+            Assert.Equal("Synchronization failed: The changes could not be got from the server.", Find<Noesis.TextBlock>(warning, "Title").Text + ": " + Find<Noesis.TextBlock>(warning, "Text").Text);
+            Assert.True(Settings.LastSynchronizationFinishedWithErrors);
+            Assert.True(main.HasDataChanges);
+            Assert.Equal("Breakout", Resolve<ISceneRepository>().GetAll().Single().Name);
+        }
+
+        /// <summary>The user's database and files go aside into the folder from, those kept in the folder to come back (none there: a new device).</summary>
+        private void SwitchDevice(string from, string to)
+        {
+            Resolve<IDataAccessSetup>().CloseDatabase();
+            SqliteConnection.ClearAllPools();
+            var database = Settings.UserId + ".db";
+            Directory.Move(Path.Combine(Folder, "files"), Path.Combine(Folder, from));
+            File.Move(Path.Combine(Folder, database), Path.Combine(Folder, from, database));
+            if (Directory.Exists(Path.Combine(Folder, to)))
+            {
+                File.Move(Path.Combine(Folder, to, database), Path.Combine(Folder, database));
+                Directory.Move(Path.Combine(Folder, to), Path.Combine(Folder, "files"));
+            }
+            Resolve<IDataAccessSetup>().SetupDatabaseForUser(Settings.UserId);
         }
 
         [Fact]
