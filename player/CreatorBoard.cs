@@ -164,8 +164,8 @@ namespace UnityPlayer
             foreach (Rotator rotator in new[] { spielfeld.FeldspielerPrefab, spielfeld.GoalPrefab, spielfeld.GoalTinyPrefab, spielfeld.StickPrefab,
                 spielfeld.RinkDivPrefab, spielfeld.DrawTextPrefab }.Select(p => p.GetComponentInChildren<Rotator>(true)))
             {
-                rotator.transformToRotate = rotator.transform.parent.Find(rotator.transform.parent.Find("Form") != null ? "Form" : "Container");
-                rotator.transform.Find("Hook").localPosition = new Vector3(0, 0.3f, -1.6f);
+                rotator.transformToRotate = rotator.transform.root.Find(rotator.transform.root.Find("Form") != null ? "Form" : "Container"); //beim Text liegt der Rotator im Container
+                rotator.transform.Find("Hook").localPosition = new Vector3(0, 0.3f, 1.6f); //vor dem Objekt, wohin es gedreht wird (Rotator)
             }
             spielfeld.FeldspielerPrefab.GetComponentInChildren<Rotator>().transformToRotate = spielfeld.FeldspielerPrefab.transform.Find("Container/Body");
             spielfeld.FeldspielerPrefab.transform.Find("Container/Body/KellenPosition").localPosition = new Vector3(0, 0, 0.8f); //die Kelle vor dem Spieler
