@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.PlayerLoop;
@@ -11,6 +13,7 @@ namespace UnityPlayer
     /// prefabs that SpielfeldLogik, SpielerAnimation, Puck and the timelines clone. Art is blank.
     /// Trees are written as Name#Tag[Component Component]{Child,Child}; every node under GUI also carries the
     /// generic GUI parts (sprite, text, color setter, collider, button activator).
+    /// Also the user's hands on the board: the mouse over a point of the rink and typed text; and what the board shows.
     /// </summary>
     public static class CreatorBoard
     {
@@ -201,6 +204,56 @@ namespace UnityPlayer
             Runner.EndLoad();
             return creator;
         }
+
+        /// <summary>The left mouse button pressed (down), moved (move) or let go (up) over the rink point x z (metres, as the tactic camera shows the ice).</summary>
+        public static void Mouse(string action, string punkt)
+        {
+            float[] xz = (punkt ?? "").Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(w => float.Parse(w, CultureInfo.InvariantCulture)).ToArray();
+            if (!new[] { "down", "move", "up" }.Contains(action) || xz.Length != 2)
+                throw new ArgumentException("mouse down|move|up x z");
+            Input.mousePosition = Singleton<TaktikKamera>.Instance.GetComponent<Camera>().WorldToScreenPoint(new Vector3(xz[0], 0, xz[1]));
+            if (action != "move")
+                Input.SetMouseButton(0, action == "down");
+        }
+
+        /// <summary>Text typed on the keyboard: what Input.inputString holds in the next frame.</summary>
+        public static void Type(string text)
+        {
+            Input.inputString = text;
+        }
+
+        /// <summary>What the board shows: the state of its tab (and the play time), then each object on the ice where it stands,
+        /// how it is turned, its text and a player's path.</summary>
+        public static string Shows()
+        {
+            Transform spielfeld = Singleton<SpielfeldLogik>.Instance.transform;
+            var teile = new List<string>();
+            switch (Singleton<CreatorGUI>.Instance.GetCreatorState())
+            {
+                case CreatorState.OBJECT_CREATOR: teile.Add(Singleton<ObjectCreatorLogic>.Instance.GetObjectCreatorStatus().ToString()); break;
+                case CreatorState.RECORD_ACTION: teile.Add(Singleton<RecordActionLogic>.Instance.GetState().ToString()); break;
+                case CreatorState.PLAY_ANIMATION:
+                    teile.Add(Singleton<PlayAnimationLogic>.Instance.GetPlayAnimationState() + " at " + gui.transform.Find(Singleton<CreatorGUI>.Instance.GetGuiModePath() + "DRILL/PLAY_ANIMATION/PLAYBAR/PlayTime/Text").GetComponent<TextMesh>().text + " s");
+                    break;
+            }
+            foreach (Transform t in spielfeld.GetComponentsInChildren<Transform>().Where(t => t.parent == spielfeld && t.tag != "Untagged" || t.GetComponent<Puck>() != null))
+            {
+                string teil = t.tag + " " + Punkt((t.Find("Form") ?? t).position);
+                Rotator rotator = t.GetComponentInChildren<Rotator>(true);
+                if (rotator != null)
+                    teil += " turned " + Mathf.RoundToInt(rotator.transformToRotate.eulerAngles.y)
+                        + (rotator.transform.Find("Hook").GetComponent<Collider>().enabled ? " hook " + Punkt(rotator.transform.Find("Hook").position) : "");
+                if (t.GetComponent<DrawText>() != null)
+                    teil += " \"" + t.Find("Form").GetComponent<TextMesh>().text + "\"";
+                SpielerAnimation weg = t.GetComponentInChildren<SpielerAnimation>();
+                if (weg != null && weg.GetAnzahlWegpunkte() > 1)
+                    teil += " path of " + weg.GetAnzahlWegpunkte() + " to " + Punkt(weg.GetLetzterWegpunktDM().Position) + " in " + weg.GetLetzterWegpunktDM().Timing.ToString("0.00", CultureInfo.InvariantCulture) + " s";
+                teile.Add(teil);
+            }
+            return string.Join(", ", teile);
+        }
+
+        static string Punkt(Vector3 p) => p.x.ToString("0.0", CultureInfo.InvariantCulture) + " " + p.z.ToString("0.0", CultureInfo.InvariantCulture);
 
         //einfaches Objekt auf dem Eis: Icon im Container (traegt Tag und Trefferflaeche), drehbare mit Dreh-Griff
         static string Objekt(string name, bool drehbar)

@@ -24,6 +24,8 @@ namespace UnityPlayer
     ///   do Command          runs a command of the shown view's data context if it can run (what a button bound to it does)
     ///   get Property        prints a property of the shown view's data context
     ///   frames N            runs N frames (30 a second)
+    ///   mouse down|move|up x z  in the creator: presses, moves or lets go the mouse over the rink point x z; there `type text`
+    ///                       types on the keyboard (CreatorBoard)
     ///   quit
     /// </summary>
     public static class Program
@@ -85,11 +87,19 @@ namespace UnityPlayer
                         Element<ButtonBase>(root, name).PerformClick();
                     return null;
                 case "type":
+                    if (root.Visibility != Visibility.Visible) //in the creator: typed on the keyboard
+                    {
+                        CreatorBoard.Type(text == null ? name : name + " " + text);
+                        return null;
+                    }
                     FrameworkElement box = Element<FrameworkElement>(root, name);
                     if (box is PasswordBox password)
                         password.Password = text ?? "";
                     else
                         ((TextBox)box).Text = text ?? "";
+                    return null;
+                case "mouse":
+                    CreatorBoard.Mouse(name, text);
                     return null;
             }
             string[] path = name.Split('.'); //a path as in a binding: Scene.Name
@@ -147,7 +157,7 @@ namespace UnityPlayer
         public static string Shows(FrameworkElement root)
         {
             if (root.Visibility != Visibility.Visible)
-                return "creator " + Singleton<CreatorGUI>.Instance.GetCreatorState();
+                return "creator " + Singleton<CreatorGUI>.Instance.GetCreatorState() + ": " + CreatorBoard.Shows();
             return string.Join(", ", Elements(root).Where(e => e.GetType().Namespace?.StartsWith("TELTALIA.Views") == true).Select(e => e.GetType().Name));
         }
     }

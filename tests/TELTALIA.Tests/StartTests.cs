@@ -36,7 +36,7 @@ namespace TELTALIA.Tests
             var login = "shows: MainView, PackageView, PackageBrowserView, LoginView";
             var views = new[] { "FileBrowserView", "CalendarView", "CoachCornerView, SettingsView", "ShopView", "FileBrowserView", "CreateNewFileView", "EditFileView" }
                 .Select(x => "shows: MainView, " + x + ", PackageView, PackageBrowserView, NewsletterConfirmationWindow");
-            Assert.Equal(Enumerable.Repeat(login, 3).Concat(views).Concat(new[] { "shows: creator OBJECT_CREATOR" }), shown);
+            Assert.Equal(Enumerable.Repeat(login, 3).Concat(views).Concat(new[] { "shows: creator OBJECT_CREATOR: CREATE_PLAYER, Tor -26.7 0.0 turned 270, Tor 26.7 0.0 turned 90" }), shown);
         }
 
         [Fact]
