@@ -190,7 +190,8 @@ namespace UnityPlayer
             tribune.eulerAngles = new Vector3(30, 0, 0);
             Transform guiCam = creator.transform.Find("Kameras/CreatorGUICamCustom");
             guiCam.GetComponent<Camera>().orthographic = true;
-            guiCam.position = new Vector3(0, -1000, 0); //schaut ins Leere: Klicks gehen auf das Eis
+            guiCam.GetComponent<Camera>().orthographicSize = 16;
+            guiCam.position = gui.transform.position + new Vector3(0, 50, 16); //zeigt die GUI wie die TaktikCam das Eis: die Zeitleisten am Fuss, unter dem Eis
             guiCam.eulerAngles = new Vector3(90, 0, 0);
             gui.GetComponent<CreatorGUI>().Logo = creator.transform.Find("StadionAlles/Logo").gameObject;
             gui.GetComponent<PlayAnimationGUI>().GUI_Background = gui.transform.Find("Background").gameObject;
@@ -273,7 +274,7 @@ namespace UnityPlayer
             leiste.activeSlider = slider;
             leiste.ForDrillOverVideo = drill;
             leiste.SekundenStrichPrefab = sekunde;
-            go.GetComponent<BoxCollider>().size = new Vector3(10, 1, 1);
+            go.GetComponent<BoxCollider>().size = new Vector3(10, 2, 1); //hoeher als ihr Knopf: der Strahl trifft die Leiste
             return go;
         }
 
