@@ -13,7 +13,7 @@ namespace UnityPlayer
     /// prefabs that SpielfeldLogik, SpielerAnimation, Puck and the timelines clone. Art is blank.
     /// Trees are written as Name#Tag[Component Component]{Child,Child}; every node under GUI also carries the
     /// generic GUI parts (sprite, text, color setter, collider, button activator).
-    /// Also the user's hands on the board: the mouse over a point of the rink and typed text; and what the board shows.
+    /// Also the user's hands on the board: the mouse over a point of the rink, typed text, which buttons can be pressed; and what the board shows.
     /// </summary>
     public static class CreatorBoard
     {
@@ -90,6 +90,18 @@ namespace UnityPlayer
             "HilfsEventIcon,Nummer,StockIcon}}}}},Video_Tabs{1_VideoObjects_TabButton{Graphic{Text},VO_Icon}," +
             "2_VideoTimings_TabButton{Graphic{Text},VT_Icon},3_PlayVideo_TabButton{Graphic{Text},PV_Icon}}}}," +
             "POPUP[PopUpLayer]{Block_WholeArea,HelpMeasure{TooNarrow,TooWide},LayerDown,LayerUp,TextCenter,TextUp}";
+
+        //die Knoepfe, die der Creator aus- und einschaltet (ButtonActivator), nach ihren Handlern (Name ohne _Select/_Down/_Up)
+        static readonly Dictionary<string, string> Knoepfe = new Dictionary<string, string>
+        {
+            { "Skate_Backwards", "SKATE_Select_Back" }, { "Skate_Forwards", "SKATE_Select_Forw" }, { "Skate_Speed10", "SKATE_Speed_10" },
+            { "Skate_Speed14", "SKATE_Speed_14" }, { "Skate_Speed20", "SKATE_Speed_20" }, { "Time", "ACT_Select_TIME" },
+            { "TakePuck", "ACT_Select_TAKEPUCK" }, { "Pass", "ACT_Select_PASS" }, { "Shoot", "ACT_Select_SHOOT" }, { "Dump", "ACT_Select_DUMP" },
+            { "RA_Undo", "RA_Undo/UNDO" }, { "OC_Undo", "OC_Undo/UNDO" }, { "Details_Stadium", "PA_DETAILS/STADIUM" }, { "Details_Path", "PA_DETAILS/PATH" },
+            { "Perspective_Tactic", "PERS_TACTIC" }, { "Perspective_Tribune", "PERS_TRIBUNE" }, { "Perspective_1st", "PERS_1ST" }, { "Perspective_3rd", "PERS_3RD" },
+            { "PlayButton", "PlayButton" }, { "PlayVideoButton", "PlayButton" }, { "Mute", "MuteButton" }, { "MuteVideo", "MuteButton" },
+            { "MicOn", "MicButton" }, { "MicOnVideo", "MicButton" }, { "Hide", "HIDE" }, { "HideVideo", "HIDE" }, { "EditTacticView", "TAC_VIEWS" }
+        };
 
         static GameObject gui;
 
@@ -221,6 +233,15 @@ namespace UnityPlayer
         public static void Type(string text)
         {
             Input.inputString = text;
+        }
+
+        /// <summary>Whether a user can press the button of this handler: a button that the creator switches on and off must be shown and on.</summary>
+        public static bool CanClick(string handler)
+        {
+            string knopf;
+            if (!Knoepfe.TryGetValue(handler.Substring(0, handler.LastIndexOf('_') < 0 ? handler.Length : handler.LastIndexOf('_')), out knopf))
+                return true;
+            return gui.GetComponentsInChildren<Collider>().Any(c => c.enabled && ("/" + c.transform.parent.name + "/" + c.name).EndsWith("/" + knopf));
         }
 
         /// <summary>What the board shows: the state of its tab (and the play time), then each object on the ice where it stands,

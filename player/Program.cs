@@ -25,7 +25,7 @@ namespace UnityPlayer
     ///   get Property        prints a property of the shown view's data context
     ///   frames N            runs N frames (30 a second)
     ///   mouse down|move|up x z  in the creator: presses, moves or lets go the mouse over the rink point x z; there `type text`
-    ///                       types on the keyboard (CreatorBoard)
+    ///                       types on the keyboard and `click` reaches only a button that is on (CreatorBoard)
     ///   quit
     /// </summary>
     public static class Program
@@ -80,6 +80,8 @@ namespace UnityPlayer
                 case "click":
                     if (root.Visibility != Visibility.Visible) //the creator covers the views: its buttons call their handler on the GUI
                     {
+                        if (!CreatorBoard.CanClick(name))
+                            return name + ": its button is switched off or not shown";
                         UnityEngine.MonoBehaviour gui = Singleton<CreatorGUI>.Instance.GetComponents<UnityEngine.MonoBehaviour>().First(c => c.GetType().GetMethod(name) != null);
                         gui.GetType().GetMethod(name).Invoke(gui, null);
                     }
