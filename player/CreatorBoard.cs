@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.PlayerLoop;
@@ -11,6 +13,7 @@ namespace UnityPlayer
     /// prefabs that SpielfeldLogik, SpielerAnimation, Puck and the timelines clone. Art is blank.
     /// Trees are written as Name#Tag[Component Component]{Child,Child}; every node under GUI also carries the
     /// generic GUI parts (sprite, text, color setter, collider, button activator).
+    /// Also the user's hands on the board: the mouse over a point of the rink, typed text, which buttons can be pressed; and what the board shows.
     /// </summary>
     public static class CreatorBoard
     {
@@ -88,6 +91,18 @@ namespace UnityPlayer
             "2_VideoTimings_TabButton{Graphic{Text},VT_Icon},3_PlayVideo_TabButton{Graphic{Text},PV_Icon}}}}," +
             "POPUP[PopUpLayer]{Block_WholeArea,HelpMeasure{TooNarrow,TooWide},LayerDown,LayerUp,TextCenter,TextUp}";
 
+        //die Knoepfe, die der Creator aus- und einschaltet (ButtonActivator), nach ihren Handlern (Name ohne _Select/_Down/_Up)
+        static readonly Dictionary<string, string> Knoepfe = new Dictionary<string, string>
+        {
+            { "Skate_Backwards", "SKATE_Select_Back" }, { "Skate_Forwards", "SKATE_Select_Forw" }, { "Skate_Speed10", "SKATE_Speed_10" },
+            { "Skate_Speed14", "SKATE_Speed_14" }, { "Skate_Speed20", "SKATE_Speed_20" }, { "Time", "ACT_Select_TIME" },
+            { "TakePuck", "ACT_Select_TAKEPUCK" }, { "Pass", "ACT_Select_PASS" }, { "Shoot", "ACT_Select_SHOOT" }, { "Dump", "ACT_Select_DUMP" },
+            { "RA_Undo", "RA_Undo/UNDO" }, { "OC_Undo", "OC_Undo/UNDO" }, { "Details_Stadium", "PA_DETAILS/STADIUM" }, { "Details_Path", "PA_DETAILS/PATH" },
+            { "Perspective_Tactic", "PERS_TACTIC" }, { "Perspective_Tribune", "PERS_TRIBUNE" }, { "Perspective_1st", "PERS_1ST" }, { "Perspective_3rd", "PERS_3RD" },
+            { "PlayButton", "PlayButton" }, { "PlayVideoButton", "PlayButton" }, { "Mute", "MuteButton" }, { "MuteVideo", "MuteButton" },
+            { "MicOn", "MicButton" }, { "MicOnVideo", "MicButton" }, { "Hide", "HIDE" }, { "HideVideo", "HIDE" }, { "EditTacticView", "TAC_VIEWS" }
+        };
+
         static GameObject gui;
 
         /// <summary>Builds the CREATOR objects and the prefabs; Awake runs for them as at scene load.</summary>
@@ -164,8 +179,8 @@ namespace UnityPlayer
             foreach (Rotator rotator in new[] { spielfeld.FeldspielerPrefab, spielfeld.GoalPrefab, spielfeld.GoalTinyPrefab, spielfeld.StickPrefab,
                 spielfeld.RinkDivPrefab, spielfeld.DrawTextPrefab }.Select(p => p.GetComponentInChildren<Rotator>(true)))
             {
-                rotator.transformToRotate = rotator.transform.parent.Find(rotator.transform.parent.Find("Form") != null ? "Form" : "Container");
-                rotator.transform.Find("Hook").localPosition = new Vector3(0, 0.3f, -1.6f);
+                rotator.transformToRotate = rotator.transform.root.Find(rotator.transform.root.Find("Form") != null ? "Form" : "Container"); //beim Text liegt der Rotator im Container
+                rotator.transform.Find("Hook").localPosition = new Vector3(0, 0.3f, 1.6f); //vor dem Objekt, wohin es gedreht wird (Rotator)
             }
             spielfeld.FeldspielerPrefab.GetComponentInChildren<Rotator>().transformToRotate = spielfeld.FeldspielerPrefab.transform.Find("Container/Body");
             spielfeld.FeldspielerPrefab.transform.Find("Container/Body/KellenPosition").localPosition = new Vector3(0, 0, 0.8f); //die Kelle vor dem Spieler
@@ -187,7 +202,8 @@ namespace UnityPlayer
             tribune.eulerAngles = new Vector3(30, 0, 0);
             Transform guiCam = creator.transform.Find("Kameras/CreatorGUICamCustom");
             guiCam.GetComponent<Camera>().orthographic = true;
-            guiCam.position = new Vector3(0, -1000, 0); //schaut ins Leere: Klicks gehen auf das Eis
+            guiCam.GetComponent<Camera>().orthographicSize = 16;
+            guiCam.position = gui.transform.position + new Vector3(0, 50, 16); //zeigt die GUI wie die TaktikCam das Eis: die Zeitleisten am Fuss, unter dem Eis
             guiCam.eulerAngles = new Vector3(90, 0, 0);
             gui.GetComponent<CreatorGUI>().Logo = creator.transform.Find("StadionAlles/Logo").gameObject;
             gui.GetComponent<PlayAnimationGUI>().GUI_Background = gui.transform.Find("Background").gameObject;
@@ -201,6 +217,65 @@ namespace UnityPlayer
             Runner.EndLoad();
             return creator;
         }
+
+        /// <summary>The left mouse button pressed (down), moved (move) or let go (up) over the rink point x z (metres, as the tactic camera shows the ice).</summary>
+        public static void Mouse(string action, string punkt)
+        {
+            float[] xz = (punkt ?? "").Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(w => float.Parse(w, CultureInfo.InvariantCulture)).ToArray();
+            if (!new[] { "down", "move", "up" }.Contains(action) || xz.Length != 2)
+                throw new ArgumentException("mouse down|move|up x z");
+            Input.mousePosition = Singleton<TaktikKamera>.Instance.GetComponent<Camera>().WorldToScreenPoint(new Vector3(xz[0], 0, xz[1]));
+            if (action != "move")
+                Input.SetMouseButton(0, action == "down");
+        }
+
+        /// <summary>Text typed on the keyboard: what Input.inputString holds in the next frame.</summary>
+        public static void Type(string text)
+        {
+            Input.inputString = text;
+        }
+
+        /// <summary>Whether a user can press the button of this handler: a button that the creator switches on and off must be shown and on.</summary>
+        public static bool CanClick(string handler)
+        {
+            string knopf;
+            if (!Knoepfe.TryGetValue(handler.Substring(0, handler.LastIndexOf('_') < 0 ? handler.Length : handler.LastIndexOf('_')), out knopf))
+                return true;
+            return gui.GetComponentsInChildren<Collider>().Any(c => c.enabled && ("/" + c.transform.parent.name + "/" + c.name).EndsWith("/" + knopf));
+        }
+
+        /// <summary>What the board shows: the state of its tab (and the play time), then each object on the ice where it stands,
+        /// how it is turned, its text and a player's path.</summary>
+        public static string Shows()
+        {
+            Transform spielfeld = Singleton<SpielfeldLogik>.Instance.transform;
+            var teile = new List<string>();
+            switch (Singleton<CreatorGUI>.Instance.GetCreatorState())
+            {
+                case CreatorState.OBJECT_CREATOR: teile.Add(Singleton<ObjectCreatorLogic>.Instance.GetObjectCreatorStatus().ToString()); break;
+                case CreatorState.RECORD_ACTION: teile.Add(Singleton<RecordActionLogic>.Instance.GetState().ToString()); break;
+                case CreatorState.PLAY_ANIMATION:
+                    teile.Add(Singleton<PlayAnimationLogic>.Instance.GetPlayAnimationState() + " at " + gui.transform.Find(Singleton<CreatorGUI>.Instance.GetGuiModePath() + "DRILL/PLAY_ANIMATION/PLAYBAR/PlayTime/Text").GetComponent<TextMesh>().text + " s");
+                    break;
+            }
+            foreach (Transform t in spielfeld.GetComponentsInChildren<Transform>().Where(t => t.parent == spielfeld && t.tag != "Untagged" || t.GetComponent<Puck>() != null))
+            {
+                string teil = t.tag + " " + Punkt((t.Find("Form") ?? t).position);
+                Rotator rotator = t.GetComponentInChildren<Rotator>(true);
+                if (rotator != null)
+                    teil += " turned " + Mathf.RoundToInt(rotator.transformToRotate.eulerAngles.y)
+                        + (rotator.transform.Find("Hook").GetComponent<Collider>().enabled ? " hook " + Punkt(rotator.transform.Find("Hook").position) : "");
+                if (t.GetComponent<DrawText>() != null)
+                    teil += " \"" + t.Find("Form").GetComponent<TextMesh>().text + "\"";
+                SpielerAnimation weg = t.GetComponentInChildren<SpielerAnimation>();
+                if (weg != null && weg.GetAnzahlWegpunkte() > 1)
+                    teil += " path of " + weg.GetAnzahlWegpunkte() + " to " + Punkt(weg.GetLetzterWegpunktDM().Position) + " in " + weg.GetLetzterWegpunktDM().Timing.ToString("0.00", CultureInfo.InvariantCulture) + " s";
+                teile.Add(teil);
+            }
+            return string.Join(", ", teile);
+        }
+
+        static string Punkt(Vector3 p) => p.x.ToString("0.0", CultureInfo.InvariantCulture) + " " + p.z.ToString("0.0", CultureInfo.InvariantCulture);
 
         //einfaches Objekt auf dem Eis: Icon im Container (traegt Tag und Trefferflaeche), drehbare mit Dreh-Griff
         static string Objekt(string name, bool drehbar)
@@ -220,7 +295,7 @@ namespace UnityPlayer
             leiste.activeSlider = slider;
             leiste.ForDrillOverVideo = drill;
             leiste.SekundenStrichPrefab = sekunde;
-            go.GetComponent<BoxCollider>().size = new Vector3(10, 1, 1);
+            go.GetComponent<BoxCollider>().size = new Vector3(10, 2, 1); //hoeher als ihr Knopf: der Strahl trifft die Leiste
             return go;
         }
 

@@ -37,7 +37,7 @@ namespace TELTALIA.Tests
             var newsletter = "shows: MainView, FileBrowserView, PackageView, PackageBrowserView, NewsletterConfirmationWindow";
             var views = new[] { "FileBrowserView", "CalendarView", "CoachCornerView, SettingsView", "ShopView", "FileBrowserView", "CreateNewFileView", "EditFileView" }
                 .Select(x => "shows: MainView, " + x + ", PackageView, PackageBrowserView");
-            Assert.Equal(Enumerable.Repeat(login, 3).Concat(new[] { newsletter }).Concat(views).Concat(new[] { "shows: creator OBJECT_CREATOR" }), shown);
+            Assert.Equal(Enumerable.Repeat(login, 3).Concat(new[] { newsletter }).Concat(views).Concat(new[] { "shows: creator OBJECT_CREATOR: CREATE_PLAYER, Tor -26.7 0.0 turned 270, Tor 26.7 0.0 turned 90" }), shown);
         }
 
         [Fact]
