@@ -20,8 +20,11 @@ namespace UnityPlayer
     ///   click Name          clicks the named element shown (in the creator: calls its GUI button handler Name, e.g. Close_Select)
     ///   type Name text      types text into the named text or password box
     ///   set Property value  sets a property of the shown view's data context (what a XAML binding does; no bindings here);
-    ///                       Property may be a path, e.g. Scene.Name
-    ///   do Command          runs a command of the shown view's data context if it can run (what a button bound to it does)
+    ///                       Property may be a path, e.g. Scene.Name, and List[i] is the i-th item of a list (Packages[0].Package);
+    ///                       value may be an item, as a selection in a bound list gives it: a path (SupportedLanguages[1]) or
+    ///                       the name an item of the context's lists shows (Deutsch). What only the sign-in answer sets is refused.
+    ///   do Command [row]    runs a command of the shown view's data context if it can run (what a button bound to it does),
+    ///                       e.g. a row's own Packages[0].ShowDetailsCommand, or EditLineCommand Lines[0] for a row's button
     ///   get Property        prints a property of the shown view's data context
     ///   frames N            runs N frames (30 a second)
     ///   quit
@@ -92,31 +95,71 @@ namespace UnityPlayer
                         ((TextBox)box).Text = text ?? "";
                     return null;
             }
-            string[] path = name.Split('.'); //a path as in a binding: Scene.Name
-            object context = Elements(root).Select(e => e.DataContext).LastOrDefault(c => c?.GetType().GetProperty(path[0]) != null)
-                ?? throw new ArgumentException("nothing shown has " + path[0]);
+            string[] path = name.Split('.'); //a path as in a binding: Scene.Name, Packages[0].ShowDetailsCommand
+            List<object> owners = new List<object> { Context(root, path[0]) ?? throw new ArgumentException("nothing shown has " + path[0]) };
             foreach (string part in path.Take(path.Length - 1))
-                context = context.GetType().GetProperty(part).GetValue(context);
-            PropertyInfo property = context.GetType().GetProperty(path.Last());
-            object value = property.GetValue(context);
+                owners.Add(Step(owners.Last(), part));
+            object context = owners.Last();
+            PropertyInfo property = context.GetType().GetProperty(path.Last().Split('[')[0]);
+            object value = Step(context, path.Last());
             switch (verb)
             {
                 case "set":
-                    Type type = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
-                    property.SetValue(context, type.IsEnum ? Enum.Parse(type, text, true) : Convert.ChangeType(text, type));
+                    if (path.Where((part, i) => owners[i] is TELTALIA.IUSerSettings && SignInAnswer.Contains(part.Split('[')[0])).Any())
+                        return name + " refused: only the sign-in answer sets it";
+                    property.SetValue(context, Value(root, context, Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType, text));
                     return null;
                 case "do":
-                    if (!((ICommand)value).CanExecute(text))
+                    object parameter = text == null ? null : Read(root, text) ?? text; //a row's command gets its row: do EditLineCommand Lines[0]
+                    if (!((ICommand)value).CanExecute(parameter))
                         return name + " can't run now";
-                    ((ICommand)value).Execute(text);
+                    ((ICommand)value).Execute(parameter);
                     return null;
                 case "get":
                     if (value is IEnumerable items && !(value is string))
-                        value = "[" + string.Join(", ", items.Cast<object>().Select(i => i.GetType().GetProperty("Name")?.GetValue(i) ?? i)) + "]";
-                    return name + ": " + value;
+                        value = "[" + string.Join(", ", items.Cast<object>().Select(Shown)) + "]";
+                    return name + ": " + (value == null ? null : Shown(value));
             }
             throw new ArgumentException("unknown input " + verb);
         }
+
+        /// <summary>What the user's licence rests on: only the sign-in answer sets these user settings.</summary>
+        static readonly string[] SignInAnswer = { "UserRight", "ExpirationDate", "ApplicationType", "Permission", "Organisations" };
+
+        /// <summary>The shown data context (the topmost) that has the property a path begins with.</summary>
+        static object Context(FrameworkElement root, string part)
+            => Elements(root).Select(e => e.DataContext).LastOrDefault(c => c?.GetType().GetProperty(part.Split('[')[0]) != null);
+
+        /// <summary>What a path reads from the shown data contexts; null where nothing shown has it.</summary>
+        static object Read(FrameworkElement root, string path)
+        {
+            object context = Context(root, path.Split('.')[0]);
+            return context == null ? null : path.Split('.').Aggregate(context, Step);
+        }
+
+        /// <summary>A step of a path: a property, or Property[i], the i-th item of a list property.</summary>
+        static object Step(object context, string part)
+        {
+            string[] words = part.Split('[', ']');
+            object value = (context.GetType().GetProperty(words[0]) ?? throw new ArgumentException("no " + words[0] + " in " + context.GetType().Name)).GetValue(context);
+            return words.Length > 1 ? ((IEnumerable)value).Cast<object>().ElementAt(int.Parse(words[1])) : value;
+        }
+
+        /// <summary>What a value stands for: text, a number, an enum value, or else an item, as a selection in a bound list
+        /// gives it: a path (Languages[1]) or the item of one of the context's lists that is shown by that name (Deutsch).</summary>
+        static object Value(FrameworkElement root, object context, Type type, string text)
+        {
+            if (type.IsEnum)
+                return Enum.Parse(type, text, true);
+            if (typeof(IConvertible).IsAssignableFrom(type))
+                return Convert.ChangeType(text, type);
+            return Read(root, text) ?? context.GetType().GetProperties().Where(p => p.PropertyType != typeof(string) && typeof(IEnumerable).IsAssignableFrom(p.PropertyType) && p.GetIndexParameters().Length == 0)
+                .SelectMany(p => ((IEnumerable)p.GetValue(context))?.Cast<object>() ?? new object[0])
+                .FirstOrDefault(i => type.IsInstanceOfType(i) && Shown(i).ToString() == text) ?? throw new ArgumentException("no list shows " + text);
+        }
+
+        /// <summary>How an item is shown: its Name, if it has one.</summary>
+        static object Shown(object item) => item.GetType().GetProperty("Name")?.GetValue(item) ?? item;
 
         /// <summary>Runs frames at 30 a second of real time, so that what the app schedules later comes due.</summary>
         public static void Frames(int count)
