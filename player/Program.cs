@@ -26,6 +26,8 @@ namespace UnityPlayer
     ///   do Command [row]    runs a command of the shown view's data context if it can run (what a button bound to it does),
     ///                       e.g. a row's own Packages[0].ShowDetailsCommand, or EditLineCommand Lines[0] for a row's button
     ///   get Property        prints a property of the shown view's data context
+    ///   drag From To        presses the mouse on a shown element, moves onto another and releases it: Name, List[i] (an item
+    ///                       of the named list) or List[i].Part (the element named Part in it), e.g. drag PlayerList[0] CenterContainer
     ///   frames N            runs N frames (30 a second)
     ///   quit
     /// </summary>
@@ -74,6 +76,9 @@ namespace UnityPlayer
             switch (verb)
             {
                 case "":
+                    return null;
+                case "drag":
+                    Drag(root, name, text);
                     return null;
                 case "frames":
                     Frames(int.Parse(name));
@@ -160,6 +165,71 @@ namespace UnityPlayer
 
         /// <summary>How an item is shown: its Name, if it has one.</summary>
         static object Shown(object item) => item.GetType().GetProperty("Name")?.GetValue(item) ?? item;
+
+        /// <summary>Presses the mouse on a shown element, moves it onto another and releases it there, as a user's drag
+        /// does: each event goes to the element under the pointer, or to the one that has captured the mouse.</summary>
+        static void Drag(FrameworkElement root, string from, string to)
+        {
+            BindItems(root);
+            Point start = Center(Target(root, from));
+            Pointer(root, start, MouseButtonState.Released, UIElement.PreviewMouseMoveEvent, UIElement.MouseMoveEvent); //the pointer comes to it
+            Pointer(root, start, MouseButtonState.Pressed, UIElement.PreviewMouseDownEvent, UIElement.MouseDownEvent);
+            Frames(3); //held a moment
+            Pointer(root, start, MouseButtonState.Pressed, UIElement.PreviewMouseMoveEvent, UIElement.MouseMoveEvent);
+            Pointer(root, new Point(start.X + 10, start.Y), MouseButtonState.Pressed, UIElement.PreviewMouseMoveEvent, UIElement.MouseMoveEvent);
+            Frames(3);
+            BindItems(root);
+            Point end = Center(Target(root, to));
+            Pointer(root, end, MouseButtonState.Pressed, UIElement.PreviewMouseMoveEvent, UIElement.MouseMoveEvent);
+            Frames(3);
+            Pointer(root, end, MouseButtonState.Released, UIElement.MouseUpEvent);
+        }
+
+        /// <summary>Raises mouse events at a point on the element that has captured the mouse, or else on the one under it.</summary>
+        static void Pointer(FrameworkElement root, Point point, MouseButtonState button, params RoutedEvent[] events)
+        {
+            UIElement target = Elements(root).LastOrDefault(e => e.IsMouseCaptured) ?? VisualTreeHelper.HitTest(root, point).VisualHit as UIElement ?? root;
+            foreach (RoutedEvent routedEvent in events)
+            {
+                MouseButtonEventArgs args = new MouseButtonEventArgs(routedEvent, point) { LeftButton = button };
+                target.RaiseEvent(args);
+                if (args.Handled) //a handled preview event stops its pair
+                    break;
+            }
+        }
+
+        /// <summary>The shown element a name stands for: Name, List[i] (the i-th item of the named list) or List[i].Part (the element named Part in it).</summary>
+        static FrameworkElement Target(FrameworkElement root, string name)
+        {
+            string[] parts = name.Split('[', ']', '.');
+            FrameworkElement element = Element<FrameworkElement>(root, parts[0]);
+            if (parts.Length > 1)
+            {
+                object item = ((ItemsControl)element).Items[int.Parse(parts[1])];
+                element = Elements(element).First(e => VisualTreeHelper.GetParent(e) == element && (e == item || e.DataContext == item));
+            }
+            return parts.Length > 3 ? Element<FrameworkElement>(element, parts[3]) : element;
+        }
+
+        /// <summary>The middle of the element, or of its first part that has a size, on the screen.</summary>
+        static Point Center(FrameworkElement element)
+        {
+            FrameworkElement sized = Elements(element).First(e => e.ActualWidth > 0 && e.ActualHeight > 0);
+            Point origin = sized.PointFromScreen(new Point(0, 0));
+            return new Point(sized.ActualWidth / 2 - origin.X, sized.ActualHeight / 2 - origin.Y);
+        }
+
+        /// <summary>Does what the XAML's ItemsSource bindings do: a shown list shows the items its binding names in its data context.</summary>
+        static void BindItems(FrameworkElement root)
+        {
+            foreach (ItemsControl list in Elements(root).OfType<ItemsControl>().ToList())
+            {
+                string path = BindingOperations.GetBinding(list, ItemsControl.ItemsSourceProperty)?.Path;
+                object items = path?.Split('.').Aggregate(list.DataContext, (context, part) => context == null ? null : Step(context, part));
+                if (path != null && items != list.ItemsSource)
+                    list.ItemsSource = (IEnumerable)items;
+            }
+        }
 
         /// <summary>Runs frames at 30 a second of real time, so that what the app schedules later comes due.</summary>
         public static void Frames(int count)

@@ -1,6 +1,7 @@
 // Stand-in for NoesisGUI (the UI library is not available here): items controls and selection.
 // Each item gets a container element (ContentPresenter, ListBoxItem, TreeViewItem...) holding it as Content and
-// DataContext and showing it through ItemTemplate; containers are rebuilt whenever the items change.
+// DataContext and showing it through ItemTemplate; containers are rebuilt whenever the items change, and placed one
+// after another (the only layout here).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -79,7 +80,29 @@ namespace Noesis
                 _containers.Add(container);
                 AttachChild(container);
             }
+            Arrange();
             OnItemsChanged();
+        }
+
+        /// <summary>The only layout here: the containers made for items stand one after another in rows as wide as the
+        /// control (as a StackPanel or WrapPanel places them), each as large as the first part of it that has a size.</summary>
+        private void Arrange()
+        {
+            float x = 0, y = 0, row = 0;
+            foreach (var container in _containers.OfType<FrameworkElement>().Where(c => !Items.Contains(c)))
+            {
+                var sized = VisualTreeHelper.Descendants(container).OfType<FrameworkElement>().FirstOrDefault(e => e.ActualWidth > 0 && e.ActualHeight > 0);
+                float width = sized?.ActualWidth ?? 0, height = sized?.ActualHeight ?? 0;
+                if (row > 0 && (width == 0 || x + width > ActualWidth))
+                {
+                    x = 0;
+                    y += row;
+                    row = 0;
+                }
+                container.Margin = new Thickness(x, y, 0, 0);
+                x += width;
+                row = Math.Max(row, height);
+            }
         }
 
         internal virtual void OnItemsChanged() { }
@@ -183,6 +206,16 @@ namespace Noesis
     {
         private bool _isSelected;
         internal Selector Owner;
+
+        /// <summary>A press on the item selects it (it alone), as a click does.</summary>
+        public ListBoxItem()
+        {
+            MouseDown += (sender, e) =>
+            {
+                if (Owner != null) Owner.SetItemSelected(Item, true, only: true);
+                else _isSelected = true;
+            };
+        }
 
         private object Item => Owner?.ItemFromContainer(this) ?? this;
 

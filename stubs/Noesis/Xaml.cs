@@ -2,7 +2,8 @@
 // with System.Xml and build the element tree: types of the default XAML namespace come from this stand-in, types of
 // clr-namespace:X;assembly=Y from the loaded assemblies; x:Name goes into the root's name scope (FindName), x:Key
 // resources into the dictionaries (FindResource). {StaticResource}, {DynamicResource} (when found), {x:Static},
-// {x:Null} and {x:Type} are resolved; {Binding} and {TemplateBinding} are ignored (no data binding here).
+// {x:Null} and {x:Type} are resolved; {Binding Path} is kept (BindingOperations.GetBinding) but not evaluated and
+// {TemplateBinding} ignored: no data binding here.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -156,7 +157,12 @@ namespace Noesis
             var local = attribute.LocalName;
             if (local == "Name") return;
             var value = MarkupValue(attribute.Value, element);
-            if (value == Skip) return;
+            if (value == Skip)
+            {
+                if (attribute.Value.StartsWith("{Binding ") && obj is DependencyObject target && FindProperty(obj.GetType(), local) is DependencyProperty bound)
+                    BindingOperations.Keep(target, bound, new Binding(attribute.Value.Substring(9).TrimEnd('}').Replace("Path=", "").Trim()));
+                return;
+            }
             if (obj is Setter setter && local == "Property")
             {
                 setter.Property = SetterProperty(attribute.Value, element);
