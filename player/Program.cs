@@ -28,6 +28,7 @@ namespace UnityPlayer
     ///   get Property        prints a property of the shown view's data context
     ///   drag From To        presses the mouse on a shown element, moves onto another and releases it: Name, List[i] (an item
     ///                       of the named list) or List[i].Part (the element named Part in it), e.g. drag PlayerList[0] CenterContainer
+    ///   choose /path/file   chooses the file in the open-file dialog shown and presses Open
     ///   frames N            runs N frames (30 a second)
     ///   quit
     /// </summary>
@@ -79,6 +80,9 @@ namespace UnityPlayer
                     return null;
                 case "drag":
                     Drag(root, name, text);
+                    return null;
+                case "choose":
+                    Choose(root, text == null ? name : name + " " + text);
                     return null;
                 case "frames":
                     Frames(int.Parse(name));
@@ -229,6 +233,25 @@ namespace UnityPlayer
                 if (path != null && items != list.ItemsSource)
                     list.ItemsSource = (IEnumerable)items;
             }
+        }
+
+        /// <summary>Chooses a file in the shown open-file dialog as a user does: unfolds the folders down to it, selects it and presses Open.</summary>
+        static void Choose(FrameworkElement root, string file)
+        {
+            ItemsControl folder = Element<TreeView>(root, "foldersItem");
+            while (true)
+            {
+                TreeViewItem item = folder.Items.OfType<TreeViewItem>().FirstOrDefault(i => file == (string)i.Tag || file.StartsWith(i.Tag + "/"))
+                    ?? throw new ArgumentException(file + " is not in the dialog");
+                if (file == (string)item.Tag)
+                {
+                    item.IsSelected = true;
+                    break;
+                }
+                item.IsExpanded = true;
+                folder = item;
+            }
+            Element<ButtonBase>(root, "OpenButton").PerformClick();
         }
 
         /// <summary>Runs frames at 30 a second of real time, so that what the app schedules later comes due.</summary>
