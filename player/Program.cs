@@ -31,6 +31,7 @@ namespace UnityPlayer
     ///   choose /path/file   chooses the file in the open-file dialog shown and presses Open
     ///   frames N            runs N frames (30 a second)
     ///   quit
+    /// With TELTALIA_SCENE=DataUpload it builds the data-upload scene instead and only runs frames.
     /// </summary>
     public static class Program
     {
@@ -45,7 +46,22 @@ namespace UnityPlayer
             foreach (string[] setting in settings.Where(s => Environment.GetEnvironmentVariable(s[0]) == null))
                 Environment.SetEnvironmentVariable(setting[0], setting[1]);
             Application.persistentDataPath = Environment.GetEnvironmentVariable("TELTALIA_DATA") ?? Path.Combine(Path.GetTempPath(), "teltalia-player", "data");
-            Run(Environment.GetEnvironmentVariable("TELTALIA_MOBILE") == "1", Console.In, Console.Out);
+            if (Environment.GetEnvironmentVariable("TELTALIA_SCENE") == "DataUpload")
+                RunDataUpload(Console.In);
+            else
+                Run(Environment.GetEnvironmentVariable("TELTALIA_MOBILE") == "1", Console.In, Console.Out);
+        }
+
+        /// <summary>Builds the data-upload scene: one object holding DataUpload, which archives all the user's data in the
+        /// data folder and uploads it (it reports to the log); then runs the frames the input asks for (frames N) until it ends.</summary>
+        static void RunDataUpload(TextReader input)
+        {
+            Runner.BeginLoad();
+            new UnityEngine.GameObject("DataUpload").AddComponent<DataUpload>();
+            Runner.EndLoad();
+            for (string line; (line = input.ReadLine()) != null && line.Trim() != "quit";)
+                if (line.StartsWith("frames "))
+                    Frames(int.Parse(line.Substring(7)));
         }
 
         /// <summary>Builds the main scene and plays it with the input lines, writing what it shows to output.</summary>
