@@ -20,13 +20,20 @@ namespace UnityPlayer
     ///   click Name          clicks the named element shown (in the creator: calls its GUI button handler Name, e.g. Close_Select)
     ///   type Name text      types text into the named text or password box
     ///   set Property value  sets a property of the shown view's data context (what a XAML binding does; no bindings here);
-    ///                       Property may be a path, e.g. Scene.Name
-    ///   do Command          runs a command of the shown view's data context if it can run (what a button bound to it does)
+    ///                       Property may be a path, e.g. Scene.Name, and List[i] is the i-th item of a list (Packages[0].Package);
+    ///                       value may be an item, as a selection in a bound list gives it: a path (SupportedLanguages[1]) or
+    ///                       the name an item of the context's lists shows (Deutsch). What only the sign-in answer sets is refused.
+    ///   do Command [row]    runs a command of the shown view's data context if it can run (what a button bound to it does),
+    ///                       e.g. a row's own Packages[0].ShowDetailsCommand, or EditLineCommand Lines[0] for a row's button
     ///   get Property        prints a property of the shown view's data context
+    ///   drag From To        presses the mouse on a shown element, moves onto another and releases it: Name, List[i] (an item
+    ///                       of the named list) or List[i].Part (the element named Part in it), e.g. drag PlayerList[0] CenterContainer
+    ///   choose /path/file   chooses the file in the open-file dialog shown and presses Open
     ///   frames N            runs N frames (30 a second)
     ///   mouse down|move|up x z  in the creator: presses, moves or lets go the mouse over the rink point x z; there `type text`
     ///                       types on the keyboard and `click` reaches only a button that is on (CreatorBoard)
     ///   quit
+    /// With TELTALIA_SCENE=DataUpload it builds the data-upload scene instead and only runs frames.
     /// </summary>
     public static class Program
     {
@@ -41,7 +48,22 @@ namespace UnityPlayer
             foreach (string[] setting in settings.Where(s => Environment.GetEnvironmentVariable(s[0]) == null))
                 Environment.SetEnvironmentVariable(setting[0], setting[1]);
             Application.persistentDataPath = Environment.GetEnvironmentVariable("TELTALIA_DATA") ?? Path.Combine(Path.GetTempPath(), "teltalia-player", "data");
-            Run(Environment.GetEnvironmentVariable("TELTALIA_MOBILE") == "1", Console.In, Console.Out);
+            if (Environment.GetEnvironmentVariable("TELTALIA_SCENE") == "DataUpload")
+                RunDataUpload(Console.In);
+            else
+                Run(Environment.GetEnvironmentVariable("TELTALIA_MOBILE") == "1", Console.In, Console.Out);
+        }
+
+        /// <summary>Builds the data-upload scene: one object holding DataUpload, which archives all the user's data in the
+        /// data folder and uploads it (it reports to the log); then runs the frames the input asks for (frames N) until it ends.</summary>
+        static void RunDataUpload(TextReader input)
+        {
+            Runner.BeginLoad();
+            new UnityEngine.GameObject("DataUpload").AddComponent<DataUpload>();
+            Runner.EndLoad();
+            for (string line; (line = input.ReadLine()) != null && line.Trim() != "quit";)
+                if (line.StartsWith("frames "))
+                    Frames(int.Parse(line.Substring(7)));
         }
 
         /// <summary>Builds the main scene and plays it with the input lines, writing what it shows to output.</summary>
@@ -74,6 +96,12 @@ namespace UnityPlayer
             {
                 case "":
                     return null;
+                case "drag":
+                    Drag(root, name, text);
+                    return null;
+                case "choose":
+                    Choose(root, text == null ? name : name + " " + text);
+                    return null;
                 case "frames":
                     Frames(int.Parse(name));
                     return null;
@@ -104,30 +132,154 @@ namespace UnityPlayer
                     CreatorBoard.Mouse(name, text);
                     return null;
             }
-            string[] path = name.Split('.'); //a path as in a binding: Scene.Name
-            object context = Elements(root).Select(e => e.DataContext).LastOrDefault(c => c?.GetType().GetProperty(path[0]) != null)
-                ?? throw new ArgumentException("nothing shown has " + path[0]);
+            string[] path = name.Split('.'); //a path as in a binding: Scene.Name, Packages[0].ShowDetailsCommand
+            List<object> owners = new List<object> { Context(root, path[0]) ?? throw new ArgumentException("nothing shown has " + path[0]) };
             foreach (string part in path.Take(path.Length - 1))
-                context = context.GetType().GetProperty(part).GetValue(context);
-            PropertyInfo property = context.GetType().GetProperty(path.Last());
-            object value = property.GetValue(context);
+                owners.Add(Step(owners.Last(), part));
+            object context = owners.Last();
+            PropertyInfo property = context.GetType().GetProperty(path.Last().Split('[')[0]);
+            object value = Step(context, path.Last());
             switch (verb)
             {
                 case "set":
-                    Type type = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
-                    property.SetValue(context, type.IsEnum ? Enum.Parse(type, text, true) : Convert.ChangeType(text, type));
+                    if (path.Where((part, i) => owners[i] is TELTALIA.IUSerSettings && SignInAnswer.Contains(part.Split('[')[0])).Any())
+                        return name + " refused: only the sign-in answer sets it";
+                    property.SetValue(context, Value(root, context, Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType, text));
                     return null;
                 case "do":
-                    if (!((ICommand)value).CanExecute(text))
+                    object parameter = text == null ? null : Read(root, text) ?? text; //a row's command gets its row: do EditLineCommand Lines[0]
+                    if (!((ICommand)value).CanExecute(parameter))
                         return name + " can't run now";
-                    ((ICommand)value).Execute(text);
+                    ((ICommand)value).Execute(parameter);
                     return null;
                 case "get":
                     if (value is IEnumerable items && !(value is string))
-                        value = "[" + string.Join(", ", items.Cast<object>().Select(i => i.GetType().GetProperty("Name")?.GetValue(i) ?? i)) + "]";
-                    return name + ": " + value;
+                        value = "[" + string.Join(", ", items.Cast<object>().Select(Shown)) + "]";
+                    return name + ": " + (value == null ? null : Shown(value));
             }
             throw new ArgumentException("unknown input " + verb);
+        }
+
+        /// <summary>What the user's licence rests on: only the sign-in answer sets these user settings.</summary>
+        static readonly string[] SignInAnswer = { "UserRight", "ExpirationDate", "ApplicationType", "Permission", "Organisations" };
+
+        /// <summary>The shown data context (the topmost) that has the property a path begins with.</summary>
+        static object Context(FrameworkElement root, string part)
+            => Elements(root).Select(e => e.DataContext).LastOrDefault(c => c?.GetType().GetProperty(part.Split('[')[0]) != null);
+
+        /// <summary>What a path reads from the shown data contexts; null where nothing shown has it.</summary>
+        static object Read(FrameworkElement root, string path)
+        {
+            object context = Context(root, path.Split('.')[0]);
+            return context == null ? null : path.Split('.').Aggregate(context, Step);
+        }
+
+        /// <summary>A step of a path: a property, or Property[i], the i-th item of a list property.</summary>
+        static object Step(object context, string part)
+        {
+            string[] words = part.Split('[', ']');
+            object value = (context.GetType().GetProperty(words[0]) ?? throw new ArgumentException("no " + words[0] + " in " + context.GetType().Name)).GetValue(context);
+            return words.Length > 1 ? ((IEnumerable)value).Cast<object>().ElementAt(int.Parse(words[1])) : value;
+        }
+
+        /// <summary>What a value stands for: text, a number, an enum value, or else an item, as a selection in a bound list
+        /// gives it: a path (Languages[1]) or the item of one of the context's lists that is shown by that name (Deutsch).</summary>
+        static object Value(FrameworkElement root, object context, Type type, string text)
+        {
+            if (type.IsEnum)
+                return Enum.Parse(type, text, true);
+            if (typeof(IConvertible).IsAssignableFrom(type))
+                return Convert.ChangeType(text, type);
+            return Read(root, text) ?? context.GetType().GetProperties().Where(p => p.PropertyType != typeof(string) && typeof(IEnumerable).IsAssignableFrom(p.PropertyType) && p.GetIndexParameters().Length == 0)
+                .SelectMany(p => ((IEnumerable)p.GetValue(context))?.Cast<object>() ?? new object[0])
+                .FirstOrDefault(i => type.IsInstanceOfType(i) && Shown(i).ToString() == text) ?? throw new ArgumentException("no list shows " + text);
+        }
+
+        /// <summary>How an item is shown: its Name, if it has one.</summary>
+        static object Shown(object item) => item.GetType().GetProperty("Name")?.GetValue(item) ?? item;
+
+        /// <summary>Presses the mouse on a shown element, moves it onto another and releases it there, as a user's drag
+        /// does: each event goes to the element under the pointer, or to the one that has captured the mouse.</summary>
+        static void Drag(FrameworkElement root, string from, string to)
+        {
+            BindItems(root);
+            Point start = Center(Target(root, from));
+            Pointer(root, start, MouseButtonState.Released, UIElement.PreviewMouseMoveEvent, UIElement.MouseMoveEvent); //the pointer comes to it
+            Pointer(root, start, MouseButtonState.Pressed, UIElement.PreviewMouseDownEvent, UIElement.MouseDownEvent);
+            Frames(3); //held a moment
+            Pointer(root, start, MouseButtonState.Pressed, UIElement.PreviewMouseMoveEvent, UIElement.MouseMoveEvent);
+            Pointer(root, new Point(start.X + 10, start.Y), MouseButtonState.Pressed, UIElement.PreviewMouseMoveEvent, UIElement.MouseMoveEvent);
+            Frames(3);
+            BindItems(root);
+            Point end = Center(Target(root, to));
+            Pointer(root, end, MouseButtonState.Pressed, UIElement.PreviewMouseMoveEvent, UIElement.MouseMoveEvent);
+            Frames(3);
+            Pointer(root, end, MouseButtonState.Released, UIElement.MouseUpEvent);
+        }
+
+        /// <summary>Raises mouse events at a point on the element that has captured the mouse, or else on the one under it.</summary>
+        static void Pointer(FrameworkElement root, Point point, MouseButtonState button, params RoutedEvent[] events)
+        {
+            UIElement target = Elements(root).LastOrDefault(e => e.IsMouseCaptured) ?? VisualTreeHelper.HitTest(root, point).VisualHit as UIElement ?? root;
+            foreach (RoutedEvent routedEvent in events)
+            {
+                MouseButtonEventArgs args = new MouseButtonEventArgs(routedEvent, point) { LeftButton = button };
+                target.RaiseEvent(args);
+                if (args.Handled) //a handled preview event stops its pair
+                    break;
+            }
+        }
+
+        /// <summary>The shown element a name stands for: Name, List[i] (the i-th item of the named list) or List[i].Part (the element named Part in it).</summary>
+        static FrameworkElement Target(FrameworkElement root, string name)
+        {
+            string[] parts = name.Split('[', ']', '.');
+            FrameworkElement element = Element<FrameworkElement>(root, parts[0]);
+            if (parts.Length > 1)
+            {
+                object item = ((ItemsControl)element).Items[int.Parse(parts[1])];
+                element = Elements(element).First(e => VisualTreeHelper.GetParent(e) == element && (e == item || e.DataContext == item));
+            }
+            return parts.Length > 3 ? Element<FrameworkElement>(element, parts[3]) : element;
+        }
+
+        /// <summary>The middle of the element, or of its first part that has a size, on the screen.</summary>
+        static Point Center(FrameworkElement element)
+        {
+            FrameworkElement sized = Elements(element).First(e => e.ActualWidth > 0 && e.ActualHeight > 0);
+            Point origin = sized.PointFromScreen(new Point(0, 0));
+            return new Point(sized.ActualWidth / 2 - origin.X, sized.ActualHeight / 2 - origin.Y);
+        }
+
+        /// <summary>Does what the XAML's ItemsSource bindings do: a shown list shows the items its binding names in its data context.</summary>
+        static void BindItems(FrameworkElement root)
+        {
+            foreach (ItemsControl list in Elements(root).OfType<ItemsControl>().ToList())
+            {
+                string path = BindingOperations.GetBinding(list, ItemsControl.ItemsSourceProperty)?.Path;
+                object items = path?.Split('.').Aggregate(list.DataContext, (context, part) => context == null ? null : Step(context, part));
+                if (path != null && items != list.ItemsSource)
+                    list.ItemsSource = (IEnumerable)items;
+            }
+        }
+
+        /// <summary>Chooses a file in the shown open-file dialog as a user does: unfolds the folders down to it, selects it and presses Open.</summary>
+        static void Choose(FrameworkElement root, string file)
+        {
+            ItemsControl folder = Element<TreeView>(root, "foldersItem");
+            while (true)
+            {
+                TreeViewItem item = folder.Items.OfType<TreeViewItem>().FirstOrDefault(i => file == (string)i.Tag || file.StartsWith(i.Tag + "/"))
+                    ?? throw new ArgumentException(file + " is not in the dialog");
+                if (file == (string)item.Tag)
+                {
+                    item.IsSelected = true;
+                    break;
+                }
+                item.IsExpanded = true;
+                folder = item;
+            }
+            Element<ButtonBase>(root, "OpenButton").PerformClick();
         }
 
         /// <summary>Runs frames at 30 a second of real time, so that what the app schedules later comes due.</summary>
