@@ -109,7 +109,7 @@ namespace TELTALIA
             {
                 return UserRight.Player;
             }
-            return ExpirationDate.HasValue && ExpirationDate.Value < DateTime.Now ? UserRight.ExpiredCoach : UserRight.Coach;
+            return ExpirationDate.HasValue && ExpirationDate.Value < DateTime.UtcNow ? UserRight.ExpiredCoach : UserRight.Coach;
         }
 
         /// <summary>
