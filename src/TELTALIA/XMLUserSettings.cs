@@ -88,7 +88,9 @@ namespace TELTALIA
         public bool LoadUser(string email)
         {
             var user = getUserElements(readDocument()).FirstOrDefault(x => readValue<string>(x, nameof(Email)) == email);
+            var selectedLanguageTag = SelectedLanguageTag; // chosen at the login
             loadValues(user);
+            SelectedLanguageTag = selectedLanguageTag;
             return user != null;
         }
 

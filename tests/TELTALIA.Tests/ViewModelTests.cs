@@ -64,14 +64,14 @@ namespace TELTALIA.Tests
             login.LoginCommand.Execute(null);
             Assert.Equal("Wrong e-mail address or password.", login.WarningText);
 
+            login.SelectedLanguage = login.SupportedLanguages.Single(x => x.Tag == LanguageTag.de);
             login.Password = "secret";
             login.LoginCommand.Execute(null);
             Assert.Equal("FileBrowserView", _views.Last());
             Assert.True(Resolve<IDataAccessSetup>().IsDatabaseSetup);
             Assert.Equal(UserRight.ExpiredCoach, Settings.UserRight);
-
-            login.SelectedLanguage = login.SupportedLanguages.Single(x => x.Tag == LanguageTag.de);
             Assert.Equal("Ja", Resolve<Localizator>().GetTranslationByKey("Yes_Text"));
+            Assert.Equal(LanguageTag.de, new XMLUserSettings(Resolve<IHCVApplication>()).SelectedLanguageTag); // at the next start
         }
 
         [Fact]
