@@ -40,6 +40,16 @@ namespace TELTALIA.Tests
         }
 
         [Fact]
+        public void TheLicenceWindowOfALimitIsClosedAgain()
+        {
+            var shown = Run(false, "set Email " + Email, "type PasswordInput secret", "do LoginCommand", "do ConfirmCommand", "click PackageButton",
+                "do CreateNewPackageCommand", "type Input Monday", "click OkButton", "do CreateNewPackageCommand", "do CloseCommand");
+
+            Assert.Equal("shows: MainView, FileBrowserView, PackageView, PackageBrowserView, PurchuaseCoachLicenseWindow", shown[shown.Length - 2]);
+            Assert.Equal("shows: MainView, FileBrowserView, PackageView, PackageBrowserView", shown.Last());
+        }
+
+        [Fact]
         public void TheMobileAppShowsTheLoginThenEachTabsView()
         {
             var shown = Run(true, "set Email " + Email, "type PasswordInput secret", "do LoginCommand", "click PackagesButton", "click MessagesButton",

@@ -30,6 +30,8 @@ namespace TELTALIA.ViewModels.Coach
         public Localizator Localizator { get; private set; }
 
         public RelayCommand BuyCommand { get; private set; }
+        /// <summary>Closes the window (MainView closes it on any navigation request).</summary>
+        public BaseCommand CloseCommand { get; private set; }
 
         public PurchuaseCoachLicenseViewModel(IInAppPurchaseStore inAppStore, Configuration configuration, Localizator localizator)
         {
@@ -37,6 +39,7 @@ namespace TELTALIA.ViewModels.Coach
             Configuration = configuration;
             Localizator = localizator;
             BuyCommand = new RelayCommand(execute_Buy, o => _inAppStore.SupportsInAppStore && _inAppStore.IsInitialized);
+            CloseCommand = new BaseCommand(o => _requestNavigation("AnyView", null));
         }
 
         public void NavigateTo(Action<string, object[]> requestNavigation, params object[] parameters)
