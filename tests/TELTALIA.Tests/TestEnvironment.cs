@@ -179,7 +179,7 @@ namespace TELTALIA.Tests
         /// <summary>A drill of mine (a picture, or an animation) with its file, a JPEG preview and the level and tag, if given.</summary>
         protected static Scene AddDrill(DiContainer app, string name, SceneType type = SceneType.Picture, int technics = 0, Level level = null, string tag = null)
         {
-            var drill = new Scene { Name = name, Description = "", Keypoints = "", Type = type, Flags = SceneFlags.MyFiles, Technics = technics, Fun = technics / 2 };
+            var drill = new Scene { Name = name, Type = type, Flags = SceneFlags.MyFiles, Technics = technics, Fun = technics / 2 };
             drill.OwnerId = app.Resolve<IUSerSettings>().UserId;
             drill.Levels.AddRange(new[] { level }.Where(x => x != null));
             drill.Tags.AddRange(new[] { tag }.Where(x => x != null));
@@ -225,7 +225,7 @@ namespace TELTALIA.Tests
         /// <summary>A package of the drills in order (10, 11 ... minutes) for the team, if one is given.</summary>
         protected static Package AddPackage(DiContainer app, string name, Team team, params Scene[] drills)
         {
-            var package = new Package { Name = name, Description = "", Keypoints = "", Type = PackageType.Single };
+            var package = new Package { Name = name, Type = PackageType.Single };
             var packages = app.Resolve<IPackageRepository>();
             packages.Add(package);
             var scenes = drills.Aggregate(Enumerable.Empty<SceneInPackage>(), (list, drill) => PackageHelper.AddSceneToPackage(drill, package, list)).ToList();

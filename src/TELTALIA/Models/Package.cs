@@ -9,8 +9,8 @@ namespace TELTALIA.Models
     public class Package : ObservableEntity
     {
         private string _name;
-        private string _description;
-        private string _keypoints;
+        private string _description = "";
+        private string _keypoints = "";
 
         public Guid Id { get; set; }
         /// <summary>Server id of a package from the store, 0 for a local one.</summary>

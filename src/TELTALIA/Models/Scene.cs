@@ -9,8 +9,8 @@ namespace TELTALIA.Models
     public class Scene : ObservableEntity
     {
         private string _name;
-        private string _description;
-        private string _keypoints;
+        private string _description = "";
+        private string _keypoints = "";
         private int _fitness;
         private int _technics;
         private int _tactics;
