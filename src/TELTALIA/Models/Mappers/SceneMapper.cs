@@ -32,6 +32,7 @@ namespace TELTALIA.Models.Mappers
             scene.Flags = (SceneFlags)queryable.flags;
             scene.IsHidden = queryable.is_hidden != 0;
             scene.IsEdited = queryable.is_edited != 0;
+            scene.OrganisationUid = queryable.organisation_uid;
             return scene;
         }
 
@@ -58,6 +59,7 @@ namespace TELTALIA.Models.Mappers
                 flags = (int)scene.Flags,
                 is_hidden = scene.IsHidden ? 1 : 0,
                 is_edited = scene.IsEdited ? 1 : 0,
+                organisation_uid = scene.OrganisationUid ?? 0,
                 preview_id = existing?.preview_id,
                 file_id = existing?.file_id,
                 audio_comment_id = existing?.audio_comment_id,

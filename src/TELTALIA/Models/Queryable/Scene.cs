@@ -25,5 +25,6 @@ namespace TELTALIA.Models.Queryable
         public int is_hidden { get; set; }
         public int is_edited { get; set; }
         public string animation_id { get; set; }
+        public int organisation_uid { get; set; }
     }
 }
