@@ -29,7 +29,6 @@ namespace TELTALIA.DataAccess
 
         public void Add(Article article)
         {
-            article.Id = ArticleMapper.UidToId(article.Uid);
             _syncService.Insert(_mapper.ToQueryable(article));
         }
 

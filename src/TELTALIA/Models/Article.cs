@@ -7,8 +7,8 @@ namespace TELTALIA.Models
     /// </summary>
     public class Article
     {
-        /// <summary>Same as the id of the article's package.</summary>
-        public Guid Id { get; set; }
+        /// <summary>Same as the id of the article's package: made from the uid.</summary>
+        public Guid Id { get { return Mappers.UidMapping.UidToId(Uid); } }
         public long Uid { get; set; }
         public int OrganisationUid { get; set; }
         public int? GroupId { get; set; }

@@ -18,11 +18,9 @@ namespace TELTALIA.Models.Mappers
 
         public Article ToEntity(Queryable.Article queryable)
         {
-            var id = new Guid(queryable.id);
             return new Article
             {
-                Id = id,
-                Uid = UidMapping.IdToUid(id),
+                Uid = UidMapping.IdToUid(new Guid(queryable.id)),
                 OrganisationUid = queryable.organisation_uid,
                 Name = queryable.name,
                 Description = queryable.description,
