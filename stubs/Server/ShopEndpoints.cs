@@ -88,17 +88,28 @@ namespace TELTALIA.Server
             return ServerResponse.Json(new JObject { { "epochSecond", now } });
         }
 
-        // Keeps the scene archive (a HockeyArchive with one scene); an archive of a kept scene replaces it. Answers the scene's uid.
+        // Keeps the scene archive (a HockeyArchive with one scene) with the uid it assigns in it, as the scene download hands it
+        // back; an archive of a kept scene replaces it. Answers the scene's uid.
         private ServerResponse uploadScene(ServerRequest request)
         {
+            var stored = new MemoryStream();
+            stored.Write(request.Data, 0, request.Data.Length);
             JObject scene;
-            using (var archive = new ZipArchive(new MemoryStream(request.Data)))
+            long uid;
+            using (var archive = new ZipArchive(stored, ZipArchiveMode.Update, true))
             {
-                scene = (JObject)JObject.Parse(read(archive, "details.json"))["scene"];
+                var details = JObject.Parse(read(archive, "details.json"));
+                scene = (JObject)details["scene"];
+                uid = long.TryParse((string)scene["uid"], out var kept) && _scenes.ContainsKey(kept) ? kept : 1000L + _scenes.Count + 1;
+                scene["uid"] = uid.ToString();
+                archive.GetEntry("details.json").Delete();
+                using (var writer = new StreamWriter(archive.CreateEntry("details.json").Open()))
+                {
+                    writer.Write(details.ToString());
+                }
             }
-            var uid = long.TryParse((string)scene["uid"], out var kept) && _scenes.ContainsKey(kept) ? kept : 1000L + _scenes.Count + 1;
             _scenes[uid] = scene;
-            _sceneArchives[uid] = request.Data;
+            _sceneArchives[uid] = stored.ToArray();
             _sceneOrganisations[uid] = int.Parse(request.RouteValues["organisation"]);
             return new ServerResponse { ContentType = "text/plain", Body = Encoding.UTF8.GetBytes(uid.ToString()) };
         }

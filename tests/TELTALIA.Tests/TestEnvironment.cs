@@ -141,17 +141,17 @@ namespace TELTALIA.Tests
 
         protected static T Find<T>(Noesis.FrameworkElement view, string name) => (T)view.FindName(name);
 
-        /// <summary>Coach account Email (password "secret") on the server, logged in on the app as the login leaves it,
+        /// <summary>Coach account Email, or another (password "secret"), on the server, logged in on the app as the login leaves it,
         /// with the licence of the test's own choice (the server only answers expired ones): the user's database set up, the configuration loaded.</summary>
-        protected void LogIn(DiContainer app, bool expiredLicence = false)
+        protected void LogIn(DiContainer app, bool expiredLicence = false, string email = Email)
         {
             var password = SecurityHelper.EncryptPasswordAsString("secret");
             var settings = app.Resolve<IUSerSettings>();
-            settings.Email = Email;
+            settings.Email = email;
             settings.Password = password;
             settings.ApplicationType = ApplicationType.Coach;
             settings.ExpirationDate = expiredLicence ? DateTime.Now.AddDays(-1) : (DateTime?)null;
-            settings.ChangeUser(Server.Shared<Accounts>().Add(Email, password, true).Id);
+            settings.ChangeUser(Server.Shared<Accounts>().Add(email, password, true).Id);
             app.Resolve<IDataAccessSetup>().SetupDatabaseForUser(settings.UserId);
             app.Resolve<ConfigurationService>().LoadApplicationConfiguration();
         }

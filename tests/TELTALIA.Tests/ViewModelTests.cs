@@ -305,13 +305,58 @@ namespace TELTALIA.Tests
             Eventually(() => Assert.NotEmpty(tutorials.Tutorials));
         }
 
+        [Fact]
+        public void AnOwnDrillPublishedToAnOrganisationsArticleIsDownloadedByAMemberAndRestoredAfterAnEdit()
+        {
+            var portal = Open<ArticleBrowserViewModel>(joinOrganisation(Email, OrganisationMemberType.Admin));
+            var drill = AddDrill(_app, "Breakout");
+            _ui.Text = "Forecheck";
+            portal.CreateNewArticleCommand.Execute(null);
+            portal.ShowArticleDetailsCommand.Execute(portal.Articles.Single()); // the group of the articles in no group
+            var publish = new AddSceneToArticleCommandParameter { Scene = Resolve<ISceneRepository>().GetById(drill.Id), ArticleItem = portal.Articles.Single().AsT0 };
+            Assert.True(portal.AddSceneToArticleCommand.CanExecute(publish));
+            portal.AddSceneToArticleCommand.Execute(publish);
+            var uid = publish.Scene.Uid;
+            Assert.Equal(2, Resolve<ISceneRepository>().GetByUid(uid).OrganisationUid); // as read after a restart
+            Open<PackageDetailsViewModel>(publish.ArticleItem.Article, false);
+            Assert.Null(_ui.Asked); // the author is not asked to download the article again
+
+            var memberPortal = Open<ArticleBrowserViewModel>(joinOrganisation("member@club.example", OrganisationMemberType.Member));
+            memberPortal.ShowArticleDetailsCommand.Execute(memberPortal.Articles.Single());
+            var article = memberPortal.Articles.Single().AsT0.Article;
+            Open<PackageDetailsViewModel>(article, false); // asked to download it, and downloaded
+            var editor = Open<EditFileViewModel>(Resolve<ISceneRepository>().GetByUid(uid), null, null, false);
+            editor.Scene.Name = "Mine";
+            editor.SaveCommand.Execute(null);
+            var details = Open<PackageDetailsViewModel>(article, false);
+            details.SelectedSceneInPackage = details.ScenesInSelectedPackage.Single();
+            details.RestoreSceneCommand.Execute(null);
+            var restored = Resolve<ISceneRepository>().GetByUid(uid);
+            Assert.Equal(("Breakout", false), (restored.Name, restored.IsEdited));
+        }
+
+        /// <summary>The user of the email logged in as a member of organisation 2 (organisations are managed outside the app).</summary>
+        private MemberInOrganisation joinOrganisation(string email, OrganisationMemberType type)
+        {
+            LogIn(_app, email: email);
+            Server.Shared<Accounts>().Find(email).Organisations[2] = type.ToString().ToUpper();
+            var organisation = new MemberInOrganisation { OrganisationUid = 2, OrganisationName = "Organisation 2", MemberType = type };
+            Settings.Organisations = new List<MemberInOrganisation> { organisation };
+            return organisation;
+        }
+
         private class Ui : IOptionDialogPresenter, ITextInputDialogPresenter, IWarningDialogPresenter, IProgressPresenter, IImagePicker, IVideoPicker,
-            IImagePresenter, IVideoPresenter, IPdfPresenter, ICreatorPresenter
+            IImagePresenter, IVideoPresenter, IPdfPresenter, ICreatorPresenter, GALLANIX.MVVM.IProgress<string>
         {
             public string Text;
+            public string Asked;
             public readonly byte[] Preview = { 4, 5, 6 };
 
-            public void Show(string title, string message, string left, string right, Action leftClick, Action rightClick = null, Action discard = null) => leftClick?.Invoke();
+            public void Show(string title, string message, string left, string right, Action leftClick, Action rightClick = null, Action discard = null)
+            {
+                Asked = title;
+                leftClick?.Invoke();
+            }
             public void Show(string message, Action<string> onComplete, Action onCancel = null) => onComplete(Text);
             public void Show(string title, string text) { }
             public void ShowTranslated(string title, string text) { }
@@ -322,8 +367,9 @@ namespace TELTALIA.Tests
             public void Show(string title, string text, Action discard, bool canExit) { }
             public void ShowTranslated(string title, string text, Action discard, bool canExit) { }
             public void Close() { }
-            public void Show(ProgresPresenterOptions option, Action<CancelationToken, GALLANIX.MVVM.IProgress<string>, Action> action) => action(new CancelationToken(), null, () => { });
+            public void Show(ProgresPresenterOptions option, Action<CancelationToken, GALLANIX.MVVM.IProgress<string>, Action> action) => action(new CancelationToken(), this, () => { });
             public void ReportProgress(string text) { }
+            public void Report(string progress) { }
             public void Show(MediaType type, Action<string> onChooseImage, Action onCancel = null)
             {
                 var path = Path.Combine(Application.persistentDataPath, Guid.NewGuid() + ".jpg");
