@@ -178,6 +178,19 @@ namespace TELTALIA.Tests
         }
 
         [Fact]
+        public void VideoPickerRefusesAVideoLongerThanAllowedWithTheTooLargeMessage()
+        {
+            var path = Path.Combine(Folder, "game.mp4");
+            File.WriteAllBytes(path, Mp4(640, 360, 46 * 30, 30));
+            string chosen = null;
+            _container.Resolve<IVideoPicker>().Show(MediaType.Library, (p, jpeg) => chosen = p, 45);
+            choose((OpenFileDialog)_root.FindName("FileDialog"), path);
+            Runner.Frame(0.1f);
+            Assert.Null(chosen);
+            Assert.Equal("The video may have at most 15 MB and 45 seconds.", Find<TextBlock>((WarningDialog)_root.FindName("WarningDialog"), "Text").Text);
+        }
+
+        [Fact]
         public void ImageViewWindowsAndModalViewsShowOverTheAppAndClose()
         {
             var imageView = (ImageView)_root.FindName("ImageView");

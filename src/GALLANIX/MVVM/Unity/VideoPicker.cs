@@ -15,7 +15,8 @@ namespace GALLANIX.MVVM.Unity
 
         /// <summary>
         /// Hands on the chosen video once a video player has prepared it, with a JPEG preview of the video's size
-        /// (the engine stand-in decodes no frames, so the preview is black).
+        /// (the engine stand-in decodes no frames, so the preview is black); a video longer than maxVideoDurationTime
+        /// seconds is refused with the too-large message.
         /// </summary>
         public void Show(MediaType type, Action<string, byte[]> onChooseVideo, float maxVideoDurationTime)
         {
@@ -29,6 +30,11 @@ namespace GALLANIX.MVVM.Unity
                 {
                     var preview = new Texture2D((int)source.width, (int)source.height);
                     UnityEngine.Object.Destroy(source.gameObject);
+                    if (source.length > maxVideoDurationTime)
+                    {
+                        TELTALIA.ServiceLocator.Instance.Container.Resolve<IWarningDialogPresenter>().ShowTranslated("Importing_Too_Large_File_Title", "Importing_Too_Large_File_Message");
+                        return;
+                    }
                     onChooseVideo(path, preview.EncodeToJPG());
                 };
                 player.errorReceived += (source, message) =>
