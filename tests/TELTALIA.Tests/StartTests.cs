@@ -50,6 +50,15 @@ namespace TELTALIA.Tests
         }
 
         [Fact]
+        public void TheHelpMenuOpensTheVideoTutorialsWhichAMenuLeavesAgain()
+        {
+            var shown = Run(false, "set Email " + Email, "type PasswordInput secret", "do LoginCommand", "click HelpMenu", "click FilesMenu");
+
+            Assert.Equal(new[] { "VideoTutorialsView", "FileBrowserView" }.Select(x => "shows: MainView, " + x + ", PackageView, PackageBrowserView, NewsletterConfirmationWindow"),
+                shown.Skip(4));
+        }
+
+        [Fact]
         public void TheMobileAppShowsTheLoginThenEachTabsView()
         {
             var shown = Run(true, "set Email " + Email, "type PasswordInput secret", "do LoginCommand", "click PackagesButton", "click MessagesButton",

@@ -107,6 +107,7 @@ namespace TELTALIA.Views.Coach
             _shopMenu.Click += onShopView;
 
             _helpMenu.Checked += (sender, e) => HelpButton.OpenAll();
+            _helpMenu.Checked += (sender, e) => navigateToView(new VideoTutorialsView(), false, null);
             _helpMenu.Unchecked += (sender, e) => HelpButton.HideAll();
             _helpContainer.MouseDown += (sender, e) => _helpMenu.IsChecked = false;
 

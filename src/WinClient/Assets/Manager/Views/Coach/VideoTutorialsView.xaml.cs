@@ -48,6 +48,7 @@ namespace TELTALIA.Views.Coach
         public void NavigateFrom(Action navigationEnded)
         {
             _navigationEnded = navigationEnded;
+            _navigationEnded();
         }
     }
 }
