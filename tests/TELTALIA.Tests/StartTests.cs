@@ -41,6 +41,25 @@ namespace TELTALIA.Tests
         }
 
         [Fact]
+        public void TheLicenceWindowOfALimitIsClosedAgain()
+        {
+            var shown = Run(false, "set Email " + Email, "type PasswordInput secret", "do LoginCommand", "do ConfirmCommand", "click PackageButton",
+                "do CreateNewPackageCommand", "type Input Monday", "click OkButton", "do CreateNewPackageCommand", "do CloseCommand");
+
+            Assert.Equal("shows: MainView, FileBrowserView, PackageView, PackageBrowserView, PurchuaseCoachLicenseWindow", shown[shown.Length - 2]);
+            Assert.Equal("shows: MainView, FileBrowserView, PackageView, PackageBrowserView", shown.Last());
+        }
+
+        [Fact]
+        public void TheHelpMenuOpensTheVideoTutorialsWhichAMenuLeavesAgain()
+        {
+            var shown = Run(false, "set Email " + Email, "type PasswordInput secret", "do LoginCommand", "click HelpMenu", "click FilesMenu");
+
+            Assert.Equal(new[] { "VideoTutorialsView", "FileBrowserView" }.Select(x => "shows: MainView, " + x + ", PackageView, PackageBrowserView, NewsletterConfirmationWindow"),
+                shown.Skip(4));
+        }
+
+        [Fact]
         public void TheMobileAppShowsTheLoginThenEachTabsView()
         {
             var shown = Run(true, "set Email " + Email, "type PasswordInput secret", "do LoginCommand", "click PackagesButton", "click MessagesButton",

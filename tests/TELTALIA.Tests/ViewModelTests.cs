@@ -102,14 +102,14 @@ namespace TELTALIA.Tests
             login.LoginCommand.Execute(null);
             Assert.Equal("Wrong e-mail address or password.", login.WarningText);
 
+            login.SelectedLanguage = login.SupportedLanguages.Single(x => x.Tag == LanguageTag.de);
             login.Password = "secret";
             login.LoginCommand.Execute(null);
             Assert.Equal("FileBrowserView", _views.Last());
             Assert.True(Resolve<IDataAccessSetup>().IsDatabaseSetup);
             Assert.Equal(UserRight.ExpiredCoach, Settings.UserRight);
-
-            login.SelectedLanguage = login.SupportedLanguages.Single(x => x.Tag == LanguageTag.de);
             Assert.Equal("Ja", Resolve<Localizator>().GetTranslationByKey("Yes_Text"));
+            Assert.Equal(LanguageTag.de, new XMLUserSettings(Resolve<IHCVApplication>()).SelectedLanguageTag); // at the next start
         }
 
         [Fact]
@@ -173,8 +173,13 @@ namespace TELTALIA.Tests
             LogIn(_app);
             var editor = Open<EditFileViewModel>(new Scene { Type = SceneType.Video }, null, null, true);
             editor.Scene.Name = "Breakout";
-            editor.ImportVideoFromGalleryCommand.Execute(null);
             var video = Mp4(640, 360, 90, 30);
+            File.WriteAllBytes(Path.Combine(Folder, "drill.mp4"), video); // listed with the longer one
+            editor.ImportVideoFromGalleryCommand.Execute(null);
+            choose(Path.Combine(Folder, "game.mp4"), Mp4(640, 360, 46 * 30, 30));
+            Eventually(() => Assert.Equal("The video may have at most 15 MB and 45 seconds.", Find<Noesis.TextBlock>((WarningDialog)Resolve<IWarningDialogPresenter>(), "Text").Text));
+            Assert.Null(editor.Preview);
+            editor.ImportVideoFromGalleryCommand.Execute(null);
             choose(Path.Combine(Folder, "drill.mp4"), video);
             Eventually(() => Assert.Equal(640, widthOf(editor.Preview)));
             editor.SaveCommand.Execute(null);
@@ -443,6 +448,47 @@ namespace TELTALIA.Tests
 
             var tutorials = Open<VideoTutorialsViewModel>();
             Eventually(() => Assert.NotEmpty(tutorials.Tutorials));
+        }
+
+        [Fact]
+        public void AnOwnDrillPublishedToAnOrganisationsArticleIsDownloadedByAMemberAndRestoredAfterAnEdit()
+        {
+            var portal = Open<ArticleBrowserViewModel>(joinOrganisation(Email, OrganisationMemberType.Admin));
+            var drill = AddDrill(_app, "Breakout");
+            portal.CreateNewArticleCommand.Execute(null);
+            answer("Forecheck");
+            portal.ShowArticleDetailsCommand.Execute(portal.Articles.Single()); // the group of the articles in no group
+            var publish = new AddSceneToArticleCommandParameter { Scene = Resolve<ISceneRepository>().GetById(drill.Id), ArticleItem = portal.Articles.Single().AsT0 };
+            Assert.True(portal.AddSceneToArticleCommand.CanExecute(publish));
+            portal.AddSceneToArticleCommand.Execute(publish);
+            var uid = publish.Scene.Uid;
+            Assert.Equal(2, Resolve<ISceneRepository>().GetByUid(uid).OrganisationUid); // as read after a restart
+            Open<PackageDetailsViewModel>(publish.ArticleItem.Article, false);
+            Assert.NotEqual(Noesis.Visibility.Visible, ((DialogBox)Resolve<IOptionDialogPresenter>()).Visibility); // the author is not asked to download the article again
+
+            var memberPortal = Open<ArticleBrowserViewModel>(joinOrganisation("member@club.example", OrganisationMemberType.Member));
+            memberPortal.ShowArticleDetailsCommand.Execute(memberPortal.Articles.Single());
+            var article = memberPortal.Articles.Single().AsT0.Article;
+            Open<PackageDetailsViewModel>(article, false);
+            confirm(); // asked to download it, and downloaded
+            var editor = Open<EditFileViewModel>(Resolve<ISceneRepository>().GetByUid(uid), null, null, false);
+            editor.Scene.Name = "Mine";
+            editor.SaveCommand.Execute(null);
+            var details = Open<PackageDetailsViewModel>(article, false);
+            details.SelectedSceneInPackage = details.ScenesInSelectedPackage.Single();
+            details.RestoreSceneCommand.Execute(null);
+            var restored = Resolve<ISceneRepository>().GetByUid(uid);
+            Assert.Equal(("Breakout", false), (restored.Name, restored.IsEdited));
+        }
+
+        /// <summary>The user of the email logged in as a member of organisation 2 (organisations are managed outside the app).</summary>
+        private MemberInOrganisation joinOrganisation(string email, OrganisationMemberType type)
+        {
+            LogIn(_app, email: email);
+            Server.Shared<Accounts>().Find(email).Organisations[2] = type.ToString().ToUpper();
+            var organisation = new MemberInOrganisation { OrganisationUid = 2, OrganisationName = "Organisation 2", MemberType = type };
+            Settings.Organisations = new List<MemberInOrganisation> { organisation };
+            return organisation;
         }
 
         private class Ui : IPdfPresenter, ICreatorPresenter
