@@ -18,7 +18,6 @@ namespace TELTALIA.Server
         private readonly List<JObject> _articles = new List<JObject>();
         private readonly Dictionary<long, byte[]> _sceneArchives = new Dictionary<long, byte[]>();
         private readonly Dictionary<long, JObject> _scenes = new Dictionary<long, JObject>();
-        private readonly Dictionary<long, int> _sceneOrganisations = new Dictionary<long, int>();
 
         public void Register(ServerRoutes routes)
         {
@@ -35,7 +34,7 @@ namespace TELTALIA.Server
             routes.Add("POST", "/app/purchase/{store}/{kind}", purchase);
             routes.Add("GET", "/app/organisations", r => ServerResponse.Json((_accounts.Find(r.User)?.Organisations.Keys ?? Enumerable.Empty<int>())
                 .Select(id => new JObject { { "id", id }, { "name", Accounts.OrganisationName(id) } })));
-            routes.Add("GET", "/app/tags/{organisation}", r => ServerResponse.Json(_scenes.Where(s => _sceneOrganisations[s.Key] == int.Parse(r.RouteValues["organisation"]))
+            routes.Add("GET", "/app/tags/{organisation}", r => ServerResponse.Json(_scenes.Where(s => (int)s.Value["portalId"] == int.Parse(r.RouteValues["organisation"]))
                 .SelectMany(s => s.Value["tags"].Select(t => (string)t)).Distinct().Select(t => new JObject { { "name", t } })));
         }
 
@@ -88,8 +87,8 @@ namespace TELTALIA.Server
             return ServerResponse.Json(new JObject { { "epochSecond", now } });
         }
 
-        // Keeps the scene archive (a HockeyArchive with one scene) with the uid it assigns in it, as the scene download hands it
-        // back; an archive of a kept scene replaces it. Answers the scene's uid.
+        // Keeps the scene archive (a HockeyArchive with one scene) with the uid it assigns and the organisation it was uploaded to
+        // (portalId) in it, as the scene download hands it back; an archive of a kept scene replaces it. Answers the scene's uid.
         private ServerResponse uploadScene(ServerRequest request)
         {
             var stored = new MemoryStream();
@@ -102,6 +101,7 @@ namespace TELTALIA.Server
                 scene = (JObject)details["scene"];
                 uid = long.TryParse((string)scene["uid"], out var kept) && _scenes.ContainsKey(kept) ? kept : 1000L + _scenes.Count + 1;
                 scene["uid"] = uid.ToString();
+                scene["portalId"] = int.Parse(request.RouteValues["organisation"]);
                 archive.GetEntry("details.json").Delete();
                 using (var writer = new StreamWriter(archive.CreateEntry("details.json").Open()))
                 {
@@ -110,7 +110,6 @@ namespace TELTALIA.Server
             }
             _scenes[uid] = scene;
             _sceneArchives[uid] = stored.ToArray();
-            _sceneOrganisations[uid] = int.Parse(request.RouteValues["organisation"]);
             return new ServerResponse { ContentType = "text/plain", Body = Encoding.UTF8.GetBytes(uid.ToString()) };
         }
 

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Purchasing (Unity IAP; no app store is available here): a store that knows the products
-// it is given and answers every purchase unpaid (PurchaseFailureReason.PaymentDeclined). Only a test's own call
-// may set paid (StandardPurchasingModule.Instance().PurchasesPaid); then a purchase gets a receipt and is processed.
+// it is given and answers every purchase unpaid (PurchaseFailureReason.PaymentDeclined).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -38,9 +37,6 @@ namespace UnityEngine.Purchasing
         private static readonly StandardPurchasingModule _instance = new StandardPurchasingModule();
 
         public static StandardPurchasingModule Instance() => _instance;
-
-        /// <summary>False: purchases answer unpaid. Set only by a test's own call.</summary>
-        public bool PurchasesPaid { get; set; }
     }
 
     public class ProductDefinition
@@ -58,15 +54,13 @@ namespace UnityEngine.Purchasing
         internal Product(ProductDefinition definition) => this.definition = definition;
 
         public ProductDefinition definition { get; }
-        public string transactionID { get; internal set; }
-        /// <summary>JSON {Store, TransactionID, Payload}, null until paid.</summary>
-        public string receipt { get; internal set; }
+        public string transactionID { get; }
+        /// <summary>JSON {Store, TransactionID, Payload}, null until paid (never, here).</summary>
+        public string receipt { get; }
     }
 
     public class PurchaseEventArgs
     {
-        internal PurchaseEventArgs(Product purchasedProduct) => this.purchasedProduct = purchasedProduct;
-
         public Product purchasedProduct { get; }
     }
 
@@ -117,15 +111,9 @@ namespace UnityEngine.Purchasing
                 {
                     _listener.OnPurchaseFailed(new Product(new ProductDefinition(productId, ProductType.Consumable)), PurchaseFailureReason.ProductUnavailable);
                 }
-                else if (!StandardPurchasingModule.Instance().PurchasesPaid)
-                {
-                    _listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
-                }
                 else
                 {
-                    product.transactionID = Guid.NewGuid().ToString("N");
-                    product.receipt = "{\"Store\":\"fake\",\"TransactionID\":\"" + product.transactionID + "\",\"Payload\":\"" + product.transactionID + "\"}";
-                    _listener.ProcessPurchase(new PurchaseEventArgs(product));
+                    _listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
                 }
             }
 

@@ -60,6 +60,19 @@ namespace TELTALIA.Tests
         }
 
         [Fact]
+        public void AfterALogoutTheNextUserOpensHisOwnPackageListAndPortal()
+        {
+            Server.Shared<Accounts>().Find(Email).Organisations[2] = "ADMIN";
+            Server.Shared<Accounts>().Add("member@club.example", SecurityHelper.EncryptPasswordAsString("secret"), true).Organisations[2] = "MEMBER";
+            var shown = Run(false, "set Email " + Email, "type PasswordInput secret", "do LoginCommand", "do ConfirmCommand", "click PackageButton",
+                "do Organisations[0].ShowArticlesCommand", "click CoachCornerMenu", "do LogoutCommand", "set Email member@club.example", "type PasswordInput secret",
+                "do LoginCommand", "do ConfirmCommand", "click PackageButton", "do Organisations[0].ShowArticlesCommand", "get CanCreateNewArticle");
+
+            Assert.Equal("shows: MainView, FileBrowserView, PackageView, PackageBrowserView", shown[shown.Length - 4]);
+            Assert.Equal("CanCreateNewArticle: False", shown[shown.Length - 2]);
+        }
+
+        [Fact]
         public void TheMobileAppShowsTheLoginThenEachTabsView()
         {
             var shown = Run(true, "set Email " + Email, "type PasswordInput secret", "do LoginCommand", "click PackagesButton", "click MessagesButton",

@@ -308,6 +308,7 @@ namespace TELTALIA.Tests
         {
             LogIn(_app);
             var main = Open<MainViewModel>();
+            var browser = Open<FileBrowserViewModel>(true);
             var scenes = Resolve<ISceneRepository>();
             var breakout = AddDrill(_app, "Breakout", SceneType.Animation);
             var forecheck = AddDrill(_app, "Forecheck");
@@ -328,9 +329,9 @@ namespace TELTALIA.Tests
 
             SwitchDevice("b", "a");
             Assert.False(main.HasDataChanges);
-            Eventually(() => Assert.True(main.HasDataChanges));
+            Eventually(() => Assert.True(main.HasDataChanges && browser.Scenes.Count == 2));
             main.SynchronizeCommand.Execute(null);
-            Assert.Equal("Breakout 2-1-2", scenes.GetAll().Single().Name);
+            Eventually(() => Assert.Equal("Breakout 2-1-2", Assert.Single(browser.Scenes).Name)); // the shown list at once
             Assert.False(File.Exists(forecheckFile));
             Assert.False(main.HasDataChanges || Settings.LastSynchronizationFinishedWithErrors);
             Assert.Equal("Synchronization completed.", Find<Noesis.TextBlock>((ProgressDialog)Resolve<IProgressPresenter>(), "Text").Text);
@@ -471,6 +472,9 @@ namespace TELTALIA.Tests
             var article = memberPortal.Articles.Single().AsT0.Article;
             Open<PackageDetailsViewModel>(article, false);
             confirm(); // asked to download it, and downloaded
+            var files = Open<FileBrowserViewModel>(true);
+            files.FlagItems.Single(x => x.Item.Value is MemberInOrganisation).IsChecked = true; // the filter by organisation
+            Eventually(() => Assert.Equal(uid, Assert.Single(files.Scenes).Uid));
             var editor = Open<EditFileViewModel>(Resolve<ISceneRepository>().GetByUid(uid), null, null, false);
             editor.Scene.Name = "Mine";
             editor.SaveCommand.Execute(null);

@@ -34,6 +34,7 @@ namespace TELTALIA.DataAccess
             _modelSerializer = modelSerializer;
             _application = application;
             _mapper = new SceneMapper();
+            _syncService.SynchronizationCompleted += results => ScenesChanged?.Invoke(); // what the sync wrote
         }
 
         #region Scenes

@@ -31,6 +31,7 @@ namespace TELTALIA.DataAccess
             _packageMapper = new PackageMapper();
             _sceneInPackageMapper = new SceneInPackageMapper();
             _sceneInPackageBrowseMapper = new SceneInPackageBrowseMapper();
+            _syncService.SynchronizationCompleted += results => raisePackagesChanged(null, null, null); // what the sync wrote
         }
 
         public void Add(Package package)

@@ -102,6 +102,15 @@ namespace TELTALIA.Views.Coach
             _visibility = PackageViewVisibility.Button;
 
             DragDropManager.Instance.OnDrag += onDragEover;
+
+            // the next user starts from the package list (and the portal from his own memberships)
+            ServiceLocator.Instance.Container.Resolve<IUSerSettings>().PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == "UserId")
+                {
+                    _lastListRequest = null;
+                }
+            };
         }
 
         private void OnUnloaded(object sender, RoutedEventArgs e)
