@@ -22,7 +22,9 @@ namespace UnityPlayer
     ///   set Property value  sets a property of the shown view's data context (what a XAML binding does; no bindings here);
     ///                       Property may be a path, e.g. Scene.Name, and List[i] is the i-th item of a list (Packages[0].Package);
     ///                       value may be an item, as a selection in a bound list gives it: a path (SupportedLanguages[1]) or
-    ///                       the name an item of the context's lists shows (Deutsch). What only the sign-in answer sets is refused.
+    ///                       the name an item of the context's lists shows (Deutsch). What only the sign-in answer sets is refused,
+    ///                       and so are the coach limits (CoachLimitedConfiguration) and organisation memberships (Organisations).
+    ///                       Where two shown views have the property, the path begins with the view meant: EditFileView.OpenPreviewCommand
     ///   do Command [row]    runs a command of the shown view's data context if it can run (what a button bound to it does),
     ///                       e.g. a row's own Packages[0].ShowDetailsCommand, or EditLineCommand Lines[0] for a row's button
     ///   get Property        prints a property of the shown view's data context
@@ -33,6 +35,7 @@ namespace UnityPlayer
     ///   mouse down|move|up x z  in the creator: presses, moves or lets go the mouse over the rink point x z; there `type text`
     ///                       types on the keyboard and `click` reaches only a button that is on (CreatorBoard)
     ///   quit
+    /// While a dialog is shown (warning, option, progress, text input, files), all but get and frames reach only the dialog.
     /// With TELTALIA_SCENE=DataUpload it builds the data-upload scene instead and only runs frames.
     /// </summary>
     public static class Program
@@ -75,15 +78,16 @@ namespace UnityPlayer
             for (string line; (line = input.ReadLine()) != null && line.Trim() != "quit";)
             {
                 string[] words = line.Trim().Split(new[] { ' ' }, 3);
+                FrameworkElement dialog = Elements(view.Content).LastOrDefault(IsDialog); //a dialog shown takes the input, as its backdrop covers the views
                 try
                 {
-                    string result = Do(view.Content, words[0], words.Length > 1 ? words[1] : null, words.Length > 2 ? words[2] : null);
+                    string result = Do(dialog != null && words[0] != "get" && words[0] != "frames" ? dialog : view.Content, words[0], words.Length > 1 ? words[1] : null, words.Length > 2 ? words[2] : null);
                     if (result != null)
                         output.WriteLine(result);
                 }
                 catch (Exception e)
                 {
-                    output.WriteLine("error: " + (e.InnerException ?? e).Message);
+                    output.WriteLine("error: " + (e.InnerException ?? e).Message + (dialog == null ? "" : " (the " + dialog.GetType().Name + " takes the input)"));
                 }
                 Frames(3);
                 output.WriteLine("shows: " + Shows(view.Content));
@@ -132,7 +136,11 @@ namespace UnityPlayer
                     CreatorBoard.Mouse(name, text);
                     return null;
             }
-            string[] path = name.Split('.'); //a path as in a binding: Scene.Name, Packages[0].ShowDetailsCommand
+            string rest = name;
+            root = View(root, ref rest);
+            string[] path = rest.Split('.'); //a path as in a binding: Scene.Name, Packages[0].ShowDetailsCommand
+            if (verb == "set" && path.Any(part => OutOfReach.Contains(part.Split('[')[0])))
+                return name + " refused: only the server sets it";
             List<object> owners = new List<object> { Context(root, path[0]) ?? throw new ArgumentException("nothing shown has " + path[0]) };
             foreach (string part in path.Take(path.Length - 1))
                 owners.Add(Step(owners.Last(), part));
@@ -161,7 +169,26 @@ namespace UnityPlayer
         }
 
         /// <summary>What the user's licence rests on: only the sign-in answer sets these user settings.</summary>
-        static readonly string[] SignInAnswer = { "UserRight", "ExpirationDate", "ApplicationType", "Permission", "Organisations" };
+        static readonly string[] SignInAnswer = { "UserRight", "ExpirationDate", "ApplicationType", "Permission" };
+
+        /// <summary>What the licence and a user's rights rest on wherever a view model holds it: the coach limits'
+        /// configuration (from the server) and the user's organisation memberships (from the sign-in answer).</summary>
+        static readonly string[] OutOfReach = { "CoachLimitedConfiguration", "Organisations" };
+
+        /// <summary>The shown view a path names first (EditFileView.OpenPreviewCommand), with the path left, or else root.</summary>
+        static FrameworkElement View(FrameworkElement root, ref string path)
+        {
+            string first = path.Split('.')[0];
+            FrameworkElement view = Elements(root).LastOrDefault(e => e.GetType().Name == first && IsView(e));
+            if (view != null)
+                path = path.Substring(first.Length + 1);
+            return view ?? root;
+        }
+
+        static bool IsView(FrameworkElement element) => element.GetType().Namespace?.StartsWith("TELTALIA.Views") == true;
+
+        /// <summary>The dialogs (warning, option, progress, text input, files): each covers the views with its backdrop.</summary>
+        static bool IsDialog(FrameworkElement element) => element.GetType().Namespace == "GALLANIX.UI.UserControls" && element.GetType().Name.Contains("Dialog");
 
         /// <summary>The shown data context (the topmost) that has the property a path begins with.</summary>
         static object Context(FrameworkElement root, string part)
@@ -170,6 +197,7 @@ namespace UnityPlayer
         /// <summary>What a path reads from the shown data contexts; null where nothing shown has it.</summary>
         static object Read(FrameworkElement root, string path)
         {
+            root = View(root, ref path);
             object context = Context(root, path.Split('.')[0]);
             return context == null ? null : path.Split('.').Aggregate(context, Step);
         }
@@ -307,12 +335,13 @@ namespace UnityPlayer
         static T Element<T>(FrameworkElement root, string name) where T : class
             => Elements(root).LastOrDefault(e => e.Name == name) as T ?? throw new ArgumentException("no " + typeof(T).Name + " " + name + " is shown");
 
-        /// <summary>The views shown (TELTALIA.Views.*), or the creator and its state when it covers the views.</summary>
+        /// <summary>The views shown (TELTALIA.Views.*) and dialogs with their texts, or the creator and its state when it covers the views.</summary>
         public static string Shows(FrameworkElement root)
         {
             if (root.Visibility != Visibility.Visible)
                 return "creator " + Singleton<CreatorGUI>.Instance.GetCreatorState() + ": " + CreatorBoard.Shows();
-            return string.Join(", ", Elements(root).Where(e => e.GetType().Namespace?.StartsWith("TELTALIA.Views") == true).Select(e => e.GetType().Name));
+            return string.Join(", ", Elements(root).Where(e => IsView(e) || IsDialog(e)).Select(e => e.GetType().Name + (IsView(e) ? "" : string.Concat(
+                Elements(e).OfType<TextBlock>().Where(t => t.Name != "" && !string.IsNullOrEmpty(t.Text)).Select(t => " \"" + t.Text + "\"")))));
         }
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for NoesisGUI (the UI library is not available here): storyboards and animations without time.
 // Storyboard.Begin completes the storyboard on the next frame (as NoesisGUI completes it on a later frame): then each
-// animation's final value is set on its target and Completed raised. Pause does nothing. Easing functions only hold their settings.
+// animation's final value is set on its target (Storyboard.Target, or Storyboard.TargetName in the name scope of the
+// XAML that holds the storyboard) and Completed raised. Pause does nothing. Easing functions only hold their settings.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -27,11 +28,14 @@ namespace Noesis
     public class CubicEase : EasingFunctionBase { }
     public class QuinticEase : EasingFunctionBase { }
 
-    /// <summary>A path to a property: here a DependencyProperty.</summary>
+    /// <summary>A path to a property: a DependencyProperty, or its name as XAML gives it (Opacity, (UIElement.Visibility)).</summary>
     public class PropertyPath
     {
-        public PropertyPath(object parameter) { Property = parameter as DependencyProperty; }
+        public PropertyPath(object parameter) { Property = parameter as DependencyProperty; Path = parameter as string; }
         internal DependencyProperty Property { get; }
+        internal string Path { get; }
+
+        internal DependencyProperty On(DependencyObject target) => Property ?? Xaml.FindProperty(target.GetType(), Path.Trim('(', ')').Split('.').Last());
     }
 
     public abstract class Timeline : Animatable
@@ -63,11 +67,26 @@ namespace Noesis
         }
     }
 
+    /// <summary>Ends with the value of its last key frame (there is no time here).</summary>
+    [ContentProperty("KeyFrames")]
+    public class ObjectAnimationUsingKeyFrames : AnimationTimeline
+    {
+        public List<DiscreteObjectKeyFrame> KeyFrames { get; } = new List<DiscreteObjectKeyFrame>();
+
+        internal override object FinalValue(object current) => KeyFrames.Count == 0 ? DependencyProperty.UnsetValue : KeyFrames.Last().Value;
+    }
+
+    public class DiscreteObjectKeyFrame : Animatable
+    {
+        public object Value { get; set; }
+    }
+
     [ContentProperty("Children")]
     public class Storyboard : Timeline
     {
         public static readonly DependencyProperty TargetProperty = DependencyProperty.RegisterAttached("Target", typeof(DependencyObject), typeof(Storyboard));
         public static readonly DependencyProperty TargetPropertyProperty = DependencyProperty.RegisterAttached("TargetProperty", typeof(PropertyPath), typeof(Storyboard));
+        public static readonly DependencyProperty TargetNameProperty = DependencyProperty.RegisterAttached("TargetName", typeof(string), typeof(Storyboard));
 
         public List<Timeline> Children { get; } = new List<Timeline>();
 
@@ -75,6 +94,11 @@ namespace Noesis
         public static DependencyObject GetTarget(DependencyObject element) => (DependencyObject)element.GetValue(TargetProperty);
         public static void SetTargetProperty(DependencyObject element, PropertyPath path) => element.SetValue(TargetPropertyProperty, path);
         public static PropertyPath GetTargetProperty(DependencyObject element) => (PropertyPath)element.GetValue(TargetPropertyProperty);
+        public static void SetTargetName(DependencyObject element, string name) => element.SetValue(TargetNameProperty, name);
+        public static string GetTargetName(DependencyObject element) => (string)element.GetValue(TargetNameProperty);
+
+        /// <summary>The names of the XAML the storyboard was read from, where Storyboard.TargetName is looked up.</summary>
+        internal Dictionary<string, object> NameScope;
 
         Action _tick;
 
@@ -90,10 +114,12 @@ namespace Noesis
             Runner.Tickers.Remove(_tick);
             foreach (var child in Children.ToList())
             {
-                var target = GetTarget(child) ?? GetTarget(this);
-                var path = GetTargetProperty(child) ?? GetTargetProperty(this);
-                var value = target == null || path?.Property == null ? DependencyProperty.UnsetValue : child.FinalValue(target.GetValue(path.Property));
-                if (value != DependencyProperty.UnsetValue) target.SetValue(path.Property, Xaml.ConvertValue(value, path.Property.PropertyType));
+                object named = null;
+                NameScope?.TryGetValue(GetTargetName(child) ?? GetTargetName(this) ?? "", out named);
+                var target = GetTarget(child) ?? GetTarget(this) ?? named as DependencyObject;
+                var property = target == null ? null : (GetTargetProperty(child) ?? GetTargetProperty(this))?.On(target);
+                var value = property == null ? DependencyProperty.UnsetValue : child.FinalValue(target.GetValue(property));
+                if (value != DependencyProperty.UnsetValue) target.SetValue(property, Xaml.ConvertValue(value, property.PropertyType));
                 child.RaiseCompleted();
             }
             RaiseCompleted();

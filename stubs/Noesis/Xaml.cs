@@ -97,6 +97,7 @@ namespace Noesis
         private object Build(XmlElement element, object obj)
         {
             _stack.Add(obj);
+            if (obj is Storyboard storyboard) storyboard.NameScope = _names;
             var name = element.GetAttribute("Name", XNs);
             if (name.Length == 0) name = element.GetAttribute("Name");
             if (name.Length > 0)

@@ -62,7 +62,8 @@ namespace TELTALIA.Server
             return ServerResponse.Json(view(article, request));
         }
 
-        // Publishes the package's content (name, texts, group, scenes with minutes, production ready) into its article.
+        // Publishes the package's content (name, texts, group, scenes with minutes, production ready) into its article;
+        // the store's operator sets its price the same way (the app sends none).
         private ServerResponse update(ServerRequest request)
         {
             var package = (JObject)JObject.Parse(request.Body)["article"];
@@ -76,7 +77,7 @@ namespace TELTALIA.Server
             {
                 return ServerResponse.Error(404, "Scene with uid " + missing + " does not exists");
             }
-            foreach (var key in new[] { "name", "description", "keypoints", "scenes", "productionReady", "groupId" })
+            foreach (var key in new[] { "name", "description", "keypoints", "scenes", "productionReady", "groupId", "price" })
             {
                 if (package[key] != null)
                 {

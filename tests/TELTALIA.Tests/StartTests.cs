@@ -33,10 +33,10 @@ namespace TELTALIA.Tests
 
             Assert.True(File.Exists(Path.Combine(Folder, "ApplicationSettings", "PDF Fonts", "en-US-NunitoSans-Light.ttf")));
             Assert.True(File.Exists(Path.Combine(Folder, _userId + ".db")));
-            var login = "shows: MainView, PackageView, PackageBrowserView, LoginView";
-            var newsletter = "shows: MainView, FileBrowserView, PackageView, PackageBrowserView, NewsletterConfirmationWindow";
-            var views = new[] { "FileBrowserView", "CalendarView", "CoachCornerView, SettingsView", "ShopView", "FileBrowserView", "CreateNewFileView", "EditFileView" }
-                .Select(x => "shows: MainView, " + x + ", PackageView, PackageBrowserView");
+            var login = "shows: MainView, PackageView, LoginView";
+            var newsletter = "shows: MainView, FileBrowserView, PackageView, NewsletterConfirmationWindow";
+            var views = new[] { "FileBrowserView, PackageView", "CalendarView, PackageView", "CoachCornerView, SettingsView", "ShopView", "FileBrowserView, PackageView", "CreateNewFileView", "EditFileView" }
+                .Select(x => "shows: MainView, " + x);
             Assert.Equal(Enumerable.Repeat(login, 3).Concat(new[] { newsletter }).Concat(views).Concat(new[] { "shows: creator OBJECT_CREATOR: CREATE_PLAYER, Tor -26.7 0.0 turned 270, Tor 26.7 0.0 turned 90" }), shown);
         }
 
@@ -55,7 +55,7 @@ namespace TELTALIA.Tests
         {
             var shown = Run(false, "set Email " + Email, "type PasswordInput secret", "do LoginCommand", "click HelpMenu", "click FilesMenu");
 
-            Assert.Equal(new[] { "VideoTutorialsView", "FileBrowserView" }.Select(x => "shows: MainView, " + x + ", PackageView, PackageBrowserView, NewsletterConfirmationWindow"),
+            Assert.Equal(new[] { "VideoTutorialsView", "FileBrowserView, PackageView" }.Select(x => "shows: MainView, " + x + ", NewsletterConfirmationWindow"),
                 shown.Skip(4));
         }
 
