@@ -103,7 +103,7 @@ namespace UnityPlayer
             { "MicOn", "MicButton" }, { "MicOnVideo", "MicButton" }, { "Hide", "HIDE" }, { "HideVideo", "HIDE" }, { "EditTacticView", "TAC_VIEWS" }
         };
 
-        static GameObject gui;
+        static GameObject gui, gedrueckt; //gedrueckt: das Element der GUI, auf dem die Maus gedrueckt wurde
 
         /// <summary>Builds the CREATOR objects and the prefabs; Awake runs for them as at scene load.</summary>
         public static GameObject Build(bool mobileVersion)
@@ -136,13 +136,19 @@ namespace UnityPlayer
                 Leiste(Add(mode + "DRILL/PLAY_ANIMATION/PLAYBAR/TimeLine", typeof(TimeLine)), sekunde, true, true);
                 Leiste(Add(mode + "VIDEO/PLAY_VIDEO/PLAYBAR/TimeLine", typeof(TimeLine)), sekunde, true, false);
             }
-            GameObject option = Prefab("Option[Option]{Type[T C],Select[S C]}");
-            GameObject eventIcon = Prefab("EventIcon[EventIcon S C]{EventIconDetails[EventIconDetails]{Options,NaviLeft{White[S C]},NaviRight{White[S C]}},Speed[T],ExplosionIcon[ExplosionIcon S]}");
+            GameObject option = Prefab("Option[Option B]{Type[T C],Select[S C]}");
+            GameObject eventIcon = Prefab("EventIcon[EventIcon S C B]{EventIconDetails[EventIconDetails]{Options,NaviLeft{White[S C]},NaviRight{White[S C]}},Speed[T],ExplosionIcon[ExplosionIcon S]}");
             eventIcon.transform.Find("EventIconDetails").GetComponent<EventIconDetails>().OptionPrefab = option;
+            foreach (GameObject knopf in new[] { option, eventIcon }) //nehmen die Maus selbst (Mouse): hoeher als die Knoepfe der GUI, schmaler als ihre Abstaende
+                knopf.GetComponent<BoxCollider>().size = new Vector3(0.3f, 2, 0.4f);
             foreach (string bar in new[] { "NORMAL/DRILL/RECORD_ACTION/TIMINGBAR/TimingLine", "NORMAL/VIDEO/VIDEO_TIMINGS/TIMINGBAR/TimingLine" })
             {
-                Leiste(Add(bar, typeof(TimingLine)), sekunde, false, true).GetComponent<TimingLine>().EventIcon = eventIcon;
-                Add(bar + "/TimePassedButton", typeof(TimingCheckLogic));
+                GameObject leiste = Leiste(Add(bar, typeof(TimingLine)), sekunde, false, true);
+                leiste.GetComponent<TimingLine>().EventIcon = eventIcon;
+                leiste.transform.localPosition = new Vector3(0, 0, 0.5f); //ueber dem Fuss des Bildschirms: die Event-Icons darunter liegen noch auf ihm
+                Transform zeitKontrolle = Add(bar + "/TimePassedButton", typeof(TimingCheckLogic)).transform;
+                zeitKontrolle.localPosition = new Vector3(0, 0, 0.6f); //ueber der Leiste, die Event-Icons liegen darunter
+                zeitKontrolle.GetComponent<BoxCollider>().size = new Vector3(0.4f, 2, 0.6f); //der Strahl trifft ihn vor seinen Teilen (TimingCheckLogic liest ihn selbst)
                 Add(bar + "/PreviewIcon", typeof(VorschauIcon));
                 Add(bar + "/PreviewIcon/PlayerIcon", typeof(IconSetter));
             }
@@ -225,8 +231,19 @@ namespace UnityPlayer
             if (!new[] { "down", "move", "up" }.Contains(action) || xz.Length != 2)
                 throw new ArgumentException("mouse down|move|up x z");
             Input.mousePosition = Singleton<TaktikKamera>.Instance.GetComponent<Camera>().WorldToScreenPoint(new Vector3(xz[0], 0, xz[1]));
-            if (action != "move")
-                Input.SetMouseButton(0, action == "down");
+            if (action == "move")
+                return;
+            Input.SetMouseButton(0, action == "down");
+            //wie die GUI ihre Touch-Empfaenger: ein Element, das seine Handler selbst traegt (Event-Icon, Option), bekommt beim Druecken
+            //Name_Down, beim Loslassen Name_Up und, liegt die Maus noch darauf, Name_Select
+            Camera kamera = Singleton<GUI_TouchSender>.Instance.GetComponent<Camera>();
+            RaycastHit treffer;
+            GameObject darunter = kamera.enabled && Physics.Raycast(kamera.ScreenPointToRay(Input.mousePosition), out treffer, 1000f) ? treffer.transform.gameObject : null;
+            GameObject knopf = action == "down" ? darunter : gedrueckt;
+            gedrueckt = action == "down" ? darunter : null;
+            foreach (string handler in action == "down" ? new[] { "_Down" } : darunter == knopf ? new[] { "_Up", "_Select" } : new[] { "_Up" })
+                foreach (MonoBehaviour teil in knopf?.GetComponents<MonoBehaviour>() ?? new MonoBehaviour[0])
+                    teil.GetType().GetMethod(knopf.name.Replace("(Clone)", "") + handler)?.Invoke(teil, null);
         }
 
         /// <summary>Text typed on the keyboard: what Input.inputString holds in the next frame.</summary>
@@ -253,10 +270,14 @@ namespace UnityPlayer
             switch (Singleton<CreatorGUI>.Instance.GetCreatorState())
             {
                 case CreatorState.OBJECT_CREATOR: teile.Add(Singleton<ObjectCreatorLogic>.Instance.GetObjectCreatorStatus().ToString()); break;
-                case CreatorState.RECORD_ACTION: teile.Add(Singleton<RecordActionLogic>.Instance.GetState().ToString()); break;
-                case CreatorState.PLAY_ANIMATION:
-                    teile.Add(Singleton<PlayAnimationLogic>.Instance.GetPlayAnimationState() + " at " + gui.transform.Find(Singleton<CreatorGUI>.Instance.GetGuiModePath() + "DRILL/PLAY_ANIMATION/PLAYBAR/PlayTime/Text").GetComponent<TextMesh>().text + " s");
+                case CreatorState.RECORD_ACTION:
+                    teile.Add(Singleton<RecordActionLogic>.Instance.GetState().ToString());
+                    teile.AddRange(Zeitleiste(gui.transform.Find("NORMAL/DRILL/RECORD_ACTION/TIMINGBAR/TimingLine").GetComponent<TimingLine>()));
                     break;
+                case CreatorState.PLAY_ANIMATION: teile.Add(Singleton<PlayAnimationLogic>.Instance.GetPlayAnimationState() + Spielzeit("DRILL/PLAY_ANIMATION")); break;
+                case CreatorState.PLAY_VIDEO:
+                case CreatorState.VIDEO_PLAYER:
+                case CreatorState.MOBILE_VIDEO_PLAYER: teile.Add(Singleton<PlayVideoLogic>.Instance.GetPlayVideoState() + Spielzeit("VIDEO/PLAY_VIDEO")); break;
             }
             foreach (Transform t in spielfeld.GetComponentsInChildren<Transform>().Where(t => t.parent == spielfeld && t.tag != "Untagged" || t.GetComponent<Puck>() != null))
             {
@@ -274,6 +295,28 @@ namespace UnityPlayer
             }
             return string.Join(", ", teile);
         }
+
+        static string Spielzeit(string tab) => " at " + gui.transform.Find(Singleton<CreatorGUI>.Instance.GetGuiModePath() + tab + "/PLAYBAR/PlayTime/Text").GetComponent<TextMesh>().text + " s";
+
+        //die Zeitleiste: ihr Knopf zur Zeitkontrolle und die Event-Icons, mit ihrer Zeit und wo sie die Maus nimmt (mouse), beim ausgewaehlten seine Optionen
+        static IEnumerable<string> Zeitleiste(TimingLine leiste)
+        {
+            Transform knopf = leiste.transform.Find("TimePassedButton");
+            yield return "timing check " + knopf.GetComponent<TimingCheckLogic>().GetStatus() + " at " + Zeitpunkt(leiste, knopf) + " s " + Bildpunkt(knopf);
+            for (int i = 0; i < leiste.AnzahlEventIcons(); i++)
+            {
+                EventIcon icon = leiste.GetEventIconScript(i);
+                yield return "event " + (leiste.IstFuerSpieler() ? icon.GetOnIceEventType() : i == 0 ? OnIceEventType.START : OnIceEventType.ENDE) + " at " + Zeitpunkt(leiste, icon.transform) + " s " + Bildpunkt(icon.transform)
+                    + string.Concat(icon.GetComponentsInChildren<Option>().Select(o => " " + o.transform.Find("Type").GetComponent<TextMesh>().text + " " + Bildpunkt(o.transform)));
+            }
+        }
+
+        static string Zeitpunkt(TimeLine leiste, Transform t)
+            => ((t.localPosition.x - leiste.TimeButtonStartPos) / (leiste.TimeButtonEndPos - leiste.TimeButtonStartPos) * Singleton<SpielfeldLogik>.Instance.GetMaxZeit()).ToString("0.00", CultureInfo.InvariantCulture);
+
+        //der Punkt des Eises, an dem die Maus (mouse) das Element der GUI trifft
+        static string Bildpunkt(Transform t)
+            => Punkt(Singleton<TaktikKamera>.Instance.GetComponent<Camera>().ScreenToWorldPoint(Singleton<GUI_TouchSender>.Instance.GetComponent<Camera>().WorldToScreenPoint(t.position)));
 
         static string Punkt(Vector3 p) => p.x.ToString("0.0", CultureInfo.InvariantCulture) + " " + p.z.ToString("0.0", CultureInfo.InvariantCulture);
 
@@ -295,7 +338,7 @@ namespace UnityPlayer
             leiste.activeSlider = slider;
             leiste.ForDrillOverVideo = drill;
             leiste.SekundenStrichPrefab = sekunde;
-            go.GetComponent<BoxCollider>().size = new Vector3(10, 2, 1); //hoeher als ihr Knopf: der Strahl trifft die Leiste
+            go.GetComponent<BoxCollider>().size = new Vector3(10, slider ? 2 : 0, 1); //Wiedergabe: hoeher als ihr Knopf, der Strahl trifft die Leiste; Zeitleiste: unter ihrem Knopf und ihren Event-Icons
             return go;
         }
 

@@ -301,6 +301,24 @@ namespace TELTALIA.Tests
         }
 
         [Fact]
+        public void TheTimingCheckButtonDraggedAlongTheTimingLineShowsThePlayersAtThatTimeUntilLetGo()
+        {
+            players(false, v(0, 0));
+            click(0, 0);
+            skate(v(0, 0), v(4, 0));
+            Camera gui = GameObject.Find("Kameras").transform.Find("CreatorGUICamCustom").GetComponent<Camera>();
+            Transform button = timingLine.transform.Find("TimePassedButton");
+            Vector3 middle = timingLine.transform.TransformPoint(new Vector3(0, 0, button.localPosition.z));
+
+            mouse(button.position, true, gui);
+            mouse(middle, true, gui);
+            Assert.Equal(TimingCheckState.ACTIVE, button.GetComponent<TimingCheckLogic>().GetStatus());
+            Assert.InRange(rink.GetSpieler(0).position.x, 1, 3.5f); //on its way at half the time
+            mouse(middle, false, gui);
+            near(4, 0, rink.GetSpieler(0).position.x, rink.GetSpieler(0).position.z);
+        }
+
+        [Fact]
         public void AMovedPassTakesThePuckAlongButStaysBeforeItsReception()
         {
             recordPassAndShot(false);
