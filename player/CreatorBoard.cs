@@ -126,6 +126,8 @@ namespace UnityPlayer
             Node(gui.transform, Gui + ",Background", true);
             gui.transform.localPosition = new Vector3(0, 0, 10000); //weit weg vom Eis: die GUI hat keine Flaechen
 
+            foreach (string text in new[] { "POPUP/TextCenter", "POPUP/TextUp" }) //nur zu lesen: der Strahl geht durch sie auf die Leisten
+                gui.transform.Find(text).GetComponent<BoxCollider>().enabled = false;
             Add("NORMAL/DRILL/CRE_CLOSE/POPUP_PictureTimeRange", typeof(TimeRangeSelection));
             Add("NORMAL/DRILL/OBJECT_CREATOR/OC_DRAWING/OC_TEXT_INPUT", typeof(MyInputField));
             Add("NORMAL/VIDEO/VIDEO_OBJECTS/VO_DRAWING/VO_TEXT_INPUT", typeof(MyInputField));
