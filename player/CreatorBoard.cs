@@ -139,10 +139,10 @@ namespace UnityPlayer
                 Leiste(Add(mode + "VIDEO/PLAY_VIDEO/PLAYBAR/TimeLine", typeof(TimeLine)), sekunde, true, false);
             }
             GameObject option = Prefab("Option[Option B]{Type[T C],Select[S C]}");
-            GameObject eventIcon = Prefab("EventIcon[EventIcon S C B]{EventIconDetails[EventIconDetails]{Options,NaviLeft{White[S C]},NaviRight{White[S C]}},Speed[T],ExplosionIcon[ExplosionIcon S]}");
+            GameObject eventIcon = Prefab("EventIcon[EventIcon S C B]{EventIconDetails[EventIconDetails]{Options,NaviLeft[B]{White[S C]},NaviRight[B]{White[S C]}},Speed[T],ExplosionIcon[ExplosionIcon S]}");
             eventIcon.transform.Find("EventIconDetails").GetComponent<EventIconDetails>().OptionPrefab = option;
-            foreach (GameObject knopf in new[] { option, eventIcon }) //nehmen die Maus selbst (Mouse): hoeher als die Knoepfe der GUI, schmaler als ihre Abstaende
-                knopf.GetComponent<BoxCollider>().size = new Vector3(0.3f, 2, 0.4f);
+            foreach (GameObject knopf in new[] { option, eventIcon, eventIcon.transform.Find("EventIconDetails/NaviLeft").gameObject, eventIcon.transform.Find("EventIconDetails/NaviRight").gameObject })
+                knopf.GetComponent<BoxCollider>().size = new Vector3(0.3f, 2, 0.4f); //nehmen die Maus selbst (Mouse): hoeher als die Knoepfe der GUI, schmaler als ihre Abstaende
             foreach (string bar in new[] { "NORMAL/DRILL/RECORD_ACTION/TIMINGBAR/TimingLine", "NORMAL/VIDEO/VIDEO_TIMINGS/TIMINGBAR/TimingLine" })
             {
                 GameObject leiste = Leiste(Add(bar, typeof(TimingLine)), sekunde, false, true);
@@ -237,14 +237,14 @@ namespace UnityPlayer
                 return;
             Input.SetMouseButton(0, action == "down");
             //wie die GUI ihre Touch-Empfaenger: ein Element, das seine Handler selbst traegt (Event-Icon, Option), bekommt beim Druecken
-            //Name_Down, beim Loslassen Name_Up und, liegt die Maus noch darauf, Name_Select
+            //Name_Down, beim Loslassen Name_Up und, liegt die Maus noch darauf, Name_Select; die Pfeile der Details (NaviLeft, NaviRight) bei ihrem Eltern-Element
             Camera kamera = Singleton<GUI_TouchSender>.Instance.GetComponent<Camera>();
             RaycastHit treffer;
             GameObject darunter = kamera.enabled && Physics.Raycast(kamera.ScreenPointToRay(Input.mousePosition), out treffer, 1000f) ? treffer.transform.gameObject : null;
             GameObject knopf = action == "down" ? darunter : gedrueckt;
             gedrueckt = action == "down" ? darunter : null;
             foreach (string handler in action == "down" ? new[] { "_Down" } : darunter == knopf ? new[] { "_Up", "_Select" } : new[] { "_Up" })
-                foreach (MonoBehaviour teil in knopf?.GetComponents<MonoBehaviour>() ?? new MonoBehaviour[0])
+                foreach (MonoBehaviour teil in knopf?.GetComponents<MonoBehaviour>().Concat(knopf.transform.parent?.GetComponents<MonoBehaviour>() ?? new MonoBehaviour[0]) ?? new MonoBehaviour[0])
                     teil.GetType().GetMethod(knopf.name.Replace("(Clone)", "") + handler)?.Invoke(teil, null);
         }
 
@@ -300,7 +300,7 @@ namespace UnityPlayer
 
         static string Spielzeit(string tab) => " at " + gui.transform.Find(Singleton<CreatorGUI>.Instance.GetGuiModePath() + tab + "/PLAYBAR/PlayTime/Text").GetComponent<TextMesh>().text + " s";
 
-        //die Zeitleiste: ihr Knopf zur Zeitkontrolle und die Event-Icons, mit ihrer Zeit und wo sie die Maus nimmt (mouse), beim ausgewaehlten seine Optionen
+        //die Zeitleiste: ihr Knopf zur Zeitkontrolle und die Event-Icons, mit ihrer Zeit und wo sie die Maus nimmt (mouse), beim ausgewaehlten seine Optionen und Pfeile
         static IEnumerable<string> Zeitleiste(TimingLine leiste)
         {
             Transform knopf = leiste.transform.Find("TimePassedButton");
@@ -309,7 +309,8 @@ namespace UnityPlayer
             {
                 EventIcon icon = leiste.GetEventIconScript(i);
                 yield return "event " + (leiste.IstFuerSpieler() ? icon.GetOnIceEventType() : i == 0 ? OnIceEventType.START : OnIceEventType.ENDE) + " at " + Zeitpunkt(leiste, icon.transform) + " s " + Bildpunkt(icon.transform)
-                    + string.Concat(icon.GetComponentsInChildren<Option>().Select(o => " " + o.transform.Find("Type").GetComponent<TextMesh>().text + " " + Bildpunkt(o.transform)));
+                    + string.Concat(icon.GetComponentsInChildren<Option>().Select(o => " " + o.transform.Find("Type").GetComponent<TextMesh>().text + " " + Bildpunkt(o.transform)))
+                    + string.Concat(new[] { "NaviLeft", "NaviRight" }.Select(n => icon.transform.Find("EventIconDetails/" + n)).Where(n => n.gameObject.activeInHierarchy).Select(n => " " + n.name + " " + Bildpunkt(n)));
             }
         }
 

@@ -102,6 +102,10 @@ namespace TELTALIA.Tests
             click(18, 2); //the shooter selected again: its last event icon opens
             Option[] options = timingLine.GetComponentsInChildren<Option>();
             Assert.Equal(new[] { "WRIST", "SNAP", "SLAP", "BACK", "REMOVE" }, options.Select(o => o.transform.Find("Type").GetComponent<TextMesh>().text));
+            timingLine.GetComponentInChildren<EventIconDetails>().NaviLeft_Select(); //the arrows open the previous event, then the next
+            Assert.Same(timingLine.GetEventIconScript(timingLine.AnzahlEventIcons() - 2).transform, timingLine.GetComponentInChildren<EventIconDetails>().transform.parent);
+            timingLine.GetComponentInChildren<EventIconDetails>().NaviRight_Select();
+            Assert.Equal(options, timingLine.GetComponentsInChildren<Option>());
 
             options[2].Option_Down();
             Assert.Equal(OnIceEventType.SCHUSS_SLAP, path(1).Last().SpielerEvent.OnIceEventType);

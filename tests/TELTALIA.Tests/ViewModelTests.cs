@@ -139,6 +139,7 @@ namespace TELTALIA.Tests
             AddDrill(_app, "Breakout");
             var editor = Open<EditFileViewModel>(new Scene { Type = SceneType.Picture }, null, null, true);
             editor.Scene.Name = "Backcheck";
+            File.WriteAllBytes(Path.Combine(ProcessState.RunFolder.Root, "club.png"), new byte[0]); // in the dialog's root, beside the test's folder
             editor.ImportImageFromGalleryCommand.Execute(null);
             chooseImage();
             Assert.Equal(40, widthOf(editor.Preview));

@@ -165,7 +165,7 @@ namespace GALLANIX.UI.UserControls
             if (item.Items.Count == 0) return;
             string item1 = item.Items[0] as string;
             if (item1 == null) return;
-            if (item.Items.Count == 1 && dummyNode.Equals(item1))
+            if (dummyNode.Equals(item1))
             {
                 item.Items.Clear();
                 try
