@@ -63,6 +63,7 @@ namespace TELTALIA.ViewModels.Mobile
 			_shopService.GetOrganistaionForUser(_userSettings.UserId, (organisations) =>
 			{
 				Organisations = new ObservableCollection<OrganisationItemViewModel>(organisations.Select(x => new OrganisationItemViewModel { Organisation = x}));
+				ConnectingToServer = false;
 			},
 			(code, error) =>
 			{
