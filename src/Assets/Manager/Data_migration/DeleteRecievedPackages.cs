@@ -11,6 +11,8 @@ namespace Assets.Manager.Data_migration
     {
         public void Migrate(SqliteCommand cmd)
         {
+            if (!Directory.Exists(UnityEngine.Application.persistentDataPath + "/ImportedPackages"))
+                return;
             foreach (var dir in Directory.GetDirectories(UnityEngine.Application.persistentDataPath + "/ImportedPackages"))
                 try
                 {
