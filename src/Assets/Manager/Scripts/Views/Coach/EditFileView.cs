@@ -73,9 +73,9 @@ namespace TELTALIA.Views.Coach
             _sceneTypeLabel = FindName("SceneTypeLabel") as Label;
             _sceneTypeIcon = FindName("SceneTypeIcon") as Path;
 
-            _nameTextBox.KeyDown += nameTextBox_KeyDown;
-            _descriptionTextBox.KeyDown += descriptionTextBox_KeyDown;
-            _keypointsTextBox.KeyDown += keypointsTextBox_KeyDown;
+            _nameTextBox.KeyUp += nameTextBox_KeyDown;
+            _descriptionTextBox.KeyUp += descriptionTextBox_KeyDown;
+            _keypointsTextBox.KeyUp += keypointsTextBox_KeyDown;
 
             _viewModel.PropertyChanged += onScenePreviewChanged;
             _viewModel.PropertyChanged += onSceneChanged;
