@@ -312,7 +312,7 @@ public class PlayVideoGUI : Singleton<PlayVideoGUI>
 			transform.Find(guiModePath + "VIDEO/PLAY_VIDEO/PLAYBAR/AudioComment/MicButton").GetComponent<ButtonActivator>().Activate(playbar);
 		}
 
-        transform.Find("NORMAL/DRILL/PLAY_ANIMATION/PLAYBAR/AudioComment/CANCEL").gameObject.SetActive(recorderCancel);
+        transform.Find(guiModePath + "VIDEO/PLAY_VIDEO/PLAYBAR/AudioComment/CANCEL").gameObject.SetActive(recorderCancel);
     }
 
     public bool GetGuiVisible()
