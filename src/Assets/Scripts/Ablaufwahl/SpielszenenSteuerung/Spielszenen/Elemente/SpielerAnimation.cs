@@ -264,6 +264,8 @@ public class SpielerAnimation : MonoBehaviour {
 		if (GetLetzterWegpunktDM().SpielerEvent.LinienIndex == -1)
 		{
 			recordLetztesIconEntfernen();
+			if (GetWegpunkt((short)(GetLetzterWegpunktDM().Index - 1)).SpielerEvent.GetNotationIstIcon())
+				recordNotationsLinieErzeugen(GetLetzterWegpunktDM().Vorwaerts, GetLetzterWegpunktDM().SpielerEvent.HatPuck());
 			GetLetzterWegpunktDM().SpielerEvent.EndEventWiederInSkate(GetLetzteLinieIndex());
 			recordNeueKoordinateDerLetztenLaufwegLinieHinzufuegen(GetLetzterWegpunktDM().Position, GetLetzterWegpunktDM().Index);
 		}
