@@ -61,8 +61,10 @@ namespace UnityEngine
             return _clip;
         }
 
-        public static int GetPosition(string deviceName) =>
-            _clip == null ? 0 : (int)Math.Min((Time.time - _since) * _clip.frequency, _clip.samples);
+        /// <summary>A recording that doesn't loop ends once its clip is full; then the position is 0, as in Unity.</summary>
+        public static bool IsRecording(string deviceName) => _clip != null && (Time.time - _since) * _clip.frequency < _clip.samples;
+
+        public static int GetPosition(string deviceName) => IsRecording(deviceName) ? (int)((Time.time - _since) * _clip.frequency) : 0;
 
         public static void End(string deviceName) => _clip = null;
     }

@@ -39,7 +39,7 @@ public class AudioComment : Singleton<AudioComment>
     //Aufnahme beenden und auf die aufgenommene Laenge gekuerzt als Kommentar behalten
     public void StopRecordingAndSave()
     {
-        int laenge = Microphone.GetPosition(null);
+        int laenge = Microphone.IsRecording(null) ? Microphone.GetPosition(null) : (aufnahme != null ? aufnahme.samples : 0);
         Microphone.End(null);
         if (aufnahme == null || laenge <= 0)
             return;
