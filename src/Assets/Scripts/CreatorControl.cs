@@ -408,6 +408,7 @@ public class CreatorControl : Singleton<CreatorControl>
                 finalTex.SetPixel(i, j, tex.GetPixel(toCropLeft + i, toCropDown + j));
             }
         }
+        finalTex.Apply();
     }
 
     public bool CanPlayThisDatamodel(Spielfeld_DataModel par) {
