@@ -134,6 +134,7 @@ namespace TELTALIA.DataAccess
 
                 onFail.Invoke(UploadLogsError.UnknownError, e.Message);
                 UnityEngine.Debug.Log(e.ToString());
+                return;
             }
 
             var request = new HTTPRequest(new Uri(url), (req, resp) =>
