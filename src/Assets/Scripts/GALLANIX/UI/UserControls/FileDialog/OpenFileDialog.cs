@@ -215,6 +215,7 @@ namespace GALLANIX.UI.UserControls
         private void openButton_Click(object sender, RoutedEventArgs args)
         {
             TreeViewItem item = foldersItem.SelectedItem as TreeViewItem;
+            if (item == null) return;
             FileDescription fr = item.Header as FileDescription;
             if (fr.IsDirectory)
             {

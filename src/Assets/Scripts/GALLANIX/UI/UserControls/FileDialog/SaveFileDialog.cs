@@ -131,7 +131,8 @@ namespace GALLANIX.UI.UserControls
                     else continue;
                 }
 
-                list.AddRange(getFileItemsFromDirectoryPath(description.Path).Select(x => x));
+                if (!list.Contains(dummyNode))
+                    list.AddRange(getFileItemsFromDirectoryPath(description.Path).Select(x => x));
                 item.Items.Clear();
                 foreach (var element in list)
                 {
@@ -193,6 +194,14 @@ namespace GALLANIX.UI.UserControls
         private void openButton_Click(object sender, RoutedEventArgs args)
         {
             TreeViewItem item = foldersItem.SelectedItem as TreeViewItem;
+            string typedName = fileNameInput.Text;
+            string selectedFolder = selectedFolderTextBlock.Text;
+            if (!string.IsNullOrEmpty(typedName) && !string.IsNullOrEmpty(selectedFolder))
+            {
+                OpenFile?.Invoke(System.IO.Path.Combine(selectedFolder, typedName));
+                return;
+            }
+            if (item == null) return;
             FileDescription fr = item.Header as FileDescription;
             if (fr.IsDirectory)
             {
