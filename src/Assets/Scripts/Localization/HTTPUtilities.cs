@@ -21,7 +21,7 @@ namespace TELTALIA
 
 		public static HTTPRequest CreateDownloadFileRequestFromUrl(string url, string destinationPath, Action<string> onSuccess, Action<int, string> onFail, Action<int, int> onProgress)
 		{
-			FileStream fs = new FileStream(destinationPath, FileMode.OpenOrCreate);
+			FileStream fs = new FileStream(destinationPath, FileMode.Create);
             HTTPRequest downloadFileRequest = new HTTPRequest(new Uri(url), delegate(HTTPRequest req, HTTPResponse resp)
 			{
 				if (fs != null)
