@@ -55,7 +55,7 @@ namespace Assets.Manager.Data_migration
 			Guid newId;
 			foreach(var uid in existingUids)
 			{
-				if (uid.Value < 0)
+				if (uid.Value <= 0)
 				{
 					newId = Guid.NewGuid();
 				}
