@@ -519,7 +519,7 @@ public class ObjectCreatorLogic : Singleton<ObjectCreatorLogic>
                 case ObjectCreatorState.ROTATE_OTHER:
                     if ((inputScript.GetCurrentMouseEvent() == MouseEvent.CLICK_FINISHED) || (inputScript.GetCurrentTouchEvent() == TouchEvent.TAP_RELEASED))
                     {
-                        if (selectedObj == screenTouchScript.GetHitTransform().parent.parent) //if this line ever gets deestablished -> you have here bigass bug -> de rotator is not the child of rotator anymore to that state!
+                        if (selectedObj != null) //the active rotator belongs to the selected object in this state, wherever the pointer is released
                         {
                             if (selectedObj.transform.tag == "Stick")
                             {
