@@ -139,6 +139,11 @@ public class PlayVideoLogic : Singleton<PlayVideoLogic>
                             {
                                 this.playTime += PlayVideoLogic.shuffleSpeedSlow * Time.deltaTime;
 
+                                if (this.pvStatus == PlayVideoState.START)
+                                {
+                                    this.pvStatus = PlayVideoState.PAUSE;
+                                }
+
                                 if (this.playTime > this.maxTime)
                                 {
                                     this.playTime = this.maxTime;
@@ -180,6 +185,11 @@ public class PlayVideoLogic : Singleton<PlayVideoLogic>
                             if (this.playTime < this.maxTime)
                             {
                                 this.playTime += PlayVideoLogic.shuffleSpeedFast * Time.deltaTime;
+
+                                if (this.pvStatus == PlayVideoState.START)
+                                {
+                                    this.pvStatus = PlayVideoState.PAUSE;
+                                }
 
                                 if (this.playTime > this.maxTime)
                                 {
