@@ -229,7 +229,7 @@ namespace TELTALIA.ViewModels.Coach
             string teamId = null;
             if (_userSettings.Preferences.TryGetValue("SelectedTeamInCalendar", out teamId))
             {
-                SelectedTeam = Teams.FirstOrDefault(x => x.Id == new Guid(teamId));
+                SelectedTeam = Teams.FirstOrDefault(x => x.Id == new Guid(teamId)) ?? Teams.FirstOrDefault();
             }
             else
             {
@@ -280,7 +280,7 @@ namespace TELTALIA.ViewModels.Coach
                 _navigationRequest("PurchuaseCoachLicenseWindow", new object[] { Localizator.GetTranslationByKey("Sales_Screen_Calendar_Notes_Allowed_Only_For_Paid_Coach_Users") });
                 return;
             }
-            _navigationRequest("EditCalendarEvent", new object[] { new Note { Date = SelectedCalendarDay.Date, TeamId = this.SelectedTeam.Id } });
+            _navigationRequest("EditCalendarEvent", new object[] { new Note { Date = (SelectedCalendarDay ?? CurrentCalendarDay).Date, TeamId = this.SelectedTeam.Id } });
         }
 
         #endregion
