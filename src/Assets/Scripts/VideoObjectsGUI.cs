@@ -44,6 +44,10 @@ public class VideoObjectsGUI : Singleton<VideoObjectsGUI>
         {
             case 1:
                 this.transform.Find("NORMAL/VIDEO/VIDEO_OBJECTS/VO_DRAWING").gameObject.SetActive(true);
+                if (this.drawingSelected == 4)
+                {
+                    this.transform.Find("NORMAL/VIDEO/VIDEO_OBJECTS/VO_DRAWING/VO_TEXT_INPUT").GetComponent<MyInputField>().SetOn(true);
+                }
               
                 this.transform.Find("NORMAL/VIDEO/VIDEO_OBJECTS/VO_Tabs/1_Drawing_TabButton/Graphic").GetComponent<ColorSetter>().SetUnitySpriteColor(ACTIVE);
                 this.transform.Find("NORMAL/VIDEO/VIDEO_OBJECTS/VO_Tabs/1_Drawing_TabButton/Graphic/Text").GetComponent<ColorSetter>().SetTextMeshColor(ACTIVE);
