@@ -384,7 +384,7 @@ namespace TELTALIA.ViewModels.Coach
             if (parameter != null && CanEditArticles && (parameter.Scene.OrganisationUid == 0 || parameter.Scene.OrganisationUid == _organisation.OrganisationUid))
             {
                 Article upToDateArticle = _articleRepository.GetByUid(parameter.ArticleItem.Article.Uid);
-                return upToDateArticle.LastUpdated >= parameter.ArticleItem.Article.LastUpdated;
+                return upToDateArticle != null && upToDateArticle.LastUpdated >= parameter.ArticleItem.Article.LastUpdated;
             }
             return false;
         }
