@@ -454,7 +454,7 @@ namespace TELTALIA.ViewModels.Coach
 
                 foreach (Player p in players)
                 {
-                    var user = users.Find(x => (x.Email.ToLower()).RemoveWhitespace() == (p.Email.ToLower()).RemoveWhitespace());
+                    var user = p.Email == null ? null : users.Find(x => (x.Email.ToLower()).RemoveWhitespace() == (p.Email.ToLower()).RemoveWhitespace());
 
                     if (user == null)
                     {
