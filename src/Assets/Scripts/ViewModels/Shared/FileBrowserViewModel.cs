@@ -966,7 +966,7 @@ namespace TELTALIA.ViewModels.Shared
 
 		private bool canExecute_CreatePdf(object o)
 		{
-			return UserSettings.UserRight != UserRight.Player;
+			return SelectedScene != null && UserSettings.UserRight != UserRight.Player;
 		}
 
 		#endregion
