@@ -524,7 +524,7 @@ namespace TELTALIA.ViewModels.Shared
 
         public void NavigateFrom(Action navigationEnded)
         {
-            SelectedPackage.PropertyChanged -= packageChangeHandler;
+            if (SelectedPackage != null) SelectedPackage.PropertyChanged -= packageChangeHandler;
             PropertyChanged -= productionreadyChangedHandler;
             if (CanEditPackage)
             {
@@ -858,7 +858,7 @@ namespace TELTALIA.ViewModels.Shared
         private void execute_RefreshLines(object o)
         {
             refreshLines();
-            if(LinesInSelectedPackage.Count == 0)
+            if(LinesInSelectedPackage == null || LinesInSelectedPackage.Count == 0)
             {
                 _warningDialog.Show("", Localizator.GetTranslationByKey("No_Lines_In_Team_Message"));
             }
@@ -1476,9 +1476,9 @@ namespace TELTALIA.ViewModels.Shared
         public List<string> MergeTagsAndOverwritePortalTags(Scene scene1, Scene scene2, IEnumerable<string> portalTags) 
         {
             var mergedTags = new HashSet<string>();
-            mergedTags.UnionWith(scene2.Tags);
+            mergedTags.UnionWith(scene2.Tags ?? Enumerable.Empty<string>());
             mergedTags.ExceptWith(portalTags);
-            mergedTags.UnionWith(scene1.Tags);
+            mergedTags.UnionWith(scene1.Tags ?? Enumerable.Empty<string>());
 			scene1.Tags = mergedTags.ToList();
             return mergedTags.ToList();
         }
@@ -1486,8 +1486,8 @@ namespace TELTALIA.ViewModels.Shared
         public List<string> MergeTags(Scene scene1, Scene scene2) 
         {
             var mergedTags = new HashSet<string>();
-            mergedTags.UnionWith(scene2.Tags);
-            mergedTags.UnionWith(scene1.Tags);
+            mergedTags.UnionWith(scene2.Tags ?? Enumerable.Empty<string>());
+            mergedTags.UnionWith(scene1.Tags ?? Enumerable.Empty<string>());
             return mergedTags.ToList();
         }
 
