@@ -230,6 +230,7 @@ namespace TELTALIA.Views.Coach
 
             if(gridYPos < -10 || gridYPos > _hoursPerDay * _hourHeight - 15f)
             {
+                _lastSelectedDateTimeInCanvas = default(DateTime);
                 _positionStoper.Visibility = Visibility.Collapsed;
                 return;
             }
