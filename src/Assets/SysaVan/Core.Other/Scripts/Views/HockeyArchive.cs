@@ -562,10 +562,10 @@ namespace TELTALIA
                     player.Position = PlayerPosition.Coach;
                     break;
                 case "ASSISTANT":
-                    player.Position = PlayerPosition.RightWing;
+                    player.Position = PlayerPosition.Assistant;
                     break;
                 case "PARENT":
-                    player.Position = PlayerPosition.Coach;
+                    player.Position = PlayerPosition.Parent;
                     break;
                 case "FORWARD":
                     player.Position = PlayerPosition.Forward;
