@@ -338,7 +338,7 @@ public class ModellAnimation : MonoBehaviour {
             if (currentLayer0Animation != AnimationType.SKATE_BWD_WITHOUT_PUCK) {
                 fadeOut("player_2_4_backwardsOhnePuck", 4);
             }
-            if (currentLayer0Animation != AnimationType.STAND_READY) {
+            if (currentLayer0Animation != AnimationType.STAND_READY && currentLayer0Animation != AnimationType.STAND_READY_WITH_PUCK) {
                 fadeOut("player_2_4_standReady", 4);
             }
         } else {
@@ -477,7 +477,9 @@ public class ModellAnimation : MonoBehaviour {
                         print("Animation nicht definiert");
                         break;
                 }
-                return;
+                if (currentLayer1Animation != AnimationType.NONE) {
+                    return;
+                }
             }
         }
 
