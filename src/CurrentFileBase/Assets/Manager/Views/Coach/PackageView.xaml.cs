@@ -54,6 +54,8 @@ namespace TELTALIA.Views.Coach
 
         private object[] _detailsArguments;
 
+        private Action _navigationEnded;
+
         public PackageView()
         {
             Initialized += OnInitialized;
@@ -98,6 +100,7 @@ namespace TELTALIA.Views.Coach
 
             _showPackageDetailsAnimation.Completed += showPackageDetailsAnimation_Completed;
             _hidePackageDetailsAnimation.Completed += hidePackageDetailsAnimation_Completed;
+            _hideAnimation.Completed += hideAnimation_Completed;
 
             _visibility = PackageViewVisibility.Button;
 
@@ -156,10 +159,7 @@ namespace TELTALIA.Views.Coach
             {
                 _detailsView.NavigateFrom(() =>
                 {
-                    _hideAnimation.Completed += (sender, e) =>
-                    {
-                        navigationEnded?.Invoke();
-                    };
+                    _navigationEnded = navigationEnded;
 
                     _hideAnimation.Begin();
 
@@ -168,10 +168,7 @@ namespace TELTALIA.Views.Coach
             }
             else
             {
-                _hideAnimation.Completed += (sender, e) =>
-                {
-                    navigationEnded?.Invoke();
-                };
+                _navigationEnded = navigationEnded;
 
                 _hideAnimation.Begin();
 
@@ -188,15 +185,22 @@ namespace TELTALIA.Views.Coach
             }
         }
 
+        private void hideAnimation_Completed(object sender, EventArgs e)
+        {
+            Action ended = _navigationEnded;
+            _navigationEnded = null;
+            ended?.Invoke();
+        }
+
         private void onPackageButtonClick(object sender, RoutedEventArgs args)
         {
             if (_visibility == PackageViewVisibility.Button)
             {
+                _visibility = PackageViewVisibility.List;
+
                 requestNavigationDelegate  (GetLastListNavigationRequestOrDefault().Item1, GetLastListNavigationRequestOrDefault().Item2);
 
                 _showBrowserAnimation.Begin();
-
-                _visibility = PackageViewVisibility.List;
             }
             else if (_visibility == PackageViewVisibility.Articles)
             {
