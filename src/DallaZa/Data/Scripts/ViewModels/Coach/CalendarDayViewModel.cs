@@ -32,6 +32,7 @@ namespace TELTALIA.ViewModels.Coach
             {
                 _date = value;
                 NotifyPropertyChanged("Date");
+                NotifyPropertyChanged("DayOfTheMonth");
             }
         }
 
@@ -126,14 +127,14 @@ namespace TELTALIA.ViewModels.Coach
 
         public CalendarDayViewModel(IAttributesStatisticsRepository attributesStatisticsRepsoitory)
         {
-            _packages = new ObservableCollection<PackageInCalendar>();
+            Packages = new ObservableCollection<PackageInCalendar>();
             _notes = new ObservableCollection<Note>();
             _attributesStatisticsRepsoitory = attributesStatisticsRepsoitory;
         }
 
         public CalendarDayViewModel(IAttributesStatisticsRepository attributesStatisticsRepsoitory, DateTime date, DateTime currentMonth,Team team)
         {
-            _packages = new ObservableCollection<PackageInCalendar>();
+            Packages = new ObservableCollection<PackageInCalendar>();
             _notes = new ObservableCollection<Note>();
             _attributesStatisticsRepsoitory = attributesStatisticsRepsoitory;
             SetData(date, currentMonth, team);
