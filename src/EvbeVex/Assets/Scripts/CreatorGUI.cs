@@ -118,6 +118,8 @@ public class CreatorGUI : Singleton<CreatorGUI> {
 
                     //scene
                     Singleton<SpielfeldLogik>.Instance.transform.Find ("Leinwand").GetComponent<MeshRenderer> ().enabled = true;
+
+                    turnOn_MainTabGameObjectAndLogic (CreatorState.MOBILE_VIDEO_PLAYER);
                     break;
 
                 case CreatorState.OBJECT_CREATOR:
