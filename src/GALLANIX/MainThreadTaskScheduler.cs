@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using UnityEngine;
 
 namespace GALLANIX
@@ -13,6 +14,15 @@ namespace GALLANIX
     {
         private static readonly List<KeyValuePair<DateTime, Action>> _tasks = new List<KeyValuePair<DateTime, Action>>();
         private static MainThreadTaskScheduler _instance;
+        private static SynchronizationContext _mainContext;
+        private static int _mainThreadId;
+
+        [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.BeforeSceneLoad)]
+        private static void CaptureMainThread()
+        {
+            _mainContext = SynchronizationContext.Current;
+            _mainThreadId = Thread.CurrentThread.ManagedThreadId;
+        }
 
         public static void ScheduleTask(Action task)
         {
@@ -25,6 +35,18 @@ namespace GALLANIX
             {
                 _tasks.Add(new KeyValuePair<DateTime, Action>(DateTime.UtcNow.AddMilliseconds(delay), task));
             }
+            if (_mainContext == null || Thread.CurrentThread.ManagedThreadId == _mainThreadId)
+            {
+                EnsureInstance();
+            }
+            else
+            {
+                _mainContext.Post(_ => EnsureInstance(), null);
+            }
+        }
+
+        private static void EnsureInstance()
+        {
             if (_instance == null)
             {
                 _instance = new GameObject("MainThreadTaskScheduler").AddComponent<MainThreadTaskScheduler>();

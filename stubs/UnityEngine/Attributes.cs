@@ -15,6 +15,15 @@ namespace UnityEngine
         public int order { get; set; }
     }
 
+    /// <summary>Marks a static method that Unity calls as the app loads; nothing calls it here.</summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    public sealed class RuntimeInitializeOnLoadMethodAttribute : Attribute
+    {
+        public RuntimeInitializeOnLoadMethodAttribute(RuntimeInitializeLoadType loadType) { }
+    }
+
+    public enum RuntimeInitializeLoadType { BeforeSceneLoad }
+
     public class ScriptableObject : Object
     {
     }
