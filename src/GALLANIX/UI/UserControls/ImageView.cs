@@ -12,7 +12,7 @@ namespace GALLANIX.UI.UserControls
 
         public ImageView()
         {
-            GUI.LoadComponent(this, "Assets/GALLANIX/UserControls/ImageView/ImageView.xaml");
+            Noesis.GUI.LoadComponent(this, "Assets/GALLANIX/UserControls/ImageView/ImageView.xaml");
         }
 
         protected override void OnInitialized(object sender, Noesis.EventArgs args)
