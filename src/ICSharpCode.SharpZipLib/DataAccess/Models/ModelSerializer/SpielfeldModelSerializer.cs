@@ -50,6 +50,7 @@ namespace TELTALIA.DataAccess
                                 if (reader.Name.Equals("SpielerListe"))
                                 {
                                     spielfeld.SpielerListe = new List<Spieler_DataModel>();
+                                    if (!reader.IsEmptyElement)
                                     while (reader.Read())
                                     {
                                         if (reader.NodeType == XmlNodeType.EndElement && reader.Name.Equals("SpielerListe")) break;
@@ -71,6 +72,7 @@ namespace TELTALIA.DataAccess
                                                 if (reader.Name.Equals("SpielerWegpunkte"))
                                                 {
                                                     spieler.SpielerWegpunkte = new List<SpielerWegpunkt>();
+                                                    if (!reader.IsEmptyElement)
                                                     while (reader.Read())
                                                     {
                                                         if (reader.NodeType == XmlNodeType.EndElement && reader.Name.Equals("SpielerWegpunkte")) break;
@@ -136,6 +138,7 @@ namespace TELTALIA.DataAccess
                                 if (reader.Name.Equals("PuckListe"))
                                 {
                                     spielfeld.PuckListe = new List<Puck_DataModel>();
+                                    if (!reader.IsEmptyElement)
                                     while (reader.Read())
                                     {
                                         if (reader.NodeType == XmlNodeType.EndElement && reader.Name.Equals("PuckListe")) break;
@@ -153,6 +156,7 @@ namespace TELTALIA.DataAccess
                                                 if (reader.Name.Equals("PuckAnimationen"))
                                                 {
                                                     puck.PuckAnimationen = new List<PuckAnimation>();
+                                                    if (!reader.IsEmptyElement)
                                                     while (reader.Read())
                                                     {
                                                         if (reader.NodeType == XmlNodeType.EndElement && reader.Name.Equals("PuckAnimationen")) break;
@@ -171,6 +175,7 @@ namespace TELTALIA.DataAccess
                                                                 if (reader.Name.Equals("Wegpunkte"))
                                                                 {
                                                                     animation.Wegpunkte = new List<PuckWegpunkt>();
+                                                                    if (!reader.IsEmptyElement)
                                                                     while (reader.Read())
                                                                     {
                                                                         if (reader.NodeType == XmlNodeType.EndElement && reader.Name.Equals("Wegpunkte")) break;
@@ -225,6 +230,7 @@ namespace TELTALIA.DataAccess
                                 if (reader.Name.Equals("ConeListe"))
                                 {
                                     spielfeld.ConeListe = new List<Cone_DataModel>();
+                                    if (!reader.IsEmptyElement)
                                     while (reader.Read())
                                     {
                                         if (reader.NodeType == XmlNodeType.EndElement && reader.Name.Equals("ConeListe")) break;
@@ -248,6 +254,7 @@ namespace TELTALIA.DataAccess
                                 if (reader.Name.Equals("TireListe"))
                                 {
                                     spielfeld.TireListe = new List<Tire_DataModel>();
+                                    if (!reader.IsEmptyElement)
                                     while (reader.Read())
                                     {
                                         if (reader.NodeType == XmlNodeType.EndElement && reader.Name.Equals("TireListe")) break;
@@ -270,6 +277,7 @@ namespace TELTALIA.DataAccess
                                 if (reader.Name.Equals("TireCartListe"))
                                 {
                                     spielfeld.TireCartListe = new List<TireCart_DataModel>();
+                                    if (!reader.IsEmptyElement)
                                     while (reader.Read())
                                     {
                                         if (reader.NodeType == XmlNodeType.EndElement && reader.Name.Equals("TireCartListe")) break;
@@ -293,6 +301,7 @@ namespace TELTALIA.DataAccess
                                 if (reader.Name.Equals("GoalListe"))
                                 {
                                     spielfeld.GoalListe = new List<Goal_DataModel>();
+                                    if (!reader.IsEmptyElement)
                                     while (reader.Read())
                                     {
                                         if (reader.NodeType == XmlNodeType.EndElement && reader.Name.Equals("GoalListe")) break;
@@ -316,6 +325,7 @@ namespace TELTALIA.DataAccess
                                 if (reader.Name.Equals("GoalTinyListe"))
                                 {
                                     spielfeld.GoalTinyListe = new List<GoalTiny_DataModel>();
+                                    if (!reader.IsEmptyElement)
                                     while (reader.Read())
                                     {
                                         if (reader.NodeType == XmlNodeType.EndElement && reader.Name.Equals("GoalTinyListe")) break;
@@ -340,6 +350,7 @@ namespace TELTALIA.DataAccess
                                 if (reader.Name.Equals("StickListe"))
                                 {
                                     spielfeld.StickListe = new List<Stick_DataModel>();
+                                    if (!reader.IsEmptyElement)
                                     while (reader.Read())
                                     {
                                         if (reader.NodeType == XmlNodeType.EndElement && reader.Name.Equals("StickListe")) break;
@@ -365,6 +376,7 @@ namespace TELTALIA.DataAccess
                                 if (reader.Name.Equals("RinkDivListe"))
                                 {
                                     spielfeld.RinkDivListe = new List<RinkDiv_DataModel>();
+                                    if (!reader.IsEmptyElement)
                                     while (reader.Read())
                                     {
                                         if (reader.NodeType == XmlNodeType.EndElement && reader.Name.Equals("RinkDivListe")) break;
@@ -388,6 +400,7 @@ namespace TELTALIA.DataAccess
                                 if(reader.Name.Equals("LinieListe"))
                                 {
                                     spielfeld.LinieListe = new List<StraightLine_DataModel>();
+                                    if (!reader.IsEmptyElement)
                                     while (reader.Read())
                                     {
                                         if (reader.NodeType == XmlNodeType.EndElement && reader.Name.Equals("LinieListe")) break;
@@ -423,6 +436,7 @@ namespace TELTALIA.DataAccess
                                 if(reader.Name.Equals("SquareListe"))
                                 {
                                     spielfeld.SquareListe = new List<Square_DataModel>();
+                                    if (!reader.IsEmptyElement)
                                     while (reader.Read())
                                     {
                                         if (reader.NodeType == XmlNodeType.EndElement && reader.Name.Equals("SquareListe")) break;
@@ -485,6 +499,7 @@ namespace TELTALIA.DataAccess
                                 if (reader.Name.Equals("CircleListe"))
                                 {
                                     spielfeld.CircleListe = new List<Circle_DataModel>();
+                                    if (!reader.IsEmptyElement)
                                     while (reader.Read())
                                     {
                                         if (reader.NodeType == XmlNodeType.EndElement && reader.Name.Equals("CircleListe")) break;
@@ -547,6 +562,7 @@ namespace TELTALIA.DataAccess
                                 if(reader.Name.Equals("TextListe"))
                                 {
                                     spielfeld.TextListe = new List<DrawText_DataModel>();
+                                    if (!reader.IsEmptyElement)
                                     while (reader.Read())
                                     {
                                         if (reader.NodeType == XmlNodeType.EndElement && reader.Name.Equals("TextListe")) break;
