@@ -8,6 +8,6 @@ namespace NoesisExtensions.Controls
       "Icon",
       typeof(Geometry),
       typeof(ButtonWithIcon),
-      new FrameworkPropertyMetadata(""));
+      new FrameworkPropertyMetadata((Geometry)null));
   }
 }
