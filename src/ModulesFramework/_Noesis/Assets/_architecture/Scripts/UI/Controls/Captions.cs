@@ -192,7 +192,7 @@ namespace NoesisExtensions.Controls
 
             captions.Add(new CaptionTrack { Content = string.Join("\n", subtitle.Lines.ToArray()), FromTime = subtitle.StartTime });
 
-            if(subtitle.EndTime != subtitles[i + 1].StartTime)
+            if(subtitle.EndTime < subtitles[i + 1].StartTime)
             {
               captions.Add(new CaptionTrack { FromTime = subtitle.EndTime });
             }
