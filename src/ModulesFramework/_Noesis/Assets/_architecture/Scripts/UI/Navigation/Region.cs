@@ -63,7 +63,7 @@ namespace NoesisExtensions.Navigation
     {
       if (hasRegitseredType(viewName))
       {
-        navigateToView(viewName, parameters);
+        navigateToViewModal(viewName, parameters, completed);
         return;
       }
 
@@ -77,12 +77,21 @@ namespace NoesisExtensions.Navigation
 
       if (view != null)
       {
+        Action show = () =>
+        {
+          Content = view;
+          view.NavigateTo(new NavigateRequest(requestNavigate, requestNavigateModal), parameters);
+        };
+        if (currentView == null)
+        {
+          show();
+          return;
+        }
         currentView.RequestNavigateFrom(() =>
         {
           currentView.NavigateFrom(() =>
           {
-            Content = view;
-            view.NavigateTo(new NavigateRequest(requestNavigate, requestNavigateModal), parameters);
+            show();
           });
         });
       }
