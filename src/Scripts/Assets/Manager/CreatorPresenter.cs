@@ -113,6 +113,7 @@ namespace TELTALIA
             if (_audioComment != null)
             {
                 Object.Destroy(_audioComment);
+                _audioComment = null;
             }
             if (audioCommentPath != null)
             {
