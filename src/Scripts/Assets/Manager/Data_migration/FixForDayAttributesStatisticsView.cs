@@ -25,7 +25,7 @@ namespace Assets.Manager.Data_migration
                     INNER JOIN Team t ON t.id = p.team_id
 				    INNER JOIN PackageInCalendar pic ON pic.id = p.id
                     LEFT JOIN Scene s ON sip.scene_id = s.id 
-                    GROUP BY strftime(""%Y-%m-%d 00:00:00"", pic.date), p.team_id;
+                    GROUP BY strftime(""%Y-%m-%d 00:00:00"", pic.date), coalesce(t.original_team_id, t.id);
             ";
 
             cmd.ExecuteNonQuery();
