@@ -24,7 +24,9 @@ namespace GALLANIX
 				texture.LoadImage(image);
 				ApplyWhiteOnTransparentArea(texture);			
 				texture.Apply();
-				return texture.EncodeToJPG();
+				var jpg = texture.EncodeToJPG();
+				UnityEngine.Object.Destroy(texture);
+				return jpg;
 			}
 			return null;
 		}
