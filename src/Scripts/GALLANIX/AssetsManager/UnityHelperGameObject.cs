@@ -22,6 +22,12 @@ namespace GALLANIX
 			var www = new WWW(loadTextueArgument.Url);
 			yield return www;
 
+			if(!string.IsNullOrEmpty(www.error))
+			{
+				Debug.LogError(www.error);
+				yield break;
+			}
+
 			if(loadTextueArgument.Texture != null)
 				loadTextueArgument.Texture.LoadImage(www.bytes, true);
 			
