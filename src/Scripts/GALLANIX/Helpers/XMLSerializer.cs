@@ -94,6 +94,12 @@ namespace GALLANIX
 
 								if(xmlReader.NodeType == XmlNodeType.Element && xmlReader.Name == elementType.Name)
 								{									
+									if(elementType == typeof(string) || elementType.IsPrimitive)
+									{
+										var text = xmlReader.ReadString().Trim();
+										list.Add(elementType == typeof(string) ? text : Convert.ChangeType(text.Replace(',', '.'), elementType, CultureInfo.InvariantCulture));
+										continue;
+									}
 									var instance = Activator.CreateInstance(elementType);
 									Read(instance, xmlReader, ResolveFieldsOrPropertiesFromType(elementType), elementType.Name);
 									list.Add(instance);
@@ -109,6 +115,10 @@ namespace GALLANIX
 							{
 								foundProperty.SetValue(model, list);
 							}
+						}
+						else if(foundProperty.PropertyType.IsPrimitive)
+						{
+							foundProperty.SetValue(model, Convert.ChangeType(xmlReader.ReadString().Trim().Replace(',', '.'), foundProperty.PropertyType, CultureInfo.InvariantCulture));
 						}
 						else
 						{
@@ -185,7 +195,7 @@ namespace GALLANIX
 			// Write string
 			else if(model is string)
 			{
-				textWriter.Write(model as string);
+				textWriter.Write(System.Security.SecurityElement.Escape(model as string));
 			}
 			// Write array or list
 			else if(model is IEnumerable && type.IsGenericType || type.IsArray)
@@ -206,7 +216,11 @@ namespace GALLANIX
 				{
 					// Write root
 					textWriter.WriteLine("<" + prop.Name + ">");
-					Write(prop.GetGetMethod().Invoke(model, null), textWriter);					
+					var value = prop.GetGetMethod().Invoke(model, null);
+					if(value != null)
+					{
+						Write(value, textWriter);
+					}
 					textWriter.WriteLine("</" + prop.Name + ">");
 				}
 			}
