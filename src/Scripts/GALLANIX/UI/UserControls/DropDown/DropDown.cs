@@ -5,10 +5,10 @@ namespace GALLANIX.UI.UserControls
 	public class DropDown : NoesisUserControl
     {
         // Public members
-        public static DependencyProperty ToggleButtonProperty = DependencyProperty.Register("ToggleButton", typeof(ToggleButton), typeof(DropDown), new PropertyMetadata(0, toggleButtonChanged));
+        public static DependencyProperty ToggleButtonProperty = DependencyProperty.Register("ToggleButton", typeof(ToggleButton), typeof(DropDown), new PropertyMetadata(null, toggleButtonChanged));
         public static readonly DependencyProperty AdditionalContentProperty = DependencyProperty.Register("AdditionalContent", typeof(object), typeof(DropDown), new PropertyMetadata(null));
-        public static readonly DependencyProperty VerticalOffsetProperty = DependencyProperty.Register("VerticalOffset", typeof(float), typeof(DropDown), new PropertyMetadata(null));
-        public static readonly DependencyProperty HorizontalOffsetProperty = DependencyProperty.Register("HorizontalOffset", typeof(float), typeof(DropDown), new PropertyMetadata(null));
+        public static readonly DependencyProperty VerticalOffsetProperty = DependencyProperty.Register("VerticalOffset", typeof(float), typeof(DropDown), new PropertyMetadata(0.0f));
+        public static readonly DependencyProperty HorizontalOffsetProperty = DependencyProperty.Register("HorizontalOffset", typeof(float), typeof(DropDown), new PropertyMetadata(0.0f));
         public static readonly DependencyProperty IsOpenProperty = DependencyProperty.Register("IsOpen", typeof(bool), typeof(DropDown), new PropertyMetadata(false, isOpenChanged));
 
         public ToggleButton ToggleButton
@@ -86,7 +86,7 @@ namespace GALLANIX.UI.UserControls
 
         public void Close()
         {
-            _popup.IsOpen = false;
+            IsOpen = false;
         }
 
         private void toggleButtonChecked(object sender, RoutedEventArgs e)
