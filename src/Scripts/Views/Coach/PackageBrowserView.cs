@@ -70,6 +70,9 @@ namespace TELTALIA.Views.Coach
         {
             this.Initialized -= OnInitialized;
             this.Unloaded -= OnUnloaded;
+            Singleton<DragDropManager>.Instance.OnDrag -= onDragOver;
+            Singleton<DragDropManager>.Instance.OnDragDrop -= onDragDrop;
+            Singleton<DragDropManager>.Instance.OnDragDrop -= onDragEnd;
         }
 
         public void NavigateTo(Action<string, object[]> navigateAway, params object[] parameters)
