@@ -401,7 +401,7 @@ namespace TELTALIA
 						x = 143.1f;
 					}
 
-					if (i >= lineup.Count)
+					if (lineup == null || i >= lineup.Count)
 					{
 						drawEmptyFormation(page, x, y);
 					}
@@ -563,7 +563,7 @@ namespace TELTALIA
 						x = 121.5f;
 					}
 
-					if (j >= lineup.Count)
+					if (lineup == null || j >= lineup.Count)
 					{
 						break;
 					}
@@ -713,7 +713,7 @@ namespace TELTALIA
 
 
 			byte[] drillPreview = _sceneRespoitory.GetPreview(drill);
-			PDFDoc.addImageReference(drillPreview, "drillPreview");
+			PDFDoc.addImageReference(drillPreview ?? emptySceneImage, "drillPreview");
 			drillImageReference = PDFDoc.getImageReference("drillPreview");
             var posAndSize = getPosAndSizeForPreviewImage(drillPreview, steg, 365.805f , 263.755f , 521.3f );
             page.addImage(drillImageReference, posAndSize[0], posAndSize[1], posAndSize[2], posAndSize[3]);
@@ -804,7 +804,7 @@ namespace TELTALIA
             page.drawLine( steg, 652.1f, 558.15f, 652.1f, predefinedLineStyle.csNormal, new sharpPDF.pdfColor(0, 0, 0), 1);
                         
             byte[] drillPreview = _sceneRespoitory.GetPreview(drill);
-			PDFDoc.addImageReference(drillPreview, "drillPreview");
+			PDFDoc.addImageReference(drillPreview ?? emptySceneImage, "drillPreview");
 			drillImageReference = PDFDoc.getImageReference("drillPreview");
             var posAndSize = getPosAndSizeForPreviewImage(drillPreview, steg, 505.7f, 127.672f, 255.66f);  
             page.addImage(drillImageReference, posAndSize[0], posAndSize[1], posAndSize[2], posAndSize[3] );
@@ -941,13 +941,25 @@ namespace TELTALIA
 		{
 			byte[] image = null;
 
-			if (archive != null)
+			try
 			{
-				image = File.ReadAllBytes(archive.GetScenePreviewPath(scene));
+				if (archive != null)
+				{
+					image = File.ReadAllBytes(archive.GetScenePreviewPath(scene));
+				}
+				else
+				{
+					image = _sceneRespoitory.GetPreview(scene);
+				}
 			}
-			else
+			catch
 			{
-				image = _sceneRespoitory.GetPreview(scene);
+				image = null;
+			}
+
+			if (image == null)
+			{
+				image = emptySceneImage;
 			}
 
 
@@ -973,7 +985,7 @@ namespace TELTALIA
 			    if (imageRatio > 2)
 			    {
 				    height = newImageWidth;
-				    width = 342.7f / imageRatio;
+				    width = newImageWidth / imageRatio;
 				    yPos += (newImageHeight - width) / 2;
 			    }
 
@@ -1015,7 +1027,7 @@ namespace TELTALIA
                 page.addParagraph(_localizator.GetTranslationByKey("PDF_Keypoints_Text").ToUpper() + ":", bb.X, yPosForKeypointsTitle, fontBold, 10, 11, (int)bb.width);
                 page.addParagraphWthMaxLineNumber(keypointsLineList,bb.X, yPosForKeypointsTitle - 11, fontNormal, 9, 10, (int)bb.width,3);
             }
-            else if(keypointsLineList.Count == 1)
+            else if(keypointsLineList.Count <= 1)
             {
                 page.addParagraph(_localizator.GetTranslationByKey("PDF_Description_Text").ToUpper() + ":", bb.X, bb.Top, fontBold, 10, 11, (int)bb.width);
                 page.addParagraphWthMaxLineNumber(descriptionLineList, bb.X, bb.Top - 11, fontNormal, 9, 10, (int)bb.width,maxLines - 1);
@@ -1067,7 +1079,7 @@ namespace TELTALIA
                 page.addParagraph(_localizator.GetTranslationByKey("PDF_Keypoints_Text").ToUpper() + ":", bb.X, yPosForKeypointsTitle, fontBold, 10, 11, (int)bb.width);
                 page.addParagraphWthMaxLineNumber(keypointsLineList,bb.X, yPosForKeypointsTitle - 11, fontNormal, 9, 10, (int)bb.width,3);
             }
-            else if(keypointsLineList.Count == 1)
+            else if(keypointsLineList.Count <= 1)
             {
                 page.addParagraph(_localizator.GetTranslationByKey("PDF_Description_Text").ToUpper() + ":", bb.X, bb.Top, fontBold, 10, 11, (int)bb.width);
                 page.addParagraphWthMaxLineNumber(descriptionLineList, bb.X, bb.Top - 11, fontNormal, 9, 10, (int)bb.width,maxLines - 1);
