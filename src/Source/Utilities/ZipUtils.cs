@@ -187,6 +187,12 @@ namespace TELTALIA
                         } while (size > 0);
 
                         streamWriter.Close();
+#if UNITY_IOS
+                        if (setNoBackupFlag)
+                        {
+                            UnityEngine.iOS.Device.SetNoBackupFlag(targetPath);
+                        }
+#endif
                     }
                     catch (Exception e)
                     {
@@ -194,6 +200,10 @@ namespace TELTALIA
                     }
                 }
             }
+
+            // 关闭文件和文件对象
+            s.Close();
+            fs.Close();
         }
 
         private static bool IsInsideFolder(string folder, string filePath)
