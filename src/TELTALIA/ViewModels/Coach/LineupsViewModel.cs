@@ -65,7 +65,7 @@ namespace TELTALIA.ViewModels.Coach
             _application = application;
             Localizator = localizator;
 
-            EditLineCommand = new BaseCommand(o => EditedLine = o as Line);
+            EditLineCommand = new BaseCommand(o => { execute_CloseEditedLine(null); EditedLine = o as Line; });
             CloseEditedLineCommand = new BaseCommand(execute_CloseEditedLine);
             CreatePdfCommand = new BaseCommand(execute_CreatePdf);
         }
