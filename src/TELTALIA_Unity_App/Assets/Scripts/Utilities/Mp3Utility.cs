@@ -26,13 +26,13 @@ namespace TELTALIA.Utilities
 
 		private static int WriteAudioClipData(Stream outputStream, AudioClip audioClip)
 		{
-			float[] batch = new float[batchSize];
+			float[] batch = new float[batchSize - batchSize % audioClip.channels];
 			int samplesReaded = 0;
 			int totalSamples = audioClip.samples * audioClip.channels;
 
 			while (samplesReaded < totalSamples)
 			{
-				audioClip.GetData(batch, samplesReaded);
+				audioClip.GetData(batch, samplesReaded / audioClip.channels);
 				ConvertAudioClipDataToInt16ByteArray2(batch, Math.Min(batch.Length, totalSamples - samplesReaded), outputStream);
 				samplesReaded += batch.Length;
 			}
