@@ -91,6 +91,11 @@ namespace TELTALIA.Views.Coach
         {
             Initialized -= OnInitialized;
             Unloaded -= OnUnloaded;
+
+            DragDropManager.Instance.OnDrag -= onDragOver;
+            DragDropManager.Instance.OnDragStart -= onDragStart;
+            DragDropManager.Instance.OnDragDrop -= onDragDrop;
+            DragDropManager.Instance.OnDragDrop -= onDragEnd;
         }
 
         public void NavigateTo(Action<string, object[]> requestNavigation, params object[] parameters)
