@@ -102,6 +102,7 @@ namespace TELTALIA.Views.Coach
             _okButton.Click += okButton_Click;
             _cancelButton.Click += cancelButton_Click;
             _emailTextBox.KeyDown += emailTextBox_KeyDown;
+            _emailTextBox.TextChanged += emailTextBox_TextChanged;
 
             //ON OPEN STEPINDICATOR 1 BECOMES BLUE
             _stepIndicator1.Stroke = _currentStepIndicatorBrush;
@@ -128,6 +129,7 @@ namespace TELTALIA.Views.Coach
             _okButton.Click -= okButton_Click;
             _cancelButton.Click -= cancelButton_Click;
             _emailTextBox.KeyDown -= emailTextBox_KeyDown;
+            _emailTextBox.TextChanged -= emailTextBox_TextChanged;
 
             _viewModel.Teams.CollectionChanged -= teams_PropertyChanged;
             _viewModel.Players.CollectionChanged -= players_PropertyChanged;
@@ -188,6 +190,7 @@ namespace TELTALIA.Views.Coach
             _cancelButton.Visibility = Visibility.Visible;
             _backButton.Visibility = Visibility.Hidden;
             _nextButton.Visibility = Visibility.Visible;
+            _nextButton.IsEnabled = true;
             _sendButton.Visibility = Visibility.Hidden;
             _okButton.Visibility = Visibility.Hidden;
             
@@ -395,6 +398,11 @@ namespace TELTALIA.Views.Coach
             _viewModel.Email = _emailTextBox.Text;
         }
 
+        private void emailTextBox_TextChanged(object sender, RoutedEventArgs args)
+        {
+            _viewModel.Email = _emailTextBox.Text;
+        }
+
         /// <summary>
         ///  Property changed for elements lists
         /// </summary>
@@ -433,6 +441,8 @@ namespace TELTALIA.Views.Coach
             if (_viewModel.Attachment is Package)
             {
                 _packageIconPath.Data = FindResource("PackageIcon") as Geometry;
+                _packageIconContainer.Visibility = Visibility.Visible;
+                _sceneIconPath.Data = null;
                 return;
             }
             
