@@ -491,6 +491,7 @@ namespace Assets.Manager.Data_migration
 					cmd.Parameters.Add(new SqliteParameter("@can_be_removed", DbType.AnsiString));
 					
 					cmd.ExecuteNonQuery();
+					cmd.Parameters.Clear();
 				}
 			}
 		}
@@ -529,6 +530,7 @@ namespace Assets.Manager.Data_migration
 					cmd.Parameters.Add(new SqliteParameter("@can_be_removed", DbType.AnsiString));
 					
 					cmd.ExecuteNonQuery();
+					cmd.Parameters.Clear();
 				}
 			}
 		}
