@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using BestHTTP;
@@ -138,19 +139,21 @@ namespace TELTALIA.DataAccess
                         addedValues.Add(propertyKey, values[propertyKey]);
                     }
                     else if (prop.PropertyType == typeof(double) &&
-                             double.TryParse(values[propertyKey], out var doubleValue))
+                             double.TryParse(values[propertyKey], NumberStyles.Float | NumberStyles.AllowThousands,
+                                 CultureInfo.InvariantCulture, out var doubleValue))
                     {
                         prop.SetValue(o, doubleValue);
                         addedValues.Add(propertyKey, values[propertyKey]);
                     }
                     else if (prop.PropertyType == typeof(decimal) &&
-                             decimal.TryParse(values[propertyKey], out var decimalValue))
+                             decimal.TryParse(values[propertyKey], NumberStyles.Number,
+                                 CultureInfo.InvariantCulture, out var decimalValue))
                     {
                         prop.SetValue(o, decimalValue);
                         addedValues.Add(propertyKey, values[propertyKey]);
                     }
                 }
-                else
+                else if (prop.PropertyType != typeof(string))
                 {
                     var value = prop.GetValue(o);
                     if (value == null)
