@@ -18,8 +18,8 @@ namespace NoesisExtensions.Controls
         public static DependencyProperty PlayCommandProperty = DependencyProperty.Register("PlayCommand", typeof(ICommand), typeof(VideoPlayer));
         public static DependencyProperty PauseCommandProperty = DependencyProperty.Register("PauseCommand", typeof(ICommand), typeof(VideoPlayer));
         public static DependencyProperty RewindCommandProperty = DependencyProperty.Register("RewindCommand", typeof(ICommand), typeof(VideoPlayer));
-        public static DependencyProperty CurrentTimeProperty = DependencyProperty.Register("CurrentTime", typeof(double), typeof(VideoPlayer), new FrameworkPropertyMetadata(0F));
-        public static DependencyProperty VideoLengthProperty = DependencyProperty.Register("VideoLength", typeof(double), typeof(VideoPlayer), new FrameworkPropertyMetadata(0F));
+        public static DependencyProperty CurrentTimeProperty = DependencyProperty.Register("CurrentTime", typeof(double), typeof(VideoPlayer), new FrameworkPropertyMetadata(0.0D));
+        public static DependencyProperty VideoLengthProperty = DependencyProperty.Register("VideoLength", typeof(double), typeof(VideoPlayer), new FrameworkPropertyMetadata(0.0D));
         public static DependencyProperty VolumeProperty = DependencyProperty.Register("Volume", typeof(double), typeof(VideoPlayer), new FrameworkPropertyMetadata(0.0D, volumeChanged));
         public static DependencyProperty SoundOffProperty = DependencyProperty.Register("SoundOff", typeof(bool), typeof(VideoPlayer), new FrameworkPropertyMetadata(false, soundOffChanged));
         public static DependencyProperty PlayOnStartupProperty = DependencyProperty.Register("PlayOnStartup", typeof(bool), typeof(VideoPlayer), new FrameworkPropertyMetadata(false));
@@ -191,7 +191,7 @@ namespace NoesisExtensions.Controls
             {
                 videoPlayer.setupUrl(url);
             }
-            else
+            else if (videoPlayer.IsLoaded)
             {
                 videoPlayer.stopVideo();
             }
@@ -220,12 +220,12 @@ namespace NoesisExtensions.Controls
             VideoPlayer videoPlayer = sender as VideoPlayer;
             bool newValue = (bool)args.NewValue;
 
-            if (newValue)
+            if (newValue && videoPlayer.IsLoaded)
             {
                 videoPlayer.setupVolume(0.0D);
             }
 
-            if (!newValue)
+            if (!newValue && videoPlayer.IsLoaded)
             {
                 videoPlayer.setupVolume(videoPlayer.Volume);
             }
