@@ -210,7 +210,7 @@ namespace TELTALIA.Tests
             model.AddNewGoalTiny(new GoalTiny_DataModel(model.NaechsteGoalTinyID, 1, 2, 90));
             model.AddNewSquare(new Square_DataModel(model.NaechsteSquareID, 2, 3, true, 0, 0, 2, 0, 2, 2, 0, 2));
             model.AddNewCircle(new Circle_DataModel(model.NaechsteCircleID, 2, 4, false, -1, 5, 0, 6, 1, 5, 0, 4));
-            model.AddNewDrawText(new DrawText_DataModel(model.NaechsteTextID, 3, 1, false, "Tor!", 7, 8, 45, true));
+            model.AddNewDrawText(new DrawText_DataModel(model.NaechsteTextID, 3, 1, false, "Tor! <Sieg & Punkte>", 7, 8, 45, true));
             model.AddNewLinie(new StraightLine_DataModel(model.NaechsteLineID, 2, 2, false, 1, 1, 9, 9, false, true));
             var spieler = new Spieler_DataModel(model.NaechsteSpielerID, 2, SpeedSetting.MEDIUM, true, SpielerPosition.VERTEIDIGUNG, 7);
             spieler.SpielerWegpunkte.Add(new SpielerWegpunkt(0, new Vector3(3, 0, -4), 90, true, 0, new SpielerEvent(OnIceEventType.START, -1, 0, -1, -1)));
@@ -224,7 +224,7 @@ namespace TELTALIA.Tests
                 new[] { read.NaechsteGoalID, read.NaechsteGoalTinyID, read.NaechsteSquareID, read.NaechsteCircleID, read.NaechsteTextID, read.NaechsteLineID, read.NaechsteSpielerID });
             Assert.Equal(new Vector2(2, 2), read.SquareListe.Single().Corners[2]);
             Assert.Equal(new Vector2(0, 6), read.CircleListe.Single().Edges[1]);
-            Assert.Equal("Tor!", read.TextListe.Single().Text);
+            Assert.Equal("Tor! <Sieg & Punkte>", read.TextListe.Single().Text);
             Assert.True(read.LinieListe.Single().EndArrow);
             Assert.Equal(90f, read.GoalTinyListe.Single().Rotation);
             var wegpunkt = read.SpielerListe.Single().SpielerWegpunkte.Single();

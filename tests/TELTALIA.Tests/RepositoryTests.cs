@@ -129,6 +129,8 @@ namespace TELTALIA.Tests
 
             Assert.Equal(new object[] { day, 3.0, 2.0 }, new object[] { statistics.Date, statistics.AvarageTechnics, statistics.AvarageFun });
             Assert.Null(_app.Resolve<IAttributesStatisticsRepository>().GetStatisticsForDay(day.AddDays(1), team));
+            _calendar.AddFromExistingPackage(AddPackage(_app, "Pkg 2", team, AddDrill(_app, "Third", technics: 6)), day.AddHours(19), team);
+            Assert.Equal(4.0, _app.Resolve<IAttributesStatisticsRepository>().GetStatisticsForDay(day, team).AvarageTechnics); //both packages' drills
         }
 
         [Fact]

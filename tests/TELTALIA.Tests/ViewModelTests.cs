@@ -254,6 +254,11 @@ namespace TELTALIA.Tests
             player.SavePlayerCommand.Execute(null);
             roster.RefreshTeamsCommand.Execute(null);
             Assert.Equal("Ann", roster.Players.Single().FirstName);
+            var coach = Open<EditPlayerViewModel>(new Models.Player());
+            coach.Player.FirstName = "Bo";
+            coach.Player.Email = Email;
+            coach.SavePlayerCommand.Execute(null);
+            Assert.Equal(Models.UserStatus.ExistingUser, Open<RosterViewModel>().Players.Single(x => x.FirstName == "Bo").UserStatus); //Ann has no e-mail
 
             var lineups = Open<LineupsViewModel>(team);
             lineups.EditLineCommand.Execute(lineups.Lines.First());
@@ -302,6 +307,13 @@ namespace TELTALIA.Tests
             details.NavigateFrom(() => { });
             Assert.Equal(new[] { "Backcheck", "Breakout" }, Resolve<IPackageRepository>().GetAllScenesInPackage(package.Package).OrderBy(x => x.Order).Select(x => x.Name));
             Assert.Equal("U15", Resolve<IPackageRepository>().GetTeamInPackage(package.Package).Name);
+
+            details = Open<PackageDetailsViewModel>(package.Package);
+            details.DeletePackageCommand.Execute(null);
+            confirm();
+            details.NavigateFrom(() => _views.Add("left"));
+            Assert.Equal(new[] { "PackageBrowser", "left" }, _views.Skip(_views.Count - 2));
+            Assert.DoesNotContain(Resolve<IPackageRepository>().GetAll(), x => x.Id == package.Package.Id);
         }
 
         [Fact]
@@ -384,6 +396,10 @@ namespace TELTALIA.Tests
             note.Title = "Bring pucks";
             note.SaveCommand.Execute(null);
             Assert.Equal("Bring pucks", calendar.CurrentCalendarDay.Notes.Single().Title);
+            calendar.NextCommand.Execute(null);
+            calendar.NextCommand.Execute(null); //today is not in that month's grid
+            calendar.AddNoteCommand.Execute(null);
+            Assert.Equal("EditCalendarEvent", _views.Last());
         }
 
         [Fact]
