@@ -3,7 +3,7 @@
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
-using NAudio.Wave.WZT;
+using NAudio.Wave;
 
 namespace NAudio.Lame
 {

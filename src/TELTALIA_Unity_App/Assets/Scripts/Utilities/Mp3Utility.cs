@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using NAudio.Lame;
-using NAudio.Wave.WZT;
+using NAudio.Wave;
 using UnityEngine;
 
 namespace TELTALIA.Utilities
