@@ -1,7 +1,0 @@
-using UnityEngine;
-
-public enum TimeLineState
-{
-    NOT_TOUCHED,
-    TOUCHED
-}
