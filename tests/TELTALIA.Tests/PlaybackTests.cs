@@ -195,6 +195,11 @@ namespace TELTALIA.Tests
             var kept = back.LinieListe.Single();
             Assert.Equal(new[] { 1f, 2f }, new[] { kept.StartTiming, kept.EndTiming });
             Assert.Equal("Go", back.TextListe.Single().Text);
+
+            back = null; //closed from the overlay creator's tab, it leaves as well
+            Singleton<CreatorGUI>.Instance.VideoObjects_Select();
+            Singleton<CreatorGUI>.Instance.Close_Select();
+            Assert.NotNull(back);
         }
 
         [Fact]

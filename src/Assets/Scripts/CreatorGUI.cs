@@ -504,9 +504,12 @@ public class CreatorGUI : Singleton<CreatorGUI> {
 			Singleton<PlayVideoLogic>.Instance.PlayVideoButton_Select ();
 		}
 
-		//if in player -> exit creator, otherwise show popup to ask for exit
+		//if in player or video -> exit creator, otherwise show popup to ask for exit
 		if (creatorState == CreatorState.PLAYER
 			|| creatorState == CreatorState.MOBILE_PLAYER
+			|| creatorState == CreatorState.VIDEO_OBJECTS
+			|| creatorState == CreatorState.VIDEO_TIMINGS
+			|| creatorState == CreatorState.PLAY_VIDEO
 			|| creatorState == CreatorState.VIDEO_PLAYER
 			|| creatorState == CreatorState.MOBILE_VIDEO_PLAYER)
 		{

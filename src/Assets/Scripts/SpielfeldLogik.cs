@@ -571,6 +571,12 @@ public class SpielfeldLogik : Singleton<SpielfeldLogik> {
             textReferenzenListe.Clear();
             if (!onlyGameObjects) { spielfeldDM.NaechsteTextID = 0; }
         }
+        if (freeDrawReferenzenListe.Count > 0) {
+            foreach (FreeDraw script in freeDrawReferenzenListe) {
+                Destroy(script.gameObject);
+            }
+            freeDrawReferenzenListe.Clear();
+        }
 
 
     }

@@ -4,6 +4,7 @@ namespace NoesisExtensions.Controls
     {
         UrlNotSet,
         Loading,
-        Loaded
+        Loaded,
+        Failed
     }
 }

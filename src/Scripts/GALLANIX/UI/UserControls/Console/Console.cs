@@ -35,10 +35,10 @@ namespace GALLANIX.UI.UserControls
 
         public Console()
         {
+            _logs = new ObservableCollection<Log>();
+
             Initialized += OnInitialized;
             InitializeComponent();
-
-            _logs = new ObservableCollection<Log>();
         }
 
         //////////////////////////////////////

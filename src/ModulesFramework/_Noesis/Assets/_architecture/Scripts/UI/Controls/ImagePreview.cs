@@ -87,6 +87,7 @@ namespace NoesisExtensions.Controls
           },
           error =>
           {
+            ImageStatus = ImageStatus.Failed;
           });
       });
     }
